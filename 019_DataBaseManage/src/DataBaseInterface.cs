@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+
+namespace DataBaseManage
+{
+    public class DataBaseInterface
+    {
+        private readonly SQLiteConnection _sqLiteConnection;
+        private readonly SQLiteCommand _sqLiteCommand;
+        private readonly object _lock = new object();
+
+        public DataBaseInterface(string strDbName)
+        {
+            _sqLiteConnection = new SQLiteConnection("Data Source =" + AppDomain.CurrentDomain.BaseDirectory + strDbName +
+                                                     ".db");
+            _sqLiteCommand = new SQLiteCommand(_sqLiteConnection);
+            _sqLiteConnection.Open();
+        }
+
+
+        public void DataBaseInterfaceClose()
+        {
+            try
+            {
+                lock (_lock)
+                {
+                    _sqLiteConnection.Close();
+                }
+            }
+            catch (Exception)
+            {
+                //ignored
+            }
+        }
+
+
+        public bool AddData(string strTableName, Dictionary<string, string> mapData)
+        {
+            if (mapData == null || mapData.Keys.Count == 0)
+                return false;
+            var strSelFields = "(";
+            var values = "VALUES(";
+            var nCount = 0;
+            foreach (var str in mapData.Keys)
+            {
+                if (nCount == mapData.Keys.Count - 1)
+                {
+                    strSelFields += str + ")";
+                    values += mapData[str] + ")";
+                }
+                else
+                {
+                    strSelFields += str + ",";
+                    values += mapData[str] + ",";
+                }
+
+                nCount++;
+            }
+
+            return Execute("INSERT INTO " + strTableName + strSelFields + values);
+        }
+
+
+        public bool Clear(string strTableName)
+        {
+            return Execute("DELETE FROM " + strTableName);
+        }
+
+
+        public bool RemoveData(string strTableName, string strCondition)
+        {
+            return Execute("DELETE FROM " + strTableName + " WHERE " + strCondition);
+        }
+
+
+        public bool UpdateData(string strTableName, Dictionary<string, string> mapData, string strCondition)
+        {
+            if (mapData == null || mapData.Keys.Count == 0)
+                return false;
+            var str1 = "";
+            var nCount = 0;
+            foreach (var str2 in mapData.Keys)
+            {
+                if (nCount == mapData.Keys.Count - 1)
+                    str1 = str1 + str2 + " = " + mapData[str2] + " ";
+                else
+                    str1 = str1 + str2 + " = " + mapData[str2] + ",";
+                nCount++;
+            }
+
+            return Execute("UPDATE " + strTableName + " SET " + str1 + " WHERE " + strCondition);
+        }
+
+
+        public List<Dictionary<string, string>> FindData(string strTableName, List<string> listFields,
+            string strCondition)
+        {
+            if (listFields == null || listFields.Count == 0)
+                return null;
+            var dictionarys = new List<Dictionary<string, string>>();
+            var str1 = "";
+            var nCount = 0;
+            foreach (var str2 in listFields)
+            {
+                str1 = nCount == listFields.Count - 1 ? str1 + str2 + " " : str1 + str2 + ",";
+                nCount++;
+            }
+
+            lock (_lock)
+            {
+                if (strCondition == null)
+                {
+                    if (!Execute("SELECT " + str1 + "FROM " + strTableName))
+                        return null;
+                }
+                else if (!Execute("SELECT " + str1 + "FROM " + strTableName + " WHERE " + strCondition))
+                {
+                    return null;
+                }
+
+                var sqLiteDataReader = _sqLiteCommand.ExecuteReader();
+                while (sqLiteDataReader.Read())
+                {
+                    nCount = 0;
+                    var mapData = new Dictionary<string, string>();
+                    foreach (var str2 in listFields)
+                        mapData.Add(str2, sqLiteDataReader[nCount++].ToString());
+                    dictionarys.Add(mapData);
+                }
+
+                sqLiteDataReader.Close();
+            }
+
+            return dictionarys;
+        }
+
+
+        private bool Execute(string strCmd)
+        {
+            try
+            {
+                lock (_lock)
+                {
+                    _sqLiteCommand.CommandText = strCmd;
+                    _sqLiteCommand.ExecuteNonQuery();
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

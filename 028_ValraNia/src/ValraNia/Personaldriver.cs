@@ -1,0 +1,472 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using Microsoft.Win32;
+using Microsoft.Win32.SafeHandles;
+
+namespace ValraNia
+{
+    /// <summary>
+    /// Maps each registry-listed local drive (such as "D:") to the request data used to link and
+    /// unlink its personal folder. Entries exist only for drives whose device name could be
+    /// queried.
+    /// </summary>
+    internal class PersonalDriver
+    {
+        public PersonalDriver()
+        {
+            _localDriverToVirtualDriver = new Dictionary<string, PersonalDriverData>();
+        }
+
+        /// <summary>
+        /// Builds the map from the registry and asks the driver to create every link. Always
+        /// returns true; any exception stops the loop silently, so later drives are skipped.
+        /// </summary>
+        public bool Init()
+        {
+            try
+            {
+                var personalDriversInRegistry = GetPersonalDriversInRegistry();
+                foreach (var text in personalDriversInRegistry)
+                {
+                    var num = 0;
+                    // Buffer capacity in characters, passed to both the StringBuilder and
+                    // QueryDosDevice so the call cannot write past the builder.
+                    var num2 = 10240U;
+                    var stringBuilder = new StringBuilder((int) num2);
+                    // A return of 0 means the drive has no device mapping, and the drive is left
+                    // out of the map entirely.
+                    num = QueryDosDevice(text, stringBuilder, num2);
+                    if (num != 0)
+                    {
+                        var text2 = stringBuilder.ToString();
+                        // Example: device "\Device\HarddiskVolume3" and user "bob" give
+                        // "\Device\HarddiskVolume3\HClient personal\bob".
+                        var text3 = text2 + '\\' + _personalDirectoryName + '\\' + _user;
+                        // A domain different from the machine name marks a domain account, so
+                        // ".DOMAIN" is appended to keep folders of same-named users apart. The
+                        // comparison ignores case.
+                        if (Environment.UserDomainName.ToUpper() != Environment.MachineName.ToUpper())
+                        {
+                            text3 = text3 + '.' + Environment.UserDomainName;
+                        }
+                        // Target link name under the session's logon-ID device directory, e.g.
+                        // "\Sessions\0\DosDevices\<LUID>\D:".
+                        var text4 = "\\Sessions\\0\\DosDevices\\" + _LUID + '\\' + text;
+                        var personalDriverData = new PersonalDriverData();
+                        personalDriverData.driver = text;
+                        personalDriverData.srcDeviceName = text2;
+                        personalDriverData.DosDeviceName = text4;
+                        personalDriverData.SymLinkTargetDeviceName = text3;
+                        // Add throws on a duplicate key, which the catch swallows, so Init should
+                        // run only once on an empty map.
+                        _localDriverToVirtualDriver.Add(text, personalDriverData);
+                    }
+                }
+                CreateVirtualDrivers(_localDriverToVirtualDriver);
+            }
+            catch
+            {
+                // ignored
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reconciles the map with the registry: links for drives no longer listed are removed
+        /// first, then links for newly listed drives are created. Unchanged drives are not touched.
+        /// </summary>
+        public bool Refresh()
+        {
+            try
+            {
+                var personalDriversInRegistry = GetPersonalDriversInRegistry();
+                var list = _localDriverToVirtualDriver.Keys.ToList<string>();
+                var list2 = new List<string>();
+                var list3 = new List<string>();
+                foreach (var text in personalDriversInRegistry)
+                {
+                    if (!list.Contains(text))
+                    {
+                        list2.Add(text);
+                    }
+                }
+                foreach (var text2 in list)
+                {
+                    if (!personalDriversInRegistry.Contains(text2))
+                    {
+                        list3.Add(text2);
+                    }
+                }
+                // Removal must run before the entries are dropped, because RemoveVirtualDrivers
+                // finds the link data through the map.
+                RemoveVirtualDrivers(list3);
+                foreach (var item in list3)
+                {
+                    _localDriverToVirtualDriver.Remove(item);
+                }
+                // Holds only the new entries so CreateVirtualDrivers does not resend requests for
+                // links that already exist.
+                var dictionary = new Dictionary<string, PersonalDriverData>();
+                foreach (var text3 in list2)
+                {
+                    var num = 0;
+                    var num2 = 10240U;
+                    var stringBuilder = new StringBuilder((int) num2);
+                    num = QueryDosDevice(text3, stringBuilder, num2);
+                    if (num != 0)
+                    {
+                        var text4 = stringBuilder.ToString();
+                        var text5 = text4 + '\\' + _personalDirectoryName + '\\' + _user;
+                        if (Environment.UserDomainName.ToUpper() != Environment.MachineName.ToUpper())
+                        {
+                            text5 = text5 + '.' + Environment.UserDomainName;
+                        }
+                        var text6 = "\\Sessions\\0\\DosDevices\\" + _LUID + '\\' + text3;
+                        var personalDriverData = new PersonalDriverData();
+                        personalDriverData.driver = text3;
+                        personalDriverData.srcDeviceName = text4;
+                        personalDriverData.DosDeviceName = text6;
+                        personalDriverData.SymLinkTargetDeviceName = text5;
+                        _localDriverToVirtualDriver.Add(text3, personalDriverData);
+                        dictionary.Add(text3, personalDriverData);
+                    }
+                }
+                CreateVirtualDrivers(dictionary);
+            }
+            catch
+            {
+                // ignored
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Null is treated as nothing to remove. Drives not in the map are skipped. Driver failures
+        /// are not reported.
+        /// </summary>
+        public bool RemoveVirtualDrivers(List<string> localDrivers)
+        {
+            if (localDrivers == null)
+            {
+                return true;
+            }
+            foreach (var text in localDrivers)
+            {
+                PersonalDriverData personalDriverData;
+                if (_localDriverToVirtualDriver.TryGetValue(text, out personalDriverData))
+                {
+                    RemoveVirtualDriver(personalDriverData);
+                    RefreshDriver(text + '\\');
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Sends one create request per entry and refreshes Explorer for its root, e.g. "D:\".
+        /// Always returns true; an exception ends the loop early.
+        /// </summary>
+        public static bool CreateVirtualDrivers(Dictionary<string, PersonalDriverData> localDriverToVirtualDriver)
+        {
+            try
+            {
+                foreach (var keyValuePair in localDriverToVirtualDriver)
+                {
+                    var key = keyValuePair.Key;
+                    var value = keyValuePair.Value;
+                    CreateVirtualDriver(value);
+                    RefreshDriver(key + '\\');
+                }
+            }
+            catch
+            {
+                /* ignored */
+            }
+            return true;
+        }
+
+        public static bool CreateVirtualDriver(PersonalDriverData pdd)
+        {
+            var result = false;
+            if (pdd == null)
+            {
+                return result;
+            }
+            // Request format is 'A' + link name + '|' + target; the driver splits on '|'.
+            var text = 'A' + pdd.DosDeviceName + '|' + pdd.SymLinkTargetDeviceName;
+            if (CommunicatDriver(text))
+            {
+                result = true;
+            }
+            return result;
+        }
+
+        public static bool RemoveVirtualDriver(PersonalDriverData pdd)
+        {
+            var result = false;
+            if (pdd == null)
+            {
+                return result;
+            }
+            // Delete requests carry only 'D' and the link name.
+            var text = 'D' + pdd.DosDeviceName;
+            if (CommunicatDriver(text))
+            {
+                result = true;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Writes the request string as UTF-16 to the driver device. Returns true only when the
+        /// write finished without throwing; a failed write also returns false, because num stays 1.
+        /// </summary>
+        public static bool CommunicatDriver(string data)
+        {
+            Console.WriteLine(data);
+            var num = 1;
+            var safeFileHandle = CreateFile(_driverDevice, GENERIC_WRITE, FILE_SHARE_WRITE,
+                IntPtr.Zero, OPEN_EXISTING, 0U, IntPtr.Zero);
+            if (!safeFileHandle.IsInvalid)
+            {
+                try
+                {
+                    var fileStream = new FileStream(safeFileHandle, FileAccess.ReadWrite);
+                    var bytes = Encoding.Unicode.GetBytes(data);
+                    fileStream.Write(bytes, 0, bytes.Length);
+                    fileStream.Close();
+                    num = 0;
+                }
+                catch
+                {
+                    // ignored
+                }
+            }
+            else
+            {
+                num = Marshal.GetLastWin32Error();
+            }
+            return num == 0;
+        }
+
+        /// <summary>
+        /// Returns each drive root trimmed to two characters, e.g. "C:\" becomes "C:".
+        /// </summary>
+        public static List<string> GetAllDrivers()
+        {
+            var list = new List<string>();
+            try
+            {
+                var driveInfo = DriveInfo.GetDrives();
+                foreach (var driveInfo2 in driveInfo)
+                {
+                    list.Add(driveInfo2.RootDirectory.ToString().Remove(2));
+                }
+            }
+            catch
+            {
+            }
+            return list;
+        }
+
+        public static List<string> GetAllUnusedDrivers()
+        {
+            var list = new List<string>();
+            var allDrivers = GetAllDrivers();
+            try
+            {
+                // Character codes 65 to 90 are 'A' to 'Z'.
+                for (var i = 65; i <= 90; i++)
+                {
+                    var text = ChrToStr(i) + ":";
+                    if (!allDrivers.Contains(text))
+                    {
+                        list.Add(text);
+                    }
+                }
+            }
+            catch
+            {
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Returns "" for codes outside 0 to 255. Codes above 127 do not decode to their own
+        /// character, because ASCII decoding replaces them.
+        /// </summary>
+        public static string ChrToStr(int asciiCode)
+        {
+            if (asciiCode is >= 0 and <= 255)
+            {
+                var asciiEncoding = new ASCIIEncoding();
+                var bytes = new byte[]
+                {
+                    (byte) asciiCode
+                };
+                var @string = asciiEncoding.GetString(bytes);
+                return @string;
+            }
+            return "";
+        }
+
+        public static bool RefreshDriver(string path)
+        {
+            try
+            {
+                // SHCNF_PATHA requires an ANSI path. The allocated HGLOBAL is never freed, so each
+                // call leaves it allocated.
+                var hglobal = Marshal.StringToHGlobalAnsi(path);
+                DesktopRefurbish.SHChangeNotify(HChangeNotifyEventID.SHCNE_UPDATEDIR,
+                    HChangeNotifyFlags.SHCNF_PATHA | HChangeNotifyFlags.SHCNF_FLUSHNOWAIT, hglobal, IntPtr.Zero);
+            }
+            catch
+            {
+                // ignored
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Drive letters are the value names of the key, so the values themselves are not read. The
+        /// default value's empty name is removed. A missing key gives an empty list.
+        /// </summary>
+        public static List<string> GetPersonalDriversInRegistry()
+        {
+            var list = new List<string>();
+            try
+            {
+                // The 64-bit view is opened so a 32-bit process reads the same key as 64-bit
+                // installers write.
+                var registryKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                if (registryKey != null)
+                {
+                    var registryKey2 = registryKey.OpenSubKey("SOFTWARE\\Lansavel\\Storage Configuration\\Personal");
+                    if (registryKey2 != null)
+                    {
+                        list.AddRange(registryKey2.GetValueNames());
+                        list.Remove("");
+                        registryKey2.Close();
+                    }
+                    registryKey.Close();
+                }
+            }
+            catch
+            {
+            }
+            return list;
+        }
+
+        public static List<string> GetSharedDriversInRegistry()
+        {
+            var list = new List<string>();
+            try
+            {
+                var registryKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                if (registryKey != null)
+                {
+                    var registryKey2 = registryKey.OpenSubKey("SOFTWARE\\Lansavel\\Storage Configuration\\Shared");
+                    if (registryKey2 != null)
+                    {
+                        list.AddRange(registryKey2.GetValueNames());
+                        list.Remove("");
+                        registryKey2.Close();
+                    }
+                    registryKey.Close();
+                }
+            }
+            catch
+            {
+            }
+            foreach (var item in list)
+            {
+                Console.WriteLine(item);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Writes the default value of DriveIcons\&lt;driver&gt;\DefaultLabel under the current
+        /// user, which Explorer shows as the drive's name. Always returns true.
+        /// </summary>
+        public static bool ModifyDriverLabel(string driver, string label)
+        {
+            try
+            {
+                var registryKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
+                var registryKey2 =
+                    registryKey.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Explorer\\DriveIcons\\" +
+                                             driver);
+                var registryKey3 = registryKey2.CreateSubKey("DefaultLabel");
+                registryKey3.SetValue("", label);
+                registryKey3.Close();
+                registryKey2.Close();
+                registryKey.Close();
+            }
+            catch
+            {
+            }
+            return true;
+        }
+
+        public static bool AddRegistryAccess(string user)
+        {
+            try
+            {
+                var registryKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
+                var registryKey2 = registryKey.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies");
+                var registryKey3 = registryKey2.CreateSubKey("DefaultLabel");
+                registryKey3.SetValue("", 1);
+                registryKey3.Close();
+                registryKey2.Close();
+                registryKey.Close();
+            }
+            catch
+            {
+            }
+            return true;
+        }
+
+        [DllImport("kernel32.dll ")]
+        private static extern int DefineDosDevice(int dwFlags, string lpDeviceName, string lpTargetPath);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern int QueryDosDevice(string lpDeviceName, StringBuilder lpTargetPath, uint ucchMax);
+
+        [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+        private static extern SafeFileHandle CreateFile(string lpFileName, uint dwDesiredAccess, uint dwShareMode,
+            IntPtr lpSecurityAttributes, uint dwCreationDisposition, uint dwFlagsAndAttributes, IntPtr hTemplateFile);
+
+        private const int DDD_RAW_TARGET_PATH = 1;
+
+        private const int DDD_REMOVE_DEFINITION = 2;
+
+        private const int DDD_EXACT_MATCH_ON_REMOVE = 4;
+
+        private const int DDD_NO_BROADCAST_SYSTEM = 8;
+
+        private const uint GENERIC_READ = 2147483648U;
+
+        private const uint GENERIC_WRITE = 1073741824U;
+
+        private const uint FILE_SHARE_READ = 1U;
+
+        private const uint FILE_SHARE_WRITE = 2U;
+
+        private const uint OPEN_EXISTING = 3U;
+
+        private Dictionary<string, PersonalDriverData>? _localDriverToVirtualDriver;
+
+        private static string _user = Environment.UserName;
+
+        private static string _LUID = ClsLookupAccountName.GetLUID();
+
+        private static string _driverDevice = "\\\\.\\\\LansavelSC";
+
+        private static string _personalDirectoryName = "HClient personal";
+    }
+}
