@@ -408,7 +408,7 @@ namespace UserManageModule
                     {
                         localGroup[i] = (LOCALGROUP_USERS_INFO_0)Marshal.PtrToStructure(iter,
                                                  typeof(LOCALGROUP_USERS_INFO_0));
-                        iter = (System.IntPtr)((int)iter +
+                        iter = (System.IntPtr)(iter.ToInt64() +
                                  Marshal.SizeOf(typeof(LOCALGROUP_USERS_INFO_0)));
                         if (localGroup[i].lgrui0_name.Equals("Remote Desktop Users"))
                         {
@@ -497,7 +497,7 @@ namespace UserManageModule
                 {
                     userInfo[i] = (USER_INFO_1)Marshal.PtrToStructure(iter,
                                              typeof(USER_INFO_1));
-                    iter = (System.IntPtr)((int)iter +
+                    iter = (System.IntPtr)(iter.ToInt64() +
                              Marshal.SizeOf(typeof(USER_INFO_1)));
                 }
                 NetApiBufferFree(bufptr);

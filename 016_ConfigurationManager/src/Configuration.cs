@@ -320,12 +320,12 @@ namespace ConfigurationManager
         /// <returns></returns> 获取网络连接状态配置
         public static int GetNetWorkState()
         {
-            string section = "Enable";
+            string section = "DeviceManage";
             string key = "bNetEnable";
             const string def = "1";
             StringBuilder sbRetVal = new StringBuilder(256);
 
-            // The value is read from section "Enable".
+            // The value is read from section "DeviceManage", where SetNetWorkState writes it.
             GetPrivateProfileString(section, key, def, sbRetVal, 256, _strFilePath);
 
             if (sbRetVal.Length != 0)
@@ -358,7 +358,7 @@ namespace ConfigurationManager
         }
 
         /// <summary>
-        /// This writes to section "DeviceManage", while GetNetWorkState reads section "Enable".
+        /// This writes to section "DeviceManage", where GetNetWorkState reads it.
         /// </summary>
         public static bool SetNetWorkState(string strNetWork)
         {

@@ -29,6 +29,7 @@ namespace DeviceManageModule
         NotLogin = 0,
         Login,
         Fail,
+        Escape,
     }
 
     /// <summary>

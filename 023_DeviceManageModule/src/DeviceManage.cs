@@ -1392,7 +1392,9 @@ namespace DeviceManageModule
                                 // 回送OK指令
                                 byte[] data = _deviceProtocol.CreateResponse_Ok_DataPack();
                                 _udpServerNetwork.SendDataPack(strIp, data, data.Length);
-                                new UpgradeManage.SingleDeviceManage().ClientUpgrade(strIp, @"D:\" + terminalTypeManager.GetUpgradeFileName()[0]);
+                                var retryUpgrade = new UpgradeManage.SingleDeviceManage();
+                                retryUpgrade.SetGolbalLogs(_globalLogs);
+                                retryUpgrade.ClientUpgrade(strIp, @"D:\" + terminalTypeManager.GetUpgradeFileName()[0]);
                             }
                             else // 回送参数错误
                             {

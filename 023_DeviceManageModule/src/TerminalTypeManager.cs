@@ -1,4 +1,4 @@
-using Assistant;
+using CommonType = Assistant.CommonType;
 using System;
 using System.Collections.Generic;
 

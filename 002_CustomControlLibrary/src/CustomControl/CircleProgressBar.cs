@@ -14,7 +14,7 @@ namespace CustomControl
     /// <summary>
     /// 一个圆形的进度条控件，能够自定义警戒值显示
     /// </summary>
-    public class CircleProgressBar : UserControl
+    public partial class CircleProgressBar : UserControl
     {
         ulong _minValue = 0;
         [DefaultValue(0)]

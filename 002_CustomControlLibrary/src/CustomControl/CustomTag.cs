@@ -11,7 +11,7 @@ using System.Drawing.Printing;
 
 namespace CustomControl
 {
-    public class CustomTag : UserControl
+    public partial class CustomTag : UserControl
     {
         [DefaultValue("")]
         [Editor("System.ComponentModel.Design.MultilineStringEditor, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", typeof(System.Drawing.Design.UITypeEditor))]

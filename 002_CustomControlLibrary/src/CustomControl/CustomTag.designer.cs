@@ -93,5 +93,9 @@ namespace CustomControl
         }
 
         #endregion
+
+        private System.Windows.Forms.Label label_Text;
+        private System.Windows.Forms.Label label_SubText;
+        private System.Windows.Forms.PictureBox pictureBox_Image;
     }
 }

@@ -15,7 +15,7 @@ namespace CustomControl
     /// 一个线性的进度条控件，能够自定义颜色和警戒值
     /// </summary>
     [ToolboxBitmap("C:\\1.bmp")]
-    public class LinearProgressBar : UserControl
+    public partial class LinearProgressBar : UserControl
     {
         ulong _minValue = 0;
         [DefaultValue(0)]

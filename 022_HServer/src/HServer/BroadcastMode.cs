@@ -1,5 +1,3 @@
-using UdpSendFile;
-
 namespace HServer
 {
     /// <summary>

@@ -424,7 +424,7 @@ namespace HServer
         {
             bool isSuccess = false;
             // The backup path has to name an existing zip file; a directory path fails here.
-            if (string.IsNullOrEmpty(srcBackupPath) || string.IsNullOrEmpty(dstPersonalDrive) || !File.Exists(srcBackupPath))
+            if (string.IsNullOrEmpty(srcBackupPath) || string.IsNullOrEmpty(dstPersonalDrive) || !System.IO.File.Exists(srcBackupPath))
             {
                 return isSuccess;
             }

@@ -120,7 +120,7 @@ namespace HServer
         {
             bool ret = false;
             if (!string.IsNullOrEmpty(src) && !string.IsNullOrEmpty(dstDrive) 
-                && File.Exists(src))
+                && System.IO.File.Exists(src))
             {
                 string customRootDesktopFolder = Path.Combine(dstDrive + @"\", _CustomDesktopRootFolderName);
                 if (!Directory.Exists(customRootDesktopFolder))

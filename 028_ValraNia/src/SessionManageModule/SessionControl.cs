@@ -9,23 +9,9 @@ namespace SessionManageModule
     /// Wraps the Terminal Services and LSA calls used to list, query, log off, disconnect and
     /// message sessions, and to look up logon times.
     /// </summary>
-    internal class SessionControl
+    internal partial class SessionControl
     {
         #region 引入Windows Terminal API 函数定义
-        [DllImport("wtsapi32.dll")]
-        static extern IntPtr WTSOpenServer([MarshalAs(UnmanagedType.LPStr)] String pServerName);
-        [DllImport("wtsapi32.dll")]
-        static extern void WTSCloseServer(IntPtr hServer);
-        [DllImport("wtsapi32", SetLastError = true, CharSet = CharSet.Auto)]
-        static extern Int32 WTSEnumerateSessions(
-            IntPtr hServer,
-            [MarshalAs(UnmanagedType.U4)] Int32 Reserved,
-            [MarshalAs(UnmanagedType.U4)] Int32 Version,
-            ref IntPtr ppSessionInfo,
-            [MarshalAs(UnmanagedType.U4)] ref Int32 pCount);
-
-        [DllImport("wtsapi32.dll")]
-        public static extern void WTSFreeMemory(IntPtr pMemory);
         [DllImport("wtsapi32.dll")]
         public static extern bool WTSLogoffSession(Int32 hServer, Int32 SessionId,bool bWait);
         [DllImport("wtsapi32.dll")]
@@ -42,90 +28,12 @@ namespace SessionManageModule
             Int32 nTimeout,
             ref Int32 nResponse,
             bool bWait);
-        [DllImport("Wtsapi32.dll")]
-        public static extern bool WTSQuerySessionInformation(IntPtr hServer, int sessionId, WTS_INFO_CLASS wtsInfoClass, out IntPtr ppBuffer, out uint pBytesReturned);
-                
-        #endregion
-        [DllImport("secur32.dll", SetLastError = false)]
-        private static extern UInt32 LsaFreeReturnBuffer(IntPtr buffer);
-        [DllImport("Secur32.dll", SetLastError = false)]
-        private static extern UInt32 LsaEnumerateLogonSessions
-        (out UInt64 LogonSessionCount, out IntPtr LogonSessionList);
-        [DllImport("Secur32.dll", SetLastError = false)]
-        private static extern UInt32 LsaGetLogonSessionData(IntPtr luid, out IntPtr ppLogonSessionData);
-        #region WinAPI Declaration of Logon Authentication Package identifiers
-        /// <summary>Logon Authentication Package identifiers defined by Microsoft</summary>
-        enum SECURITY_LOGON_TYPE : uint
-        {
-            Interactive = 2,    //Interactively logged on (locally or remotely)
-            Network,            //Accessing system via network
-            Batch,              //Started as a batch job
-            Service,            //Started as a service
-            Proxy,              //Use as a proxy
-            Unlock,             //Unlock workstation
-            NetworkCleartext,   //Network, passes cleartext credentials
-            NewCredentials,     //Clone caller. new default credentials
-            RemoteInteractive,  //Remote, yet interactive. Terminal server
-            CachedInteractive,  //Try cached credentials without hitting network
-            CachedRemoteInteractive,    // same as RemoteInteractive, passes logon credentials
-            CachedUnlock        //Cached credentials
-        }
-        #endregion
-
-        #region WinAPI Declaration of SECURITY_LOGON_SESSION_DATA
-
-
-        /// <summary>LSA_UNICODE_STRING</summary>
-        struct LSA_UNICODE_STRING
-        {
-            public ushort Length;
-            public ushort MaximumLength;
-            public IntPtr buffer;
-        }
-
-        /// <summary>LUID</summary>
-        struct LUID
-        {
-            public uint LowPart;
-            public uint HighPart;
-        }
-
-        /// <summary>SECURITY_LOGON_SESSION_DATA</summary>
-        struct SECURITY_LOGON_SESSION_DATA
-        {
-            public UInt32 Size;
-            public LUID LoginID;
-            public LSA_UNICODE_STRING Username;
-            public LSA_UNICODE_STRING LoginDomain;
-            public LSA_UNICODE_STRING AuthenticationPackage;
-            public UInt32 LogonType;
-            public UInt32 Session;
-            public IntPtr PSiD;
-            public UInt64 LoginTime;
-            public LSA_UNICODE_STRING LogonServer;
-            public LSA_UNICODE_STRING DnsDomainName;
-            public LSA_UNICODE_STRING Upn;
-        }
         #endregion
 
 
         public SessionControl()
         {
         }
-        /// <summary>
-        /// Returns whatever handle WTSOpenServer gives, including IntPtr.Zero, with no check.
-        /// </summary>
-        private IntPtr OpenServer(String Name)
-        {
-            IntPtr server = WTSOpenServer(Name);
-            return server;
-        }
-
-        private void CloseServer(IntPtr ServerHandle)
-        {
-            WTSCloseServer(ServerHandle);
-        }
-
         /// <summary>
         /// An empty ServerName leaves the handle at IntPtr.Zero, which the native calls take to
         /// mean the local server.
@@ -161,7 +69,7 @@ namespace SessionManageModule
                            
                             current += dataSize;
 
-                            ret.Add(new WTSessionData(si.SessionID, si.State,si.pWinStationName));
+                            ret.Add(new WTSessionData(si.SessionId, si.State,si.pWinStationName));
                         }
                 }
 
@@ -397,78 +305,6 @@ namespace SessionManageModule
             }
             return blRet;
 
-        }
-
-        /// <summary>
-        /// 通过安全登陆会话枚举方式获取用户登录时间
-        /// </summary>
-        /// <param name="listUser">List<string> listUser</param>
-        /// <returns>Dictionary<string, DateTime> dicSessionTime</returns>
-        public Dictionary<string, DateTime> GetSessionDataTimeDic(List<string> listUser)
-        {
-            // Every requested user starts at 1601-01-01 00:00, so a user with no matching logon
-            // keeps that value and can be told apart.
-            Dictionary<string, DateTime> dicSessionTime = new Dictionary<string, DateTime>();
-            //存储的是从1601-1-1开始的滴答值
-            foreach (string userName in listUser)
-            {
-                // A duplicate user name in listUser throws ArgumentException here, outside the
-                // try.
-                dicSessionTime.Add(userName, new DateTime(1601, 1, 1, 0, 0, 0, 0));
-            }
-            try
-            {
-                // The base adds 8 hours to the FILETIME epoch to turn UTC ticks into a fixed UTC+8
-                // local time. For example, LoginTime 0 gives 1601-01-01 08:00.
-                DateTime beginDateTime = new DateTime(1601, 1, 1, 8, 0, 0, 0);//存储的是从1601-1-1开始的滴答值
-                IntPtr ptrSession = IntPtr.Zero;
-                UInt64 sessionCount = 0;
-                // Give me all the sessions on this system
-                // This call allocates the list and we must free it with LsaFreeReturnBuffer
-                LsaEnumerateLogonSessions(out sessionCount, out ptrSession);
-
-                IntPtr iter = ptrSession;
-                // The list is an array of LUIDs, so each step moves by sizeof(LUID), which is 8
-                // bytes.
-                for (UInt64 i = 0; i < sessionCount; i++)
-                {
-                    IntPtr sessionData;
-                    LsaGetLogonSessionData(iter, out sessionData);
-
-                    SECURITY_LOGON_SESSION_DATA sessionstruct = (SECURITY_LOGON_SESSION_DATA)Marshal.PtrToStructure(sessionData, typeof(SECURITY_LOGON_SESSION_DATA));
-
-                    #region Get BaseaddressSID
-                    #region ConvertToSidString();
-                    // Sessions without a SID are skipped, and only their buffer is freed.
-                    if (sessionstruct.PSiD != IntPtr.Zero)
-                    {
-                        //通过内存指针过记用户SID
-                        SecurityIdentifier sid1 = new SecurityIdentifier(sessionstruct.PSiD);
-                        string userName = Marshal.PtrToStringUni(sessionstruct.Username.buffer).Trim();
-                        string DomainName = Marshal.PtrToStringUni(sessionstruct.LoginDomain.buffer).Trim();
-                        string DomainAdmin = Marshal.PtrToStringUni(sessionstruct.AuthenticationPackage.buffer).Trim();
-                        if (dicSessionTime.ContainsKey(userName))
-                        {
-                            // When a user has several logon sessions, the last one enumerated
-                            // wins.
-                            dicSessionTime[userName] = beginDateTime.AddTicks((long)sessionstruct.LoginTime);
-                        }
-
-                    }
-                    #endregion
-                    #endregion
-
-                    iter = (IntPtr)(iter.ToInt64() + Marshal.SizeOf(typeof(LUID)));
-                    // 释放内存
-                    LsaFreeReturnBuffer(sessionData);
-                }
-                // The LUID array is freed only after every per-session buffer has been released.
-                LsaFreeReturnBuffer(ptrSession);
-            }
-            catch
-            {
-            }
-            return dicSessionTime;
         }
     }
 }

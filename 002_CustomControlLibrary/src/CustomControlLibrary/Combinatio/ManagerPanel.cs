@@ -623,7 +623,7 @@ namespace CustomControlLibrary.Combinatio
                             }
                             panel.Add(tag);
 
-                            int count = one.DnsAddresses.Count;
+                            int count = one.DnsAddresses == null ? 0 : one.DnsAddresses.Count;
                             // This runs for i = 1 and 2, so every adapter always gets exactly two
                             // DNS rows, named DNS1 and DNS2. Only the first carries the caption;
                             // the second has a blank caption so it reads as a continuation line.
@@ -769,7 +769,7 @@ namespace CustomControlLibrary.Combinatio
                                 string subtext = "";
                                 // Index 0 exists only when Count is above 0. An empty first
                                 // address hides the row, the same as a missing one.
-                                if (one.DnsAddresses.Count > 0)
+                                if (one.DnsAddresses != null && one.DnsAddresses.Count > 0)
                                 {
                                     if ((subtext = one.DnsAddresses[0]) != "")
                                     {
@@ -909,15 +909,15 @@ namespace CustomControlLibrary.Combinatio
                             panel.tag_DiskInfosText.Text = one.Name + "(" + one.FreeSpaceText + " " + Language.MapLanguages["Available"] + ")";
 
                             // Any type other than these three gets no image.
-                            if (one.Type == DiskType.DRIVE_FIXED)
+                            if (one.Type == DiskType.Fixed)
                             {
                                 panel.tag_DiskInfosText.Image = CustomControlLibrary.Properties.Resources.hard_disk;
                             }
-                            else if (one.Type == DiskType.DRIVE_REMOVABLE)
+                            else if (one.Type == DiskType.Removable)
                             {
                                 panel.tag_DiskInfosText.Image = CustomControlLibrary.Properties.Resources.flash_disk;
                             }
-                            else if (one.Type == DiskType.DRIVE_REMOVEABLE2)
+                            else if (one.Type == DiskType.External)
                             {
                                 panel.tag_DiskInfosText.Image = CustomControlLibrary.Properties.Resources.Generic_Carry_Disk_USB_128px_1128529_easyicon_net;
                             }
@@ -1029,17 +1029,17 @@ namespace CustomControlLibrary.Combinatio
                             }
                             else
                             {
-                                if (one.Type == DiskType.DRIVE_FIXED)
+                                if (one.Type == DiskType.Fixed)
                                 {
                                     panel.pictureBox_Image.Image = CustomControlLibrary.Properties.Resources.Hard_Drive;
                                     diskType = Language.MapLanguages["Local Disk"];
                                 }
-                                else if (one.Type == DiskType.DRIVE_REMOVABLE)
+                                else if (one.Type == DiskType.Removable)
                                 {
                                     panel.pictureBox_Image.Image = CustomControlLibrary.Properties.Resources.USB;
                                     diskType = Language.MapLanguages["Removable Disk"];
                                 }
-                                else if (one.Type == DiskType.DRIVE_REMOVEABLE2)
+                                else if (one.Type == DiskType.External)
                                 {
                                     panel.pictureBox_Image.Image = CustomControlLibrary.Properties.Resources.Hard_Drive;
                                     diskType = Language.MapLanguages["Extern Disk"];
@@ -1151,17 +1151,17 @@ namespace CustomControlLibrary.Combinatio
                             }
                             else
                             {
-                                if (one.Type == DiskType.DRIVE_FIXED)
+                                if (one.Type == DiskType.Fixed)
                                 {
                                     partitionPanel.pictureBox_Image.Image = CustomControlLibrary.Properties.Resources.Hard_Drive;
                                     diskType = Language.MapLanguages["Local Disk"];
                                 }
-                                else if (one.Type == DiskType.DRIVE_REMOVABLE)
+                                else if (one.Type == DiskType.Removable)
                                 {
                                     partitionPanel.pictureBox_Image.Image = CustomControlLibrary.Properties.Resources.USB;
                                     diskType = Language.MapLanguages["Removable Disk"];
                                 }
-                                else if (one.Type == DiskType.DRIVE_REMOVEABLE2)
+                                else if (one.Type == DiskType.External)
                                 {
                                     partitionPanel.pictureBox_Image.Image = CustomControlLibrary.Properties.Resources.Hard_Drive;
                                     diskType = Language.MapLanguages["Extern Disk"];

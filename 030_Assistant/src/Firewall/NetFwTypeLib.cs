@@ -26,6 +26,8 @@ namespace NetFwTypeLib
     [Guid("174a0dda-e9f9-449d-993b-21ab667ca456"), ComImport, TypeIdentifier]
     public interface INetFwProfile
     {
+        // Type (DispId 1) takes the first slot; FirewallEnabled's get and set follow it.
+        void _VtblGap1_1();
         /// <summary>
         /// DispId 2 is the FirewallEnabled property of the current profile. Setting it turns the
         /// firewall for that profile on or off.

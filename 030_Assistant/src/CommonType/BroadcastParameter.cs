@@ -1,4 +1,4 @@
-namespace ValraNia
+namespace Assistant.CommonType
 {
     /// <summary>
     /// Screen-broadcast presets. ToString gives "width|height|framerate|packageSize", e.g.
@@ -32,6 +32,14 @@ namespace ValraNia
         public override string ToString()
         {
             return string.Concat(Width, '|', Height, '|', Framerate, '|', PackageSize);
+        }
+
+        /// <summary>
+        /// "widthxheight", e.g. "1280x720", as the terminals name their resolutions.
+        /// </summary>
+        public string GetDisplayResolution()
+        {
+            return string.Concat(Width, 'x', Height);
         }
     }
 }

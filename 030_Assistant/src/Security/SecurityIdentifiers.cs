@@ -4,7 +4,7 @@ using System.Security.Principal;
 using System.DirectoryServices;
 using System.Runtime.InteropServices;
 
-namespace ValraNia
+namespace Assistant.Security
 {
     /// <summary>
     ///安全标识符：wellknown本地用户信息、获得本机SID

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DataBaseManage;
+using GetHostInfo;
+using HServer;
+using HServerService;
+using RPCModule;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("FixedPorts")]
+    public class HServerServiceTests
+    {
+        private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
+
+        class StartedService : Service1
+        {
+            public void Start() { OnStart(new string[0]); }
+            public void Halt() { OnStop(); }
+        }
+
+        [Fact]
+        public void J1_RemotingClientGetsHostInfoAndRestoresBackedUpPersonalFolder()
+        {
+            string user = "j1" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string drive = Path.Combine(Path.GetTempPath(), "J1_" + user);
+            string zip = drive + ".zip";
+            // MainManager opens <BaseDirectory>HServer.db; under the Mono test runner BaseDirectory
+            // has no final '/', so the built HServer.db is copied to where it looks.
+            if (!File.Exists(Dir + "HServer.db"))
+            {
+                File.Copy(Path.Combine(Dir, "HServer.db"), Dir + "HServer.db");
+            }
+            var db = new DataBaseInterface("HServer");
+            var row = new Dictionary<string, string>();
+            foreach (var column in new[] { "ServerUser", "UserName", "Password", "Description", "Subjection", "LastName", "FirstName", "TerminalMac", "IsAdmin" })
+            {
+                row.Add(column, "''");
+            }
+            row["ServerUser"] = row["UserName"] = "'" + user + "'";
+            Assert.True(db.AddData("SessionData", row));
+            var service = new StartedService();
+            service.Start();
+            try
+            {
+                var hostInfo = (RemoteHostInfo)Activator.GetObject(typeof(RemoteHostInfo), "tcp://127.0.0.1:8080/RemoteHostInfo");
+                Assert.True(hostInfo.GetSystemUptime() > 0);
+                Assert.Equal(NetworkInfo.GetAllIEthernetNetworkInfo().Select(n => n.Mac), hostInfo.GetNetworkInfo().Select(n => n.Mac));
+
+                // The user's personal folder on the "drive": <drive>\HClient personal\<user>.
+                string folder = drive + @"\HClient personal\" + user;
+                Directory.CreateDirectory(folder + @"\docs");
+                File.WriteAllText(folder + @"\docs\notes.txt", "kept");
+                var backup = (RemoteBackupMigration)Activator.GetObject(typeof(RemoteBackupMigration), "tcp://127.0.0.1:8080/RemoteBackupMigration");
+                Assert.True(backup.StartBackup(drive, zip));
+                Directory.Delete(drive, true);
+                Assert.True(backup.StartRestore(drive, zip));
+                Assert.Equal("kept", File.ReadAllText(folder + @"\docs\notes.txt"));
+            }
+            finally
+            {
+                service.Halt();
+                db.RemoveData("SessionData", "ServerUser = '" + user + "'");
+                db.DataBaseInterfaceClose();
+                if (Directory.Exists(drive)) Directory.Delete(drive, true);
+                File.Delete(zip);
+            }
+        }
+    }
+
+    public class SoftDataBaseTests
+    {
+        private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
+
+        [Fact]
+        public void J23_PasswordAndMaintenanceModeReadBack()
+        {
+            File.Copy(Path.Combine(Dir, "HServer.db"), Dir + "J23Soft.db", true);
+            var db = new DataBaseInterface("J23Soft");
+            var soft = new SoftDataBase(db);
+            try
+            {
+                Assert.True(soft.SetPassword("it's"));
+                Assert.Equal("it's", soft.GetPassword());
+                Assert.False(soft.GetMaintenanceModeStatus());
+                Assert.True(soft.SetMaintenanceModeStatus(true));
+                Assert.True(soft.GetMaintenanceModeStatus());
+            }
+            finally
+            {
+                db.DataBaseInterfaceClose();
+            }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+using ConfigurationManager;
+using LanguageManage;
+using Xunit;
+
+namespace Tests
+{
+    public class LanguageTests
+    {
+        // J14: Language loads the Chinese or the English text as cfg.ini's [System] Language says.
+        [Fact]
+        public void LanguageLoadsTextOfConfiguredLanguage()
+        {
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
+            File.Copy(Path.Combine(dir, "HServer.db"), dir + "J14.db", true);
+            var db = new DataBaseManage.DataBaseInterface("J14");
+            Assert.True(Configuration.SetLanguage("Chinese"));
+            Assert.Equal(LanguageEnum.Chinese, new Language(db).GetCurrentLanguage());
+            Assert.Equal("在线", Language.MapLanguages["Online"]);
+            Assert.True(Configuration.SetLanguage("English"));
+            Assert.Equal(LanguageEnum.English, new Language(db).GetCurrentLanguage());
+            Assert.Equal("Online", Language.MapLanguages["Online"]);
+            db.DataBaseInterfaceClose();
+        }
+    }
+}

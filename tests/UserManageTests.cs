@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using UserManageModule;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("WinStubs")]
+    public class UserManageTests
+    {
+        private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
+
+        // J10: UserManage adds an account, changes its password and removes it; the account list of
+        // the netapi32 stand-in (in WINSTUBS_DIR, which tests setting it share a collection for) and
+        // the UserData table follow each step.
+        [Fact]
+        public void UserManageAddsChangesAndRemovesAnAccount()
+        {
+            var stubs = Path.Combine(Path.GetTempPath(), "J10Stubs" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            // Copied to where the code looks: under the Mono test runner BaseDirectory has no final '/'.
+            File.Copy(Path.Combine(Dir, "HServer.db"), Dir + "J10Users.db", true);
+            var db = new DataBaseManage.DataBaseInterface("J10Users");
+            var manage = new UserManage(db);
+            var batchEnd = new AutoResetEvent(false);
+            manage.BatchEndEvent += () => batchEnd.Set();
+            manage.SetGolbalLogs(new Logs.GlobalLogs());
+            Assert.True(manage.UserManageInit());
+
+            Func<string> table = () => string.Join(";", db.FindData("UserData", new List<string> { "UserName", "Password" }, null)
+                .ConvertAll(r => r["UserName"] + "=" + r["Password"]));
+            Action<BatchOperationEnum, string> run = (op, password) =>
+            {
+                manage.RemoteUserFunc(op, new List<UserData> { new UserData("j10user", password) });
+                Assert.True(batchEnd.WaitOne(10000));
+            };
+
+            run(BatchOperationEnum.AddRemoteUser, "pw1");
+            Assert.Equal("j10user=pw1", table());
+            Assert.StartsWith("j10user:pw1:Users,Remote Desktop Users", File.ReadAllText(Path.Combine(stubs, "accounts")));
+
+            run(BatchOperationEnum.ChangeRemoteUserPassword, "pw2");
+            Assert.Equal("j10user=pw2", table());
+            Assert.StartsWith("j10user:pw2:", File.ReadAllText(Path.Combine(stubs, "accounts")));
+
+            run(BatchOperationEnum.RemoveRemoteUser, "pw2");
+            Assert.Equal("", table());
+            Assert.Equal("", File.ReadAllText(Path.Combine(stubs, "accounts")));
+            Assert.Empty(manage.GetAllUserData());
+            manage.UserManageClose();
+            db.DataBaseInterfaceClose();
+        }
+    }
+}
