@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Language")]
     public class LanguageTests
     {
         // J14: Language loads the Chinese or the English text as cfg.ini's [System] Language says.

@@ -122,7 +122,7 @@ namespace BroadcastModule
 
         #endregion
     }
-    class ProtocolData
+    public class ProtocolData
     {
         public string Order = "";
         public string Key = "";

@@ -463,7 +463,7 @@ namespace ValraNia
 
         private static string _user = Environment.UserName;
 
-        private static string _LUID = ClsLookupAccountName.GetLUID();
+        private static string _LUID = LSAEnumUserSessions.GetLUID();
 
         private static string _driverDevice = "\\\\.\\\\LansavelSC";
 

@@ -285,8 +285,8 @@ namespace ValraNia
             {
                 this.BeginInvoke(new EventHandler(delegate
                     {
-                        // The tray icon is hidden once initialisation has finished.
-                        this.notifyIcon1.Visible = false;
+                        // The tray icon is shown once initialisation has finished.
+                        this.notifyIcon1.Visible = true;
                     }));
             }
             catch (Exception exc)
