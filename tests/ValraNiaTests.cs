@@ -1,0 +1,78 @@
+// 028 carries its own copy of 027's session types, so it is referenced under an alias.
+extern alias ValraNiaExe;
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.IO.Pipes;
+using System.Threading;
+using ValraNiaExe::ValraNia;
+using Xunit;
+
+namespace Tests
+{
+    // J4: ValraNia's FileMappingClient against PririVio's BroadcastManager, run in-process as the
+    // service's OnStart runs it. DesktopLive and TASKKILL are the stand-ins of stubs/.
+    [Collection("FixedPorts")]
+    public class ValraNiaTests
+    {
+        // The refusal policy "AllowUserRefuse|AllowTerminalRefuse|AllowUserBroadcast", sent as the
+        // console sends it.
+        static void Configure(string policy)
+        {
+            using (var console = new NamedPipeClientStream("BroadcastServiceCommunicateWithLansavelPipe"))
+            {
+                console.Connect(2000);
+                new StreamWriter(console) { AutoFlush = true }.WriteLine("C*ConfigurateBroadcast*" + policy);
+                Assert.Equal("R*OK*", new StreamReader(console).ReadLine());
+            }
+        }
+
+        static BroadcastControlResult Request(FileMappingClient agent, BlockingCollection<BroadcastControlResult> results, BroadcastControlType type)
+        {
+            BroadcastControlResult result;
+            Assert.True(agent.DispatchBroadcastControlTask(new BroadcastControlData { Type = type }));
+            Assert.True(results.TryTake(out result, 10000));
+            Assert.Equal(type, result.Type);
+            return result;
+        }
+
+        [Fact]
+        public void UserBroadcastRequestIsAnsweredAndStopReachesTheAgent()
+        {
+            string repo = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "Suite.slnx")))
+            {
+                repo = Path.GetDirectoryName(repo);
+            }
+            Environment.SetEnvironmentVariable("ASSISTANT_BROADCAST_ADDRESS", "127.0.0.1");
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(repo, "stubs", "taskkill") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            var manager = new PririVio.BroadcastManager();
+            var agent = new FileMappingClient();
+            var results = new BlockingCollection<BroadcastControlResult>();
+            var stopped = new ManualResetEvent(false);
+            agent.BroadcastControlResult += results.Add;
+            agent.StopBroadcast += () => stopped.Set();
+            try
+            {
+                Assert.True(manager.Init());
+                agent.Init();
+
+                Configure("0|0|0");
+                var refused = Request(agent, results, BroadcastControlType.UserBroadcast);
+                Assert.False(refused.Success);
+                Assert.Contains(refused.FailureInfo, new[] { "Prohibit users from broadcasting.", "禁止用户广播。" });
+
+                Configure("0|0|1");
+                Assert.True(Request(agent, results, BroadcastControlType.UserBroadcast).Success);
+
+                Assert.True(Request(agent, results, BroadcastControlType.StopBroadcast).Success);
+                Assert.True(stopped.WaitOne(5000));
+                Configure("0|0|0");
+            }
+            finally
+            {
+                manager.Close();
+            }
+        }
+    }
+}
