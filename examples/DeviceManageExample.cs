@@ -19,22 +19,9 @@ namespace Examples
         public static void Run(string[] args)
         {
             DataBaseInterface db = new DataBaseInterface("HServer");
-            new Language(db);
-            DeviceManage manage = new DeviceManage(db);
-            manage.SetGolbalLogs(new Logs.GlobalLogs());
             AutoResetEvent batchEnd = new AutoResetEvent(false);
-            manage.AddDeviceEvent += list => list.ForEach(d => Console.WriteLine("added: " + d.DeviceName + " " + d.Mac + " " + d.DeviceIp + " " + d.DeviceType));
-            manage.RemoveDeviceEvent += list => list.ForEach(d => Console.WriteLine("removed: " + d.Mac));
-            manage.UpdateDeviceEvent += d => Console.WriteLine("updated: " + d.DeviceName + " " + d.Mac + " state " + d.DeviceState + (d.IsConnectNetwork ? " online" : " offline") + " user '" + d.LastLoginUserName + "'");
-            manage.UpdateDeviceParameterEvent += (d, p) => Console.WriteLine("parameters of " + d.Mac + ": " + string.Join(", ", p.GetType().GetFields().Select(f => f.Name + "=" + f.GetValue(p))));
-            manage.RestartDeviceEvent += mac => Console.WriteLine("restart: " + mac);
-            manage.ShutDownDeviceEvent += mac => Console.WriteLine("shutdown: " + mac);
-            manage.UpdateBatchOperationEvent += text => Console.WriteLine("progress: " + text.Replace("\n", " "));
-            manage.NetworkAbnormalEvent += () => Console.WriteLine("network abnormal");
-            manage.BatchEndEvent += () => { Console.WriteLine("batch end"); batchEnd.Set(); };
-            Console.WriteLine("init: " + manage.DeviceManageInit());
-            manage.MainWndInitFinish();
-            Thread.Sleep(int.Parse(args[0]) * 1000);
+            DeviceManage manage = Open(db, batchEnd);
+            Start(manage, int.Parse(args[0]));
             foreach (string command in args.Skip(1))
             {
                 string[] part = command.Split(new[] { '=' }, 2);
@@ -55,6 +42,33 @@ namespace Examples
             Console.WriteLine("DeviceData rows: " + db.FindData("DeviceData", new List<string> { "Mac" }, null).Count);
             manage.DeviceManageClose();
             db.DataBaseInterfaceClose();
+        }
+
+        // The caller's setup, shared with the Upgrade example: the manager with every event shown.
+        internal static DeviceManage Open(DataBaseInterface db, AutoResetEvent batchEnd)
+        {
+            new Language(db);
+            DeviceManage manage = new DeviceManage(db);
+            manage.SetGolbalLogs(new Logs.GlobalLogs());
+            manage.AddDeviceEvent += list => list.ForEach(d => Console.WriteLine("added: " + d.DeviceName + " " + d.Mac + " " + d.DeviceIp + " " + d.DeviceType));
+            manage.RemoveDeviceEvent += list => list.ForEach(d => Console.WriteLine("removed: " + d.Mac));
+            manage.UpdateDeviceEvent += d => Console.WriteLine("updated: " + d.DeviceName + " " + d.Mac + " state " + d.DeviceState + (d.IsConnectNetwork ? " online" : " offline") + " user '" + d.LastLoginUserName + "'");
+            manage.UpdateDeviceParameterEvent += (d, p) => Console.WriteLine("parameters of " + d.Mac + ": " + string.Join(", ", p.GetType().GetFields().Select(f => f.Name + "=" + f.GetValue(p))));
+            manage.RestartDeviceEvent += mac => Console.WriteLine("restart: " + mac);
+            manage.ShutDownDeviceEvent += mac => Console.WriteLine("shutdown: " + mac);
+            manage.UpdateBatchOperationEvent += text => Console.WriteLine("progress: " + text.Replace("\n", " "));
+            manage.NetworkAbnormalEvent += () => Console.WriteLine("network abnormal");
+            manage.BatchEndEvent += () => { Console.WriteLine("batch end"); batchEnd.Set(); };
+            return manage;
+        }
+
+        // Starts it and waits for terminals to log in. A terminal stand-in hears the server's
+        // broadcasts only when started after this.
+        internal static void Start(DeviceManage manage, int seconds)
+        {
+            Console.WriteLine("init: " + manage.DeviceManageInit());
+            manage.MainWndInitFinish();
+            Thread.Sleep(seconds * 1000);
         }
     }
 }

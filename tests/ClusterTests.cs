@@ -8,15 +8,12 @@ namespace Tests
 {
     public class ClusterTests
     {
-        private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
-
         // J18: a server record written through ClusterDataBase (internal to 001, so reached by
         // reflection) reads back from the ClusterData table with its fields.
         [Fact]
         public void ClusterDataWrittenThroughClusterDataBaseReadsBack()
         {
-            File.Copy(Path.Combine(Dir, "HServer.db"), Dir + "J18Cluster.db", true);
-            var db = new DataBaseManage.DataBaseInterface("J18Cluster");
+            var db = TestDb.CopyOfHServerDb("J18Cluster");
             Type type = typeof(ClusterData).Assembly.GetType("ClusterManageModule.ClusterDataBase");
             object clusterDataBase = Activator.CreateInstance(type, db);
             var written = new ClusterData("00:1A:2B:3C:4D:5E", "node1", new IPEndPoint(IPAddress.Parse("127.0.0.5"), 8080),

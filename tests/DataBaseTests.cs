@@ -36,8 +36,7 @@ namespace Tests
         [Fact]
         public void DataBaseInterfaceWorksOnHServerDb()
         {
-            File.Copy(Path.Combine(Dir, "HServer.db"), Dir + "J15Plain.db", true);
-            var db = new DataBaseManage.DataBaseInterface("J15Plain");
+            var db = TestDb.CopyOfHServerDb("J15Plain");
             AddUpdateFindRemoveClear(db.AddData, db.UpdateData, db.FindData, db.RemoveData, db.Clear);
             db.DataBaseInterfaceClose();
         }

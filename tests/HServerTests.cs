@@ -73,13 +73,10 @@ namespace Tests
 
     public class SoftDataBaseTests
     {
-        private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
-
         [Fact]
         public void J23_PasswordAndMaintenanceModeReadBack()
         {
-            File.Copy(Path.Combine(Dir, "HServer.db"), Dir + "J23Soft.db", true);
-            var db = new DataBaseInterface("J23Soft");
+            var db = TestDb.CopyOfHServerDb("J23Soft");
             var soft = new SoftDataBase(db);
             try
             {

@@ -13,9 +13,7 @@ namespace Tests
         [Fact]
         public void LanguageLoadsTextOfConfiguredLanguage()
         {
-            var dir = AppDomain.CurrentDomain.BaseDirectory;
-            File.Copy(Path.Combine(dir, "HServer.db"), dir + "J14.db", true);
-            var db = new DataBaseManage.DataBaseInterface("J14");
+            var db = TestDb.CopyOfHServerDb("J14");
             Assert.True(Configuration.SetLanguage("Chinese"));
             Assert.Equal(LanguageEnum.Chinese, new Language(db).GetCurrentLanguage());
             Assert.Equal("在线", Language.MapLanguages["Online"]);

@@ -12,21 +12,12 @@ namespace Tests
     [Collection("Language")]
     public class SessionManageTests
     {
-        private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
-
-        // Opens a fresh copy of the built HServer.db (see DataBaseTests for the name's form).
-        private static DataBaseInterface CopyOfHServerDb(string name)
-        {
-            File.Copy(Path.Combine(Dir, "HServer.db"), Dir + name + ".db", true);
-            return new DataBaseInterface(name);
-        }
-
         // J11: SessionDataBsae (internal to 027) adds, updates and removes a user; SessionManage,
         // which HServer's MainManager holds, reads the SessionData table back.
         [Fact]
         public void SessionDataAddsUpdatesRemovesAndReadsBack()
         {
-            var db = CopyOfHServerDb("J11Session");
+            var db = TestDb.CopyOfHServerDb("J11Session");
             var bsae = Activator.CreateInstance(typeof(SessionManage).Assembly.GetType("SessionManageModule.SessionDataBsae"), db);
             Func<string, object[], object> call = (m, a) => bsae.GetType().GetMethod(m).Invoke(bsae, a);
             var manage = new SessionManage(db);
@@ -47,7 +38,7 @@ namespace Tests
         [Fact]
         public void UserNameRulePreviewsNamesAndReportsInvalidPrefix()
         {
-            var db = CopyOfHServerDb("J11Language");
+            var db = TestDb.CopyOfHServerDb("J11Language");
             new Language(db);
 
             var rule = new CreateDesktops_UserNameRule(10, "pc", "", "3", "7");

@@ -25,8 +25,7 @@ namespace Tests
         {
             // Broadcasts go to 127.0.0.1 (030 UdpServerNetwork), never off this machine.
             Environment.SetEnvironmentVariable("ASSISTANT_BROADCAST_ADDRESS", "127.0.0.1");
-            File.Copy(Path.Combine(Dir, "HServer.db"), Dir + name + ".db", true);
-            var db = new DataBaseInterface(name);
+            var db = TestDb.CopyOfHServerDb(name);
             if (Language.MapLanguages == null) new Language(db);
             return db;
         }

@@ -10,8 +10,6 @@ namespace Tests
     [Collection("WinStubs")]
     public class UserManageTests
     {
-        private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
-
         // J10: UserManage adds an account, changes its password and removes it; the account list of
         // the netapi32 stand-in (in WINSTUBS_DIR, which tests setting it share a collection for) and
         // the UserData table follow each step.
@@ -20,9 +18,7 @@ namespace Tests
         {
             var stubs = Path.Combine(Path.GetTempPath(), "J10Stubs" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
-            // Copied to where the code looks: under the Mono test runner BaseDirectory has no final '/'.
-            File.Copy(Path.Combine(Dir, "HServer.db"), Dir + "J10Users.db", true);
-            var db = new DataBaseManage.DataBaseInterface("J10Users");
+            var db = TestDb.CopyOfHServerDb("J10Users");
             var manage = new UserManage(db);
             var batchEnd = new AutoResetEvent(false);
             manage.BatchEndEvent += () => batchEnd.Set();

@@ -1,0 +1,18 @@
+using System;
+using System.IO;
+using DataBaseManage;
+
+namespace Tests
+{
+    static class TestDb
+    {
+        // A fresh copy of the suite's built HServer.db under the given name, opened where the code
+        // looks (<BaseDirectory><name>.db: under the Mono test runner BaseDirectory has no final '/').
+        public static DataBaseInterface CopyOfHServerDb(string name)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            File.Copy(Path.Combine(dir, "HServer.db"), dir + name + ".db", true);
+            return new DataBaseInterface(name);
+        }
+    }
+}
