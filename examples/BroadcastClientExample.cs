@@ -17,10 +17,12 @@ namespace Examples
             BroadcastClient client = new BroadcastClient(new[] { "Administrators" });
             ManualResetEvent ready = new ManualResetEvent(false);
             AutoResetEvent answered = new AutoResetEvent(false);
+            bool succeeded = false;
             client.FinishInit += () => ready.Set();
             client.BroadcastControlResult += result =>
             {
                 Console.WriteLine("result: " + result.Type + " " + (result.Success ? "succeeded" : "failed: " + result.FailureInfo));
+                succeeded = result.Success;
                 answered.Set();
             };
             client.Init();
@@ -45,9 +47,8 @@ namespace Examples
                 task.SourceSessionID = session;
                 task.SourceUserName = Environment.UserName;
                 Console.WriteLine("> " + command + ": dispatched " + client.DispatchBroadcastControlTask(task));
-                // A broadcast answers twice (start, then its parameters); wait for the first result,
-                // then briefly for a second one.
-                if (answered.WaitOne(15000)) answered.WaitOne(1000);
+                // A broadcast that starts answers twice (start, then its parameters).
+                if (answered.WaitOne(15000) && succeeded && (part[0] == "broadcast" || part[0] == "terminals")) answered.WaitOne(15000);
             }
             client.Close();
         }
