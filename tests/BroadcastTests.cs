@@ -146,7 +146,7 @@ namespace Tests
         {
             string dir = Prepare("J3");
             Directory.CreateDirectory(Path.Combine(dir, "Windows"));
-            File.WriteAllText(Path.Combine(dir, "Windows", "BroadcastParameter.txt"), "G1|grp|239.1.1.1|5000|AA-BB-CC-DD-EE-FF/1280|720|20|32752");
+            File.WriteAllText(Path.Combine(dir, "Windows", "BroadcastParameter.txt"), "G1|grp|127.0.0.1|5000|AA-BB-CC-DD-EE-FF/1280|720|20|32752");
             Environment.SetEnvironmentVariable("systemdrive", dir);
             var control = new GroupService.BroadcastControl();
             bool closed = false;
@@ -155,8 +155,8 @@ namespace Tests
                 using (var datagrams = new Datagrams(2349))
                 {
                     Assert.True(control.Init());
-                    Assert.True(datagrams.Saw("C*SpecificBroadcast*G1|grp|239.1.1.1|5000|AA-BB-CC-DD-EE-FF"));
-                    Assert.True(WaitFor(() => DesktopLiveLog().Contains("started ip=239.1.1.1 port=5000")));
+                    Assert.True(datagrams.Saw("C*SpecificBroadcast*G1|grp|127.0.0.1|5000|AA-BB-CC-DD-EE-FF"));
+                    Assert.True(WaitFor(() => DesktopLiveLog().Contains("started ip=127.0.0.1 port=5000")));
                     Assert.True(WaitFor(() => DesktopLiveLog().Contains("parameters width=1280 height=720 fps=20 package=32752")));
                     closed = control.Close();
                     Assert.True(datagrams.Saw("C*SpecificBroadcast*G12"));

@@ -14,10 +14,16 @@ namespace Tests
         public void LanguageLoadsTextOfConfiguredLanguage()
         {
             var db = TestDb.CopyOfHServerDb("J14");
-            Assert.True(Configuration.SetLanguage("Chinese"));
-            Assert.Equal(LanguageEnum.Chinese, new Language(db).GetCurrentLanguage());
-            Assert.Equal("在线", Language.MapLanguages["Online"]);
-            Assert.True(Configuration.SetLanguage("English"));
+            try
+            {
+                Assert.True(Configuration.SetLanguage("Chinese"));
+                Assert.Equal(LanguageEnum.Chinese, new Language(db).GetCurrentLanguage());
+                Assert.Equal("在线", Language.MapLanguages["Online"]);
+            }
+            finally
+            {
+                Assert.True(Configuration.SetLanguage("English"));
+            }
             Assert.Equal(LanguageEnum.English, new Language(db).GetCurrentLanguage());
             Assert.Equal("Online", Language.MapLanguages["Online"]);
             db.DataBaseInterfaceClose();

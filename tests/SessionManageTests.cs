@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DataBaseManage;
@@ -31,6 +32,39 @@ namespace Tests
             Assert.True((bool)call("RemoveSessionData", new object[] { "MAC1", "stu01" }));
             Assert.Empty(manage.GetSessionDatas());
             db.DataBaseInterfaceClose();
+        }
+
+        // J11: 027's SessionControl (internal) lists this server's sessions, disconnects one and logs
+        // another off, through wtsapi32 (off Windows the stand-in's sessions list in WINSTUBS_DIR).
+        [Fact]
+        public void SessionsAreListedDisconnectedAndLoggedOff()
+        {
+            var stubs = Path.Combine(Path.GetTempPath(), "J11Stubs" + Guid.NewGuid().ToString("N"));
+            var oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
+            Directory.CreateDirectory(stubs);
+            File.WriteAllText(Path.Combine(stubs, "sessions"), "1:stu01:HOST:Active:RDP-Tcp#0:127.0.0.1:1700000000\n2:stu02:HOST:Active:RDP-Tcp#1:127.0.0.1:1700000000\n");
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            try
+            {
+                var control = Activator.CreateInstance(typeof(SessionManage).Assembly.GetType("SessionManageModule.SessionControl"));
+                Func<string, object[], object> call = (m, a) => control.GetType().GetMethod(m).Invoke(control, a);
+                Func<string> list = () =>
+                {
+                    var sessions = new Dictionary<string, Dictionary<string, WTSessionInfo>>();
+                    call("ListSessions", new object[] { Environment.MachineName, sessions });
+                    return string.Join(";", sessions.SelectMany(d => d.Value.Values).OrderBy(i => i.SessionId).Select(i => i.UserName + "=" + i.ConnectState));
+                };
+
+                Assert.Equal("stu01=WTSActive;stu02=WTSActive", list());
+                Assert.True((bool)call("DisconnectSession", new object[] { null, 1 }));
+                Assert.True((bool)call("LogoffSession", new object[] { null, 2 }));
+                Assert.Equal("stu01=WTSDisconnected", list());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
+                Directory.Delete(stubs, true);
+            }
         }
 
         // J11: the custom user-name rule previews the first and last names (zero-padded to the

@@ -17,6 +17,7 @@ namespace Tests
         public void UserManageAddsChangesAndRemovesAnAccount()
         {
             var stubs = Path.Combine(Path.GetTempPath(), "J10Stubs" + Guid.NewGuid().ToString("N"));
+            var oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
             Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
             var db = TestDb.CopyOfHServerDb("J10Users");
             var manage = new UserManage(db);
@@ -47,6 +48,8 @@ namespace Tests
             Assert.Empty(manage.GetAllUserData());
             manage.UserManageClose();
             db.DataBaseInterfaceClose();
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
+            Directory.Delete(stubs, true);
         }
     }
 }

@@ -30,8 +30,8 @@ char *slurp(const char *path)
     fseek(f, 0, SEEK_END);
     long n = ftell(f);
     rewind(f);
-    char *s = malloc(n + 1);
-    s[fread(s, 1, n, f)] = 0;
+    char *s = n < 0 ? NULL : malloc(n + 1);
+    if (s) s[fread(s, 1, n, f)] = 0;
     fclose(f);
     return s;
 }

@@ -101,23 +101,22 @@ long WritePrivateProfileString(const char *sec, const char *key, const char *val
     return ok;
 }
 
-static char *settings(void)
-{
-    static char *p;
-    free(p);
-    return p = stub_path("settings.ini");
-}
-
 /* Name NULL lists all names; the result is a NUL-separated list ending in two NULs. */
 int QueryDosDevice(const char *name, char *out, unsigned max)
 {
-    int n = GetPrivateProfileString("DosDevices", name, "", out, max, settings());
+    char *ini = stub_path("settings.ini");
+    int n = GetPrivateProfileString("DosDevices", name, "", out, max, ini);
+    free(ini);
+    if (n && name && (unsigned)n + 1 < max) out[n + 1] = 0;
     return !n ? 0 : name ? n + 2 : n + 1;
 }
 
 int DefineDosDevice(int flags, const char *name, const char *target)
 {
-    return WritePrivateProfileString("DosDevices", name, flags & 2 ? NULL : target, settings());
+    char *ini = stub_path("settings.ini");
+    long ok = WritePrivateProfileString("DosDevices", name, flags & 2 ? NULL : target, ini);
+    free(ini);
+    return ok;
 }
 
 intptr_t CreateFile(const uint16_t *name, uint32_t access, uint32_t share, void *sa, uint32_t disp, uint32_t attr, void *tmpl)

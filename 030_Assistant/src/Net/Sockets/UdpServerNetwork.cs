@@ -2,8 +2,8 @@
 // DeviceManageModule (2345 send, 2346 send/receive). Datagrams go to the same port on the peer.
 //
 // Setting ASSISTANT_BROADCAST_ADDRESS (environment variable): when set, every send to
-// 255.255.255.255 goes to the address it names instead (127.0.0.1 in the runs and tests off
-// Windows, so nothing leaves this machine). Unset (as on Windows) the callers' address stays.
+// 255.255.255.255 goes to the address it names instead. Off Windows, unset, it is 127.0.0.1, so
+// nothing leaves this machine; on Windows, unset, the callers' address stays.
 //
 // The socket allows address reuse, so several processes/sockets on this machine can bind the
 // same port side by side. A datagram sent to 127.0.0.1 reaches only one of the sockets sharing
@@ -93,6 +93,10 @@ namespace Assistant.Net.Sockets
             {
                 string target = ip;
                 string setting = Environment.GetEnvironmentVariable(BroadcastAddressSetting);
+                if (string.IsNullOrEmpty(setting) && Environment.OSVersion.Platform != PlatformID.Win32NT)
+                {
+                    setting = "127.0.0.1";
+                }
                 if (ip == "255.255.255.255" && !string.IsNullOrEmpty(setting))
                 {
                     target = setting;
