@@ -55,7 +55,28 @@ namespace Tests
             try
             {
                 Assert.True(manager.Init());
-                agent.Init();
+
+                // Another user broadcasts to this user and one more: the service asks each chosen
+                // user with one message, back to back, every second; both must reach the agent
+                // (it starts reading once both are chosen, so this user's is never the last one).
+                Configure("1|0|1");
+                var offered = new ManualResetEvent(false);
+                agent.WhetherAcceptBroadcast += text => offered.Set();
+                using (var other = new NamedPipeClientStream("PririVioPipe"))
+                {
+                    other.Connect(2000);
+                    var writer = new StreamWriter(other) { AutoFlush = true };
+                    var reader = new StreamReader(other);
+                    foreach (string target in new[] { Environment.UserName, "nobody" })
+                    {
+                        writer.WriteLine(Protocol.CreateControl_RequestUserSpecifyUserBroadcast_DataPackString("someone", (uint)System.Diagnostics.Process.GetCurrentProcess().SessionId, target));
+                        Assert.Equal("R*OK*", reader.ReadLine());
+                    }
+                    agent.Init();
+                    Assert.True(offered.WaitOne(5000));
+                }
+                Assert.True(stopped.WaitOne(5000));
+                stopped.Reset();
 
                 Configure("0|0|0");
                 var refused = Request(agent, results, BroadcastControlType.UserBroadcast);

@@ -42,6 +42,7 @@ namespace ValraNia
         private NamedPipeClientStream _pipe;
         private StreamReader _pipeReader;
         private StreamWriter _pipeWriter;
+        private readonly object _PipeLock = new object();
         private Semaphore _BroadcastControlSemaphore = new Semaphore(0, 1);
         private BroadcastControlData _BroadcastControlData;
         private long _ProcessingBroadcastControlTask;
@@ -141,7 +142,11 @@ namespace ValraNia
             while (true)
             {
                 this._BroadcastControlSemaphore.WaitOne();
-                BroadcastControlResult Result = RequestBroadcastControl(this._BroadcastControlData);
+                BroadcastControlResult Result;
+                lock (this._PipeLock)
+                {
+                    Result = RequestBroadcastControl(this._BroadcastControlData);
+                }
                 Interlocked.Exchange(ref this._ProcessingBroadcastControlTask, 0);
                 if (this.BroadcastControlResult != null)
                 {
@@ -236,14 +241,13 @@ namespace ValraNia
         /// <summary>
         /// Waits for the service's messages; until the service has made the mapping it retries
         /// every second. Windows: a named mapping and a named event that the service pulses. Off
-        /// Windows (Assistant.IO.SharedFileMapping's convention): two files, the mapping and an
-        /// Int64 counter that changes with every message.
+        /// Windows (Assistant.IO.SharedFileMapping's convention): the mapping is a file, polled.
+        /// Each time every message written since the last look is read (the mapping's counter).
         /// </summary>
         private void ReadFileMappingThread()
         {
             MemoryMappedViewAccessor View = null;
             EventWaitHandle ReadEvent = null;
-            MemoryMappedViewAccessor CounterView = null;
             long Counter = 0;
             while (true)
             {
@@ -259,28 +263,23 @@ namespace ValraNia
                         }
                         else
                         {
-                            CounterView = MemoryMappedFile.CreateFromFile(SharedFileMapping.UnixPath(_BroadcastControlReadEventName), FileMode.Open, null, 0, MemoryMappedFileAccess.Read)
-                                .CreateViewAccessor(0, 8, MemoryMappedFileAccess.Read);
                             View = MemoryMappedFile.CreateFromFile(SharedFileMapping.UnixPath(_BroadcastControlFileMappingName), FileMode.Open, null, 0, MemoryMappedFileAccess.Read)
                                 .CreateViewAccessor(0, SharedFileMapping.Capacity, MemoryMappedFileAccess.Read);
-                            Counter = CounterView.ReadInt64(0);
                         }
+                        Counter = View.ReadInt64(0);
                     }
-                    bool Signalled;
                     if (ReadEvent != null)
                     {
-                        Signalled = ReadEvent.WaitOne(1000);
+                        ReadEvent.WaitOne(1000);
                     }
                     else
                     {
                         Thread.Sleep(50);
-                        long Now = CounterView.ReadInt64(0);
-                        Signalled = (Now != Counter);
-                        Counter = Now;
                     }
-                    if (Signalled)
+                    long Now = View.ReadInt64(0);
+                    for (Counter = Math.Max(Counter, Now - SharedFileMapping.Slots); Counter < Now; Counter++)
                     {
-                        ReadServiceMsg(View);
+                        ReadServiceMsg(View, SharedFileMapping.SlotOffset(Counter));
                     }
                 }
                 catch (Exception)
@@ -292,13 +291,13 @@ namespace ValraNia
             }
         }
 
-        private void ReadServiceMsg(MemoryMappedViewAccessor View)
+        private void ReadServiceMsg(MemoryMappedViewAccessor View, long Offset)
         {
             ServiceMsg Msg;
-            View.Read(0, out Msg);
+            View.Read(Offset, out Msg);
             int HeaderSize = Marshal.SizeOf(typeof(ServiceMsg));
-            byte[] ExternInfo = new byte[Math.Min(Math.Max(Msg.ExternInfoLength, 0), SharedFileMapping.Capacity - HeaderSize)];
-            View.ReadArray(HeaderSize, ExternInfo, 0, ExternInfo.Length);
+            byte[] ExternInfo = new byte[Math.Min(Math.Max(Msg.ExternInfoLength, 0), SharedFileMapping.SlotSize - HeaderSize)];
+            View.ReadArray(Offset + HeaderSize, ExternInfo, 0, ExternInfo.Length);
             string strInfo = Encoding.UTF8.GetString(ExternInfo);
             switch (Msg.Type)
             {
@@ -320,6 +319,12 @@ namespace ValraNia
                     break;
                 case MsgType.StopBroadcast:
                     Interlocked.Exchange(ref this._OfferedBroadcastID, -1);
+                    // The broadcast has ended, however it was stopped: the pipe kept for it is
+                    // released, or no other user could reach the service.
+                    lock (this._PipeLock)
+                    {
+                        ClosePipe();
+                    }
                     if (this.StopBroadcast != null)
                     {
                         this.StopBroadcast();

@@ -1,15 +1,19 @@
 // Shared memory from the service to the user agents (the reader is ValraNia's FileMappingClient).
 //
-// Layout, the same on every platform: the mapping is Capacity (4096) bytes; one message at a time,
-// starting at offset 0: the header ServiceMsg {int Type; (4 bytes padding) long NowTime;
-// int ExternInfoLength; (4 bytes padding)} = 24 bytes, exactly ValraNia.ServiceMsg in sequential
-// layout (Marshal.SizeOf), then ExternInfoLength bytes of data at offset 24. Type is MsgType
-// (numbers as ValraNia.MsgType), NowTime is DateTime.Now.Ticks at the write.
-// After each message the read event is signalled; every reader waiting at that moment wakes.
+// Layout, the same on every platform: the mapping is Capacity (65536) bytes of SlotSize (512) byte
+// slots. The first slot's place holds only a little-endian Int64 at offset 0: the number of messages
+// written so far. Message n (counting from 0) is at SlotOffset(n) = SlotSize * (1 + n % Slots), so the
+// last Slots (127) messages stay in place: the header ServiceMsg {int Type; (4 bytes padding)
+// long NowTime; int ExternInfoLength; (4 bytes padding)} = 24 bytes, exactly ValraNia.ServiceMsg in
+// sequential layout (Marshal.SizeOf), then ExternInfoLength bytes of data (at most SlotSize - 24)
+// right after it. Type is MsgType (numbers as ValraNia.MsgType), NowTime is DateTime.Now.Ticks at the
+// write. write() puts the message in its slot and only then raises the counter.
+// A reader keeps the last counter value it saw and, whenever it looks, reads every message from that
+// value up to the current one (at most the last Slots), so messages written back to back all arrive.
 //
 // Windows: a named mapping (CreateOrOpen(mappingName)) and a named manual-reset event
-// (readEventName) that write() sets and resets at once, so all waiting readers are released.
-// Both allow the named groups to read/wait.
+// (readEventName) that write() sets and resets at once after each message, so all waiting readers
+// wake and look at the counter. Both allow the named groups to read/wait.
 //
 // Off Windows (Mono has no cross-process named mappings or events), the convention is:
 // - folder /tmp/Assistant (made if missing);
@@ -17,10 +21,7 @@
 //   "Global\PririVioBroadcastFileMappingObject" -> /tmp/Assistant/Global_PririVioBroadcastFileMappingObject;
 // - the mapping is that file, Capacity bytes long, mapped shared (MemoryMappedFile.CreateFromFile
 //   with no map name), layout as above;
-// - the event is the file named after readEventName, 8 bytes: a little-endian Int64 counter that
-//   write() increments after the message is in place ("signalled" = the counter changed). A reader
-//   keeps the last value it saw and polls the file (e.g. every 50 ms); when the value differs it
-//   reads the message from the mapping.
+// - there is no event: a reader polls the counter in the mapping (e.g. every 50 ms).
 using System;
 using System.IO;
 using System.IO.MemoryMappedFiles;
@@ -32,7 +33,11 @@ namespace Assistant.IO
 {
     public class SharedFileMapping
     {
-        public const int Capacity = 4096;
+        public const int Capacity = 65536;
+
+        public const int SlotSize = 512;
+
+        public const int Slots = Capacity / SlotSize - 1;
 
         public const string UnixFolder = "/tmp/Assistant";
 
@@ -50,8 +55,6 @@ namespace Assistant.IO
         private MemoryMappedFile _mapping;
         private MemoryMappedViewAccessor _view;
         private EventWaitHandle _readEvent;
-        private MemoryMappedFile _eventMapping;
-        private MemoryMappedViewAccessor _eventView;
         private readonly object _writeLock = new object();
 
         public SharedFileMapping(string readEventName, string mappingName, string[] allowedGroups)
@@ -64,6 +67,11 @@ namespace Assistant.IO
         public static string UnixPath(string name)
         {
             return Path.Combine(UnixFolder, name.Replace('\\', '_').Replace('/', '_'));
+        }
+
+        public static long SlotOffset(long count)
+        {
+            return SlotSize * (1 + count % Slots);
         }
 
         /// <summary>
@@ -93,8 +101,6 @@ namespace Assistant.IO
                 {
                     Directory.CreateDirectory(UnixFolder);
                     _mapping = MemoryMappedFile.CreateFromFile(UnixPath(_mappingName), FileMode.OpenOrCreate, null, Capacity, MemoryMappedFileAccess.ReadWrite);
-                    _eventMapping = MemoryMappedFile.CreateFromFile(UnixPath(_readEventName), FileMode.OpenOrCreate, null, 8, MemoryMappedFileAccess.ReadWrite);
-                    _eventView = _eventMapping.CreateViewAccessor(0, 8);
                 }
                 _view = _mapping.CreateViewAccessor(0, Capacity);
                 return true;
@@ -119,18 +125,19 @@ namespace Assistant.IO
                     msg.NowTime = DateTime.Now.Ticks;
                     msg.ExternInfoLength = data.Length;
                     int headerSize = Marshal.SizeOf(typeof(ServiceMsg));
-                    _view.Write(0, ref msg);
-                    _view.WriteArray(headerSize, data, 0, data.Length);
+                    if (headerSize + data.Length > SlotSize)
+                    {
+                        return false;
+                    }
+                    long count = _view.ReadInt64(0);
+                    _view.Write(SlotOffset(count), ref msg);
+                    _view.WriteArray(SlotOffset(count) + headerSize, data, 0, data.Length);
+                    _view.Write(0, count + 1);
                     _view.Flush();
                     if (_readEvent != null)
                     {
                         _readEvent.Set();
                         _readEvent.Reset();
-                    }
-                    else
-                    {
-                        _eventView.Write(0, _eventView.ReadInt64(0) + 1);
-                        _eventView.Flush();
                     }
                 }
                 return true;
