@@ -6,7 +6,7 @@ using System.Linq;
 namespace Examples
 {
     // J15: 019 DataBaseManage.DataBaseInterface (password "-") and 015 DatabaseModule.DatabaseInterface
-    // (with a password) on <BaseDirectory><name>.db. Values are quoted by the caller, conditions are SQL.
+    // (with a password) on <name>.db beside the program. Values are quoted by the caller, conditions are SQL.
     //   mono Examples.exe DataBase <name> <password|-> <table> create <column>...   (new table; the caller's setup)
     //   ... add <column=value>... | find <column,...> [condition] | update <column=value> <condition>
     //   ... remove <condition> | clear
@@ -17,7 +17,7 @@ namespace Examples
             string name = args[0], password = args[1] == "-" ? null : args[1], table = args[2], command = args[3];
             if (command == "create")
             {
-                using (var connection = new SQLiteConnection("Data Source =" + AppDomain.CurrentDomain.BaseDirectory + name + ".db"
+                using (var connection = new SQLiteConnection("Data Source =" + System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".db")
                     + (password == null ? "" : ";password=" + password)))
                 {
                     connection.Open();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using CustomControl;
@@ -14,15 +13,9 @@ namespace Tests
     [Collection("Language")]
     public class ControlsTests
     {
-        // The language map the panels read, from the suite's HServer.db (copied to where
-        // DataBaseInterface looks: under the Mono test runner BaseDirectory has no final '/').
+        // The language map the panels read, from the suite's HServer.db.
         private static void LoadLanguage()
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            if (!File.Exists(dir + "HServer.db"))
-            {
-                File.Copy(Path.Combine(dir, "HServer.db"), dir + "HServer.db");
-            }
             new LanguageManage.Language(new DataBaseManage.DataBaseInterface("HServer"));
         }
 

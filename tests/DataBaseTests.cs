@@ -31,8 +31,7 @@ namespace Tests
             Assert.Empty(find("UserData", Fields, null));
         }
 
-        // J15: 019 adds, finds, updates, removes and clears rows in a copy of the built HServer.db
-        // (copied to where the code looks: under the Mono test runner BaseDirectory has no final '/').
+        // J15: 019 adds, finds, updates, removes and clears rows in a copy of the built HServer.db.
         [Fact]
         public void DataBaseInterfaceWorksOnHServerDb()
         {
@@ -45,8 +44,8 @@ namespace Tests
         [Fact]
         public void DatabaseInterfaceWorksOnEncryptedFile()
         {
-            File.Delete(Dir + "J15Cipher.db");
-            using (var connection = new SQLiteConnection("Data Source =" + Dir + "J15Cipher.db;password=pw"))
+            File.Delete(Path.Combine(Dir, "J15Cipher.db"));
+            using (var connection = new SQLiteConnection("Data Source =" + Path.Combine(Dir, "J15Cipher.db") + ";password=pw"))
             {
                 connection.Open();
                 new SQLiteCommand("CREATE TABLE UserData (UserName TEXT, Password TEXT)", connection).ExecuteNonQuery();

@@ -14,8 +14,6 @@ namespace Tests
     [Collection("FixedPorts")]
     public class HServerServiceTests
     {
-        private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
-
         class StartedService : Service1
         {
             public void Start() { OnStart(new string[0]); }
@@ -28,12 +26,11 @@ namespace Tests
             string user = "j1" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string drive = Path.Combine(Path.GetTempPath(), "J1_" + user);
             string zip = drive + ".zip";
-            // MainManager opens <BaseDirectory>HServer.db; under the Mono test runner BaseDirectory
-            // has no final '/', so the built HServer.db is copied to where it looks.
-            if (!File.Exists(Dir + "HServer.db"))
-            {
-                File.Copy(Path.Combine(Dir, "HServer.db"), Dir + "HServer.db");
-            }
+            // A domain user's session, from the wtsapi32 stand-in's sessions list.
+            string stubs = drive + "_stubs", oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
+            Directory.CreateDirectory(stubs);
+            File.WriteAllText(Path.Combine(stubs, "sessions"), "1:" + user + "d:SCHOOL:Active:RDP-Tcp#0:127.0.0.1:1700000000\n");
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
             var db = new DataBaseInterface("HServer");
             var row = new Dictionary<string, string>();
             foreach (var column in new[] { "ServerUser", "UserName", "Password", "Description", "Subjection", "LastName", "FirstName", "TerminalMac", "IsAdmin" })
@@ -50,19 +47,25 @@ namespace Tests
                 Assert.True(hostInfo.GetSystemUptime() > 0);
                 Assert.Equal(NetworkInfo.GetAllIEthernetNetworkInfo().Select(n => n.Mac), hostInfo.GetNetworkInfo().Select(n => n.Mac));
 
-                // The user's personal folder on the "drive": <drive>\HClient personal\<user>.
-                string folder = drive + @"\HClient personal\" + user;
-                Directory.CreateDirectory(folder + @"\docs");
-                File.WriteAllText(folder + @"\docs\notes.txt", "kept");
+                // The users' personal folders on the "drive": <drive>\HClient personal\<user> for the
+                // local user, <user>.<domain> for the domain user.
+                string[] folders = { drive + @"\HClient personal\" + user, drive + @"\HClient personal\" + user + "d.SCHOOL" };
+                foreach (string folder in folders)
+                {
+                    Directory.CreateDirectory(folder + @"\docs");
+                    File.WriteAllText(folder + @"\docs\notes.txt", "kept");
+                }
                 var backup = (RemoteBackupMigration)Activator.GetObject(typeof(RemoteBackupMigration), "tcp://127.0.0.1:8080/RemoteBackupMigration");
                 Assert.True(backup.StartBackup(drive, zip));
                 Directory.Delete(drive, true);
                 Assert.True(backup.StartRestore(drive, zip));
-                Assert.Equal("kept", File.ReadAllText(folder + @"\docs\notes.txt"));
+                Assert.All(folders, folder => Assert.Equal("kept", File.ReadAllText(folder + @"\docs\notes.txt")));
             }
             finally
             {
                 service.Halt();
+                Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
+                Directory.Delete(stubs, true);
                 db.RemoveData("SessionData", "ServerUser = '" + user + "'");
                 db.DataBaseInterfaceClose();
                 if (Directory.Exists(drive)) Directory.Delete(drive, true);

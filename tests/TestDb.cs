@@ -6,12 +6,11 @@ namespace Tests
 {
     static class TestDb
     {
-        // A fresh copy of the suite's built HServer.db under the given name, opened where the code
-        // looks (<BaseDirectory><name>.db: under the Mono test runner BaseDirectory has no final '/').
+        // A fresh copy of the suite's built HServer.db under the given name, opened as <name>.db.
         public static DataBaseInterface CopyOfHServerDb(string name)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            File.Copy(Path.Combine(dir, "HServer.db"), dir + name + ".db", true);
+            File.Copy(Path.Combine(dir, "HServer.db"), Path.Combine(dir, name + ".db"), true);
             return new DataBaseInterface(name);
         }
     }

@@ -23,7 +23,7 @@ namespace DatabaseModule
         {
             if (password != null)
             {
-                _sqLiteConnection = new SQLiteConnection("Data Source =" + System.AppDomain.CurrentDomain.BaseDirectory + strDbName + ".db" + ";password=" + password);
+                _sqLiteConnection = new SQLiteConnection("Data Source =" + System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, strDbName + ".db") + ";password=" + password);
             }
 
 
@@ -31,7 +31,7 @@ namespace DatabaseModule
             {
                 _sqLiteConnection =
                     new SQLiteConnection
-                        ("Data Source =" + System.AppDomain.CurrentDomain.BaseDirectory + strDbName + ".db");
+                        ("Data Source =" + System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, strDbName + ".db"));
             }
             
                 _sqLiteCommand = new SQLiteCommand(_sqLiteConnection);

@@ -10,7 +10,7 @@ namespace ConfigurationManager
         /// <summary>
         /// 完整路径加文件名称
         /// </summary>
-        private static string _strFilePath = AppDomain.CurrentDomain.BaseDirectory + @"cfg.ini";
+        private static string _strFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"cfg.ini");
        
         /// <summary>
         /// 写INI文件函数

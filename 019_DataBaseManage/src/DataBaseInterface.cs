@@ -12,8 +12,8 @@ namespace DataBaseManage
 
         public DataBaseInterface(string strDbName)
         {
-            _sqLiteConnection = new SQLiteConnection("Data Source =" + AppDomain.CurrentDomain.BaseDirectory + strDbName +
-                                                     ".db");
+            _sqLiteConnection = new SQLiteConnection("Data Source =" + System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, strDbName +
+                                                     ".db"));
             _sqLiteCommand = new SQLiteCommand(_sqLiteConnection);
             _sqLiteConnection.Open();
         }

@@ -9,7 +9,7 @@ namespace ValraNia
         /// <summary>
         /// The INI path is fixed next to the executable, so the working directory does not matter.
         /// </summary>
-        static string _strFilePath = AppDomain.CurrentDomain.BaseDirectory + "cfg.ini";
+        static string _strFilePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "cfg.ini");
         [DllImport("kernel32")]
         private static extern int GetPrivateProfileString(string section, string key,
             string def, StringBuilder retval, int size, string filePath);
