@@ -9,7 +9,7 @@ using LanguageManage;
 namespace Examples
 {
     // J7: 023 DeviceManage finds thin-client terminals over UDP 2345/2346 (off Windows: stubs/Terminal
-    // stand-ins on 127.x addresses; ASSISTANT_BROADCAST_ADDRESS=127.0.0.1), keeps them in HServer.db's
+    // stand-ins on 127.x addresses; ASSISTANT_BROADCAST_ADDRESS=127.255.255.255), keeps them in HServer.db's
     // DeviceData table and runs its batch operations, named as in BatchOperationEnum, on the terminals
     // given by MAC (all known ones when none is given). Every event is shown as it comes.
     //   mono Examples.exe DeviceManage <seconds to wait for terminals> [<Operation>[=<mac>,...]]...
@@ -62,8 +62,7 @@ namespace Examples
             return manage;
         }
 
-        // Starts it and waits for terminals to log in. A terminal stand-in hears the server's
-        // broadcasts only when started after this.
+        // Starts it and waits for terminals to log in.
         internal static void Start(DeviceManage manage, int seconds)
         {
             Console.WriteLine("init: " + manage.DeviceManageInit());

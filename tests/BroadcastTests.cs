@@ -14,7 +14,7 @@ namespace Tests
 {
     // J2 (PririVio) and J3 (GroupService), run in-process. DesktopLive is the stand-in
     // stubs/DesktopLive (built beside the tests), TASKKILL the stand-in stubs/taskkill; datagrams to
-    // 255.255.255.255 go to 127.0.0.1 (ASSISTANT_BROADCAST_ADDRESS).
+    // 255.255.255.255 go to the loopback broadcast 127.255.255.255 (ASSISTANT_BROADCAST_ADDRESS).
     [Collection("FixedPorts")]
     public class BroadcastTests
     {
@@ -27,7 +27,7 @@ namespace Tests
             {
                 repo = Path.GetDirectoryName(repo);
             }
-            Environment.SetEnvironmentVariable("ASSISTANT_BROADCAST_ADDRESS", "127.0.0.1");
+            Environment.SetEnvironmentVariable("ASSISTANT_BROADCAST_ADDRESS", "127.255.255.255");
             Environment.SetEnvironmentVariable("PATH", Path.Combine(repo, "stubs", "taskkill") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
             Environment.SetEnvironmentVariable("DESKTOPLIVE_LOG", Path.Combine(dir, "DesktopLive.log"));
             return dir;
@@ -52,7 +52,7 @@ namespace Tests
             return File.Exists(log) ? File.ReadAllText(log) : "";
         }
 
-        // Collects the datagrams sent to 127.0.0.1:port (bound after the program's own socket).
+        // Collects the datagrams broadcast to the port (on the wildcard address, as a terminal listens).
         class Datagrams : IDisposable
         {
             readonly UdpClient _udp = new UdpClient();
@@ -61,7 +61,7 @@ namespace Tests
             public Datagrams(int port)
             {
                 _udp.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                _udp.Client.Bind(new IPEndPoint(IPAddress.Loopback, port));
+                _udp.Client.Bind(new IPEndPoint(IPAddress.Any, port));
                 new Thread(() =>
                 {
                     try

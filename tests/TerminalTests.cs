@@ -23,8 +23,8 @@ namespace Tests
 
         private static DataBaseInterface OpenDb(string name)
         {
-            // Broadcasts go to 127.0.0.1 (030 UdpServerNetwork), never off this machine.
-            Environment.SetEnvironmentVariable("ASSISTANT_BROADCAST_ADDRESS", "127.0.0.1");
+            // Broadcasts go to 127.255.255.255 (030 UdpServerNetwork), never off this machine.
+            Environment.SetEnvironmentVariable("ASSISTANT_BROADCAST_ADDRESS", "127.255.255.255");
             var db = TestDb.CopyOfHServerDb(name);
             if (Language.MapLanguages == null) new Language(db);
             return db;

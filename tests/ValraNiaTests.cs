@@ -44,7 +44,7 @@ namespace Tests
             {
                 repo = Path.GetDirectoryName(repo);
             }
-            Environment.SetEnvironmentVariable("ASSISTANT_BROADCAST_ADDRESS", "127.0.0.1");
+            Environment.SetEnvironmentVariable("ASSISTANT_BROADCAST_ADDRESS", "127.255.255.255");
             Environment.SetEnvironmentVariable("PATH", Path.Combine(repo, "stubs", "taskkill") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
             var manager = new PririVio.BroadcastManager();
             var agent = new FileMappingClient();

@@ -103,8 +103,8 @@ namespace Terminal
         {
             IPAddress own = IPAddress.Parse(Ip);
             Directory.CreateDirectory(Folder);
-            // The broadcast listener binds the wildcard address (127.255.255.255 reaches every one;
-            // 127.0.0.1 reaches the socket bound last, so start terminals after the server).
+            // The broadcast listener binds the wildcard address, which 127.255.255.255 reaches in
+            // every terminal.
             StartUdp(new IPEndPoint(IPAddress.Any, 2345));
             StartUdp(new IPEndPoint(own, 2345));
             _commandSocket = StartUdp(new IPEndPoint(own, 2346));

@@ -2,13 +2,14 @@
 // DeviceManageModule (2345 send, 2346 send/receive). Datagrams go to the same port on the peer.
 //
 // Setting ASSISTANT_BROADCAST_ADDRESS (environment variable): when set, every send to
-// 255.255.255.255 goes to the address it names instead. Off Windows, unset, it is 127.0.0.1, so
-// nothing leaves this machine; on Windows, unset, the callers' address stays.
+// 255.255.255.255 goes to the address it names instead. Off Windows, unset, it is 127.255.255.255
+// (the loopback broadcast), so nothing leaves this machine; on Windows, unset, the callers' address
+// stays.
 //
 // The socket allows address reuse, so several processes/sockets on this machine can bind the
 // same port side by side. A datagram sent to 127.0.0.1 reaches only one of the sockets sharing
-// its port (here the one bound last); 127.255.255.255 (loopback broadcast, never leaves this
-// machine) reaches all of them.
+// its port (Linux picks it by hash); 127.255.255.255 reaches every one bound to the wildcard
+// address.
 using System;
 using System.Net;
 using System.Net.NetworkInformation;
@@ -95,7 +96,7 @@ namespace Assistant.Net.Sockets
                 string setting = Environment.GetEnvironmentVariable(BroadcastAddressSetting);
                 if (string.IsNullOrEmpty(setting) && Environment.OSVersion.Platform != PlatformID.Win32NT)
                 {
-                    setting = "127.0.0.1";
+                    setting = "127.255.255.255";
                 }
                 if (ip == "255.255.255.255" && !string.IsNullOrEmpty(setting))
                 {
