@@ -6,11 +6,16 @@ using SessionManageModule;
 
 namespace Examples
 {
-    // J11: 027 sessions (SessionControl, internal to 027, reached by reflection; off Windows the
-    // wtsapi32 stand-in's list $WINSTUBS_DIR/sessions), the SessionData table of HServer.db and the
-    // desktop-creation rules with their preview (texts from LanguageData in cfg.ini's language).
-    //   mono Examples.exe SessionManage list | logoff <id> | disconnect <id> | message <id> <title> <text>
-    //   mono Examples.exe SessionManage users | adduser <name> <password> <terminal mac> | removeuser <terminal mac> <name>
+    // 027 SessionManage as a caller holds it: the local users of HServer.db's SessionData table, the
+    // domain of this machine's sessions (the first domain other than the machine's name) with its
+    // users, and both kinds' folder paths (%SystemDrive%\Users\<user or user.domain>\<folder>); and
+    // the desktop-creation rules with their preview and error text (texts from LanguageData in
+    // cfg.ini's language). Off Windows the sessions are the wtsapi32 stand-in's list
+    // $WINSTUBS_DIR/sessions, e.g. a domain user's line
+    //   2:tea01:SCHOOL:Active:RDP-Tcp#1:127.0.0.3:1700000000
+    // The console writes the SessionData rows; add one with the sqlite3 tool:
+    //   sqlite3 HServer.db "INSERT INTO SessionData (ServerUser, UserName, Password, Description, Subjection, LastName, FirstName, TerminalMac, IsAdmin) VALUES ('SRV1stu01', 'stu01', 'pw1', '', 'SRV1', 'Li', 'Lei', '', 'False')"
+    //   mono Examples.exe SessionManage users [folder name, default Desktop]
     //   mono Examples.exe SessionManage rule <count> <prefix> <postfix> <width> <start> <password>
     public static class SessionManageExample
     {
@@ -18,30 +23,16 @@ namespace Examples
         {
             DataBaseInterface db = new DataBaseInterface("HServer");
             new Language(db);
-            Type controlType = typeof(SessionManage).Assembly.GetType("SessionManageModule.SessionControl");
-            object control = Activator.CreateInstance(controlType);
-            Type bsaeType = typeof(SessionManage).Assembly.GetType("SessionManageModule.SessionDataBsae");
-            object bsae = Activator.CreateInstance(bsaeType, db);
             switch (args[0])
             {
-                case "list":
-                    var sessions = new Dictionary<string, Dictionary<string, WTSessionInfo>>();
-                    controlType.GetMethod("ListSessions").Invoke(control, new object[] { Environment.MachineName, sessions });
-                    foreach (var domain in sessions)
-                        foreach (WTSessionInfo s in domain.Value.Values)
-                            Console.WriteLine("session " + s.SessionId + "  " + domain.Key + "\\" + s.UserName + "  " + s.ConnectState + "  client " + s.ClientName);
+                case "users":
+                    SessionManage manage = new SessionManage(db);
+                    foreach (var user in manage.GetSessionDatas())
+                        Console.WriteLine("SessionData " + user.Key.UserName + " of " + user.Key.Subjection + " (password '" + user.Value.User.Password + "', admin " + user.Value.User.IsAdmin + ")");
+                    Console.WriteLine("domain '" + manage.DomainName + "', users: " + string.Join(", ", manage.GetRemoteDomainUsers()));
+                    foreach (KeyValuePair<string, string> path in manage.GetLocalAndDomainUserFolderPath(args.Length > 1 ? args[1] : "Desktop"))
+                        Console.WriteLine("folder of " + path.Key + ": " + path.Value);
                     break;
-                case "logoff":
-                case "disconnect":
-                    string method = args[0] == "logoff" ? "LogoffSession" : "DisconnectSession";
-                    Console.WriteLine(args[0] + ": " + controlType.GetMethod(method).Invoke(control, new object[] { null, int.Parse(args[1]) }));
-                    break;
-                case "message":
-                    Console.WriteLine("message: " + controlType.GetMethod("SendMessage").Invoke(control,
-                        new object[] { null, int.Parse(args[1]), new List<string> { args[2], args[3] } }));
-                    break;
-                case "adduser": Console.WriteLine("add: " + bsaeType.GetMethod("AddSessionData").Invoke(bsae, new object[] { new UserData(args[1], args[2], "", args[3]) })); break;
-                case "removeuser": Console.WriteLine("remove: " + bsaeType.GetMethod("RemoveSessionData").Invoke(bsae, new object[] { args[1], args[2] })); break;
                 case "rule":
                     CreateDesktopsConfiguration configuration = new CreateDesktopsConfiguration
                     {
@@ -51,11 +42,6 @@ namespace Examples
                     Console.WriteLine("preview: " + configuration.createDesktops_UserNameRule.Preview + "\ninvalid: " + configuration.InvalidTip.Replace("\r\n", "; "));
                     Console.WriteLine("first user name: " + configuration.createDesktops_UserNameRule.GetUserName(int.Parse(args[5])));
                     break;
-            }
-            if (args[0] == "users" || args[0] == "adduser" || args[0] == "removeuser")
-            {
-                foreach (var user in new SessionManage(db).GetSessionDatas())
-                    Console.WriteLine("SessionData " + user.Key.UserName + " on " + user.Key.Subjection + " (password '" + user.Value.User.Password + "')");
             }
             db.DataBaseInterfaceClose();
         }

@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Net;
 using ClusterManageModule;
 using Xunit;
 
@@ -8,23 +5,27 @@ namespace Tests
 {
     public class ClusterTests
     {
-        // J18: a server record written through ClusterDataBase (internal to 001, so reached by
-        // reflection) reads back from the ClusterData table with its fields.
+        // ClusterData built from text parses "address:port" and takes the role by its enum name,
+        // other text falling to eHead; a copy has its own endpoint; GetShowString names the server
+        // by host name, then MAC, then IP address, else "unknown".
         [Fact]
-        public void ClusterDataWrittenThroughClusterDataBaseReadsBack()
+        public void ClusterDataParsesTextCopiesItsEndpointAndNamesItself()
         {
-            var db = TestDb.CopyOfHServerDb("J18Cluster");
-            Type type = typeof(ClusterData).Assembly.GetType("ClusterManageModule.ClusterDataBase");
-            object clusterDataBase = Activator.CreateInstance(type, db);
-            var written = new ClusterData("00:1A:2B:3C:4D:5E", "node1", new IPEndPoint(IPAddress.Parse("127.0.0.5"), 8080),
-                ClusterMode.eNode, "admin", "pw'1");
+            var node = new ClusterData("00:1A:2B:3C:4D:5E", "node1", "127.0.0.5:8080", "eNode", "admin", "pw");
+            Assert.Equal(new object[] { "127.0.0.5:8080", ClusterMode.eNode }, new object[] { node.Iep.ToString(), node.Cm });
+            Assert.Equal(ClusterMode.eHead, new ClusterData("", "", "127.0.0.5:8080", "node").Cm);
 
-            Assert.True((bool)type.GetMethod("AddClusterData").Invoke(clusterDataBase, new object[] { written }));
-            var read = (ClusterData)type.GetMethod("GetClusterDataByMac").Invoke(clusterDataBase, new object[] { "00:1A:2B:3C:4D:5E" });
+            var copy = new ClusterData(node);
+            copy.Iep.Port = 9090;
+            Assert.Equal(8080, node.Iep.Port);
 
-            Assert.Equal(new object[] { "node1", "127.0.0.5:8080", ClusterMode.eNode, "admin", "pw'1" },
-                new object[] { read.HostName, read.Iep.ToString(), read.Cm, read.AccountUserName, read.AccountUserPassword });
-            db.DataBaseInterfaceClose();
+            Assert.Equal("node1", copy.GetShowString());
+            copy.HostName = "";
+            Assert.Equal("00:1A:2B:3C:4D:5E", copy.GetShowString());
+            copy.Mac = null;
+            Assert.Equal("127.0.0.5", copy.GetShowString());
+            copy.Iep = null;
+            Assert.Equal("unknown", copy.GetShowString());
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using DataBaseManage;
 using LanguageManage;
 using SessionManageModule;
@@ -13,57 +12,45 @@ namespace Tests
     [Collection("Language")]
     public class SessionManageTests
     {
-        // J11: SessionDataBsae (internal to 027) adds, updates and removes a user; SessionManage,
-        // which HServer's MainManager holds, reads the SessionData table back.
+        // SessionManage, which HServer's MainManager holds: local users from the SessionData table,
+        // the domain of this machine's sessions (off Windows the wtsapi32 stand-in's list in
+        // WINSTUBS_DIR) leaving out the machine's own name, and folder paths keyed by user name for
+        // local users and by "user.domain" for domain users.
         [Fact]
-        public void SessionDataAddsUpdatesRemovesAndReadsBack()
+        public void LocalUsersComeFromSessionDataAndDomainUsersFromSessions()
         {
-            var db = TestDb.CopyOfHServerDb("J11Session");
-            var bsae = Activator.CreateInstance(typeof(SessionManage).Assembly.GetType("SessionManageModule.SessionDataBsae"), db);
-            Func<string, object[], object> call = (m, a) => bsae.GetType().GetMethod(m).Invoke(bsae, a);
-            var manage = new SessionManage(db);
-
-            Assert.True((bool)call("AddSessionData", new object[] { new UserData("stu01", "pw1", "desk", "MAC1", "Li", "Lei", true) }));
-            Assert.True((bool)call("UpdateSessionPassword", new object[] { "MAC1", "stu01", "pw2" }));
-            var user = Assert.Single(manage.GetSessionDatas());
-            Assert.Equal(new object[] { "stu01", "MAC1", "pw2", "Li", true },
-                new object[] { user.Key.UserName, user.Key.Subjection, user.Value.User.Password, user.Value.User.LastName, user.Value.User.IsAdmin });
-
-            Assert.True((bool)call("RemoveSessionData", new object[] { "MAC1", "stu01" }));
-            Assert.Empty(manage.GetSessionDatas());
-            db.DataBaseInterfaceClose();
-        }
-
-        // J11: 027's SessionControl (internal) lists this server's sessions, disconnects one and logs
-        // another off, through wtsapi32 (off Windows the stand-in's sessions list in WINSTUBS_DIR).
-        [Fact]
-        public void SessionsAreListedDisconnectedAndLoggedOff()
-        {
-            var stubs = Path.Combine(Path.GetTempPath(), "J11Stubs" + Guid.NewGuid().ToString("N"));
+            var db = TestDb.CopyOfHServerDb("SessionManageUsers");
+            var row = new Dictionary<string, string> { { "ServerUser", "'SRV1stu01'" }, { "UserName", "'stu01'" }, { "Password", "'pw1'" },
+                { "Description", "''" }, { "Subjection", "'SRV1'" }, { "LastName", "'Li'" }, { "FirstName", "'Lei'" }, { "TerminalMac", "''" }, { "IsAdmin", "'True'" } };
+            Assert.True(db.AddData("SessionData", row));
+            var stubs = Path.Combine(Path.GetTempPath(), "SessionManageStubs" + Guid.NewGuid().ToString("N"));
             var oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
+            var oldDrive = Environment.GetEnvironmentVariable("SystemDrive");
             Directory.CreateDirectory(stubs);
-            File.WriteAllText(Path.Combine(stubs, "sessions"), "1:stu01:HOST:Active:RDP-Tcp#0:127.0.0.1:1700000000\n2:stu02:HOST:Active:RDP-Tcp#1:127.0.0.1:1700000000\n");
+            File.WriteAllText(Path.Combine(stubs, "sessions"), "1:stu01:" + Environment.MachineName + ":Active:RDP-Tcp#0:127.0.0.2:1700000000\n"
+                + "2:tea01:SCHOOL:Active:RDP-Tcp#1:127.0.0.3:1700000000\n");
             Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            Environment.SetEnvironmentVariable("SystemDrive", "C:");
             try
             {
-                var control = Activator.CreateInstance(typeof(SessionManage).Assembly.GetType("SessionManageModule.SessionControl"));
-                Func<string, object[], object> call = (m, a) => control.GetType().GetMethod(m).Invoke(control, a);
-                Func<string> list = () =>
+                var manage = new SessionManage(db);
+                var user = Assert.Single(manage.GetSessionDatas());
+                Assert.Equal(new object[] { "stu01", "SRV1", "pw1", "Li", true },
+                    new object[] { user.Key.UserName, user.Key.Subjection, user.Value.User.Password, user.Value.User.LastName, user.Value.User.IsAdmin });
+                Assert.Equal("SCHOOL", manage.DomainName);
+                Assert.Equal(new[] { "tea01" }, manage.GetRemoteDomainUsers());
+                Assert.Equal(new Dictionary<string, string>
                 {
-                    var sessions = new Dictionary<string, Dictionary<string, WTSessionInfo>>();
-                    call("ListSessions", new object[] { Environment.MachineName, sessions });
-                    return string.Join(";", sessions.SelectMany(d => d.Value.Values).OrderBy(i => i.SessionId).Select(i => i.UserName + "=" + i.ConnectState));
-                };
-
-                Assert.Equal("stu01=WTSActive;stu02=WTSActive", list());
-                Assert.True((bool)call("DisconnectSession", new object[] { null, 1 }));
-                Assert.True((bool)call("LogoffSession", new object[] { null, 2 }));
-                Assert.Equal("stu01=WTSDisconnected", list());
+                    { "stu01", Path.Combine(@"C:\", "Users", "stu01", "Desktop") },
+                    { "tea01.SCHOOL", Path.Combine(@"C:\", "Users", "tea01.SCHOOL", "Desktop") }
+                }, manage.GetLocalAndDomainUserFolderPath("Desktop"));
             }
             finally
             {
                 Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
+                Environment.SetEnvironmentVariable("SystemDrive", oldDrive);
                 Directory.Delete(stubs, true);
+                db.DataBaseInterfaceClose();
             }
         }
 

@@ -35,6 +35,8 @@ namespace Tests
                 // MD5 of "abc".
                 Assert.True(new FileItem(exe, "900150983cd24fb0d6963f7d28e17f72").Diagnose().Success);
                 Assert.False(new FileItem(exe, "900150983cd24fb0d6963f7d28e17f73").Diagnose().Success);
+                // A file that can't be read fails like a wrong MD5.
+                Assert.False(new FileItem(dir + @"\missing.exe", "900150983cd24fb0d6963f7d28e17f72").Diagnose().Success);
             }
             finally
             {

@@ -10,14 +10,21 @@ namespace Assistant.Security.Cryptography
     public static class SafeBase
     {
         /// <summary>
-        /// 计算文件的MD5值：32位小写十六进制
+        /// 计算文件的MD5值：32位小写十六进制；文件读不了时为空字符串
         /// </summary>
         public static string GetFileMD5(string filePath)
         {
-            using (var md5 = MD5.Create())
-            using (var stream = File.OpenRead(filePath))
+            try
             {
-                return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", "").ToLowerInvariant();
+                using (var md5 = MD5.Create())
+                using (var stream = File.OpenRead(filePath))
+                {
+                    return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", "").ToLowerInvariant();
+                }
+            }
+            catch (Exception)
+            {
+                return string.Empty;
             }
         }
     }
