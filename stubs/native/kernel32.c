@@ -1,6 +1,6 @@
 /* Stand-in for kernel32.dll off Windows: the private-profile (INI) functions really read and write
- * the file given; QueryDosDevice/DefineDosDevice keep DOS device names in [DosDevices] of
- * settings.ini in the stand-in folder; CreateFile opens a file ("\\.\NAME" devices are files in
+ * the file given; QueryDosDevice reads DOS device names from [DosDevices] of settings.ini in the
+ * stand-in folder; CreateFile opens a file ("\\.\NAME" devices are files in
  * devices/ there); CloseHandle closes what CreateFile/LogonUser returned. */
 #include "winstubs.h"
 #include <ctype.h>
@@ -109,14 +109,6 @@ int QueryDosDevice(const char *name, char *out, unsigned max)
     free(ini);
     if (n && name && (unsigned)n + 1 < max) out[n + 1] = 0;
     return !n ? 0 : name ? n + 2 : n + 1;
-}
-
-int DefineDosDevice(int flags, const char *name, const char *target)
-{
-    char *ini = stub_path("settings.ini");
-    long ok = WritePrivateProfileString("DosDevices", name, flags & 2 ? NULL : target, ini);
-    free(ini);
-    return ok;
 }
 
 intptr_t CreateFile(const uint16_t *name, uint32_t access, uint32_t share, void *sa, uint32_t disp, uint32_t attr, void *tmpl)

@@ -8,8 +8,6 @@
 #include <unistd.h>
 
 typedef struct { int32_t SessionId; char *pWinStationName; int32_t State; } WTS_SESSION_INFO;
-typedef struct { uint32_t ExecEnvId; int32_t State; uint32_t SessionId;
-                 uint16_t *pSessionName, *pHostName, *pUserName, *pDomainName, *pFarmName; } WTS_SESSION_INFO_1;
 typedef struct { uint16_t Length, MaximumLength; uint16_t *Buffer; } LSA_UNICODE_STRING;
 typedef struct { uint32_t LowPart, HighPart; } LUID;
 typedef struct { uint32_t Size; LUID LogonId; LSA_UNICODE_STRING UserName, LogonDomain, AuthenticationPackage;
@@ -52,7 +50,6 @@ static sess *find(sess *s, int n, int id)
 void *WTSOpenServer(const char *name) { return strdup(name ? name : ""); }
 void WTSCloseServer(void *h) { free(h); }
 void WTSFreeMemory(void *p) { free(p); }
-int WTSFreeMemoryEx(int cls, void *p, int count) { free(p); return 1; }
 
 int WTSEnumerateSessions(void *h, int reserved, int version, WTS_SESSION_INFO **out, int *count)
 {
@@ -63,26 +60,6 @@ int WTSEnumerateSessions(void *h, int reserved, int version, WTS_SESSION_INFO **
     char *cur = (char *)(a + n);
     for (int i = 0; i < n; i++)
         a[i].SessionId = s[i].id, a[i].State = s[i].state, a[i].pWinStationName = u8put(&cur, s[i].f[4]);
-    *out = a, *count = n;
-    done(&l, s, n);
-    return 1;
-}
-
-int WTSEnumerateSessionsEx(void *h, int *level, int filter, WTS_SESSION_INFO_1 **out, int *count)
-{
-    char host[256] = "";
-    gethostname(host, sizeof host - 1);
-    lines_t l; sess *s; int n = all(&l, &s);
-    size_t size = n * sizeof(WTS_SESSION_INFO_1) + 1;
-    for (int i = 0; i < n; i++) size += 2 * (strlen(s[i].f[4]) + strlen(host) + strlen(s[i].f[1]) + strlen(s[i].f[2]) + 5);
-    WTS_SESSION_INFO_1 *a = malloc(size);
-    char *cur = (char *)(a + n);
-    for (int i = 0; i < n; i++) {
-        a[i].ExecEnvId = i, a[i].State = s[i].state, a[i].SessionId = s[i].id;
-        a[i].pSessionName = u16put(&cur, s[i].f[4]), a[i].pHostName = u16put(&cur, host);
-        a[i].pUserName = u16put(&cur, s[i].f[1]), a[i].pDomainName = u16put(&cur, s[i].f[2]);
-        a[i].pFarmName = u16put(&cur, "");
-    }
     *out = a, *count = n;
     done(&l, s, n);
     return 1;
