@@ -3,7 +3,7 @@ using BRIRENEXSessionUserFuncDlg;
 
 namespace Examples
 {
-    // J22: the 029 topmost strip (number, hands up, message, send file, collapse) over its
+    // The 029 topmost strip (number, hands up, message, send file, collapse) over its
     // BRIRENEXUserFunc panel. `mono Examples.exe BRIRENEXSessionUserFuncDlg [number]`
     public static class BRIRENEXSessionUserFuncDlgExample
     {

@@ -4,7 +4,7 @@ using BroadcastModule;
 
 namespace Examples
 {
-    // J6: 009 BroadcastClient, the console's control of the PririVio service (pipe
+    // 009 BroadcastClient, the console's control of the PririVio service (pipe
     // "BroadcastServiceCommunicateWithLansavelPipe"). Each argument is one command, run in order;
     // the results come back as BroadcastControlResult events. The pipe stays open between commands
     // (closing it stops a running broadcast), so "wait=N" keeps a broadcast going N seconds.

@@ -7,7 +7,7 @@ using GroupCommunication;
 
 namespace Examples
 {
-    // J16 + J17: 010 CommunicationManager hands the bytes received on a TCP port to the handler
+    // 010 CommunicationManager hands the bytes received on a TCP port to the handler
     // registered with Delegates; the handler parses them as an 011 MsgFields frame.
     //   mono Examples.exe Communication listen <port> [seconds]        (Ctrl+C ends it)
     //   mono Examples.exe Communication send <port> <name=content>...  (to 127.0.0.1)

@@ -7,7 +7,7 @@ using LanguageManage;
 
 namespace Examples
 {
-    // J9: 023 CustomLogoManager sends a boot logo (PNG) to a terminal on TCP 2347/2348, and checks a
+    // 023 CustomLogoManager sends a boot logo (PNG) to a terminal on TCP 2347/2348, and checks a
     // set of logo files (one per screen size, named like 1024768.png). Its failure log takes its text
     // from Language, loaded from HServer.db as for DeviceManage.
     //   mono Examples.exe CustomLogo send <terminal ip> <png file>

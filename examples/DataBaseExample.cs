@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Examples
 {
-    // J15: 019 DataBaseManage.DataBaseInterface (password "-") and 015 DatabaseModule.DatabaseInterface
+    // 019 DataBaseManage.DataBaseInterface (password "-") and 015 DatabaseModule.DatabaseInterface
     // (with a password) on <name>.db beside the program. Values are quoted by the caller, conditions are SQL.
     //   mono Examples.exe DataBase <name> <password|-> <table> create <column>...   (new table; the caller's setup)
     //   ... add <column=value>... | find <column,...> [condition] | update <column=value> <condition>

@@ -8,7 +8,7 @@ using LanguageManage;
 
 namespace Examples
 {
-    // J7: 023 DeviceManage finds thin-client terminals over UDP 2345/2346 (off Windows: stubs/Terminal
+    // 023 DeviceManage finds thin-client terminals over UDP 2345/2346 (off Windows: stubs/Terminal
     // stand-ins on 127.x addresses; ASSISTANT_BROADCAST_ADDRESS=127.255.255.255), keeps them in HServer.db's
     // DeviceData table and runs its batch operations, named as in BatchOperationEnum, on the terminals
     // given by MAC (all known ones when none is given). Every event is shown as it comes.

@@ -3,7 +3,7 @@ using FunctionCounterModule;
 
 namespace Examples
 {
-    // J20: 024 FunctionCounter counts calls by name and merges them into
+    // 024 FunctionCounter counts calls by name and merges them into
     // <ApplicationData>\Vnopn\Feedback.xml. `mono Examples.exe FunctionCounter <name>... | clear`
     public static class FunctionCounterExample
     {

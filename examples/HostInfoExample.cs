@@ -7,9 +7,9 @@ using LanguageManage;
 
 namespace Examples
 {
-    // J12: 002's MultiManagerPanel shows one ManagerPanel (system, hardware, disks, partitions,
+    // 002's MultiManagerPanel shows one ManagerPanel (system, hardware, disks, partitions,
     // adapters, realtime figures) per host, each bound to a 021 HostInfoManager: this host, and each
-    // remote host given (WMI plus the RemoteHostInfo that J1 HServerService publishes on TCP 8080).
+    // remote host given (WMI plus the RemoteHostInfo that HServerService publishes on TCP 8080).
     //   xvfb-run -a mono Examples.exe HostInfo [<ip>[:<name>[:<user>:<password>]]]...
     public static class HostInfoExample
     {

@@ -5,7 +5,7 @@ using LanguageManage;
 
 namespace Examples
 {
-    // J14: 008 Language gives the text of LanguageData (HServer.db) in the language that 016
+    // 008 Language gives the text of LanguageData (HServer.db) in the language that 016
     // Configuration reads from cfg.ini beside the program; other cfg.ini settings read and written.
     //   mono Examples.exe Language <English|Chinese|-> [English text]...   (- keeps cfg.ini's language)
     //   mono Examples.exe Language cfg <section> <key> [value]

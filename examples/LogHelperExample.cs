@@ -7,7 +7,7 @@ using LogHelper;
 
 namespace Examples
 {
-    // J21: 004 LogHelper.Logger writes error and information lines through log4net. Nothing in 004
+    // 004 LogHelper.Logger writes error and information lines through log4net. Nothing in 004
     // configures log4net, so the caller does: here a console appender, or a file appender when a
     // file is given. `mono Examples.exe LogHelper <message> [log file]`
     public static class LogHelperExample

@@ -9,7 +9,7 @@ using SessionManageModule;
 
 namespace Examples
 {
-    // J13: one 014 MonitorListControl tile per terminal, fed with 026 MonitorData (the terminal's
+    // One 014 MonitorListControl tile per terminal, fed with 026 MonitorData (the terminal's
     // DeviceData and, when someone is on it, its SessionData): name, online and logon icons; a click
     // selects a tile, clicks and double-clicks come back as events (shown on the console).
     //   xvfb-run -a mono Examples.exe MonitorList <name>:<online 0/1>[:<user>:<Active|Disconnected|none>]...

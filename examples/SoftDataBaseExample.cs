@@ -4,7 +4,7 @@ using HServer;
 
 namespace Examples
 {
-    // J23: 022 SoftDataBase keeps the password, the T-password and the maintenance mode in the
+    // 022 SoftDataBase keeps the password, the T-password and the maintenance mode in the
     // SoftwareData table of HServer.db.
     //   mono Examples.exe SoftDataBase [password <text> | tpassword <text> | maintenance <on|off>]
     public static class SoftDataBaseExample

@@ -5,7 +5,7 @@ using SystemConfigurationModule.配置项;
 
 namespace Examples
 {
-    // J19: 003 configuration items that install, uninstall and diagnose.
+    // 003 configuration items that install, uninstall and diagnose.
     //   mono Examples.exe SystemConfiguration autorun <install|uninstall|diagnose> <program> [command]
     //   mono Examples.exe SystemConfiguration file <path> <md5>
     //   mono Examples.exe SystemConfiguration firewall <install|diagnose>

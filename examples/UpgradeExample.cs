@@ -7,7 +7,7 @@ using DeviceManageModule;
 
 namespace Examples
 {
-    // J8: terminal firmware upgrade through 023 DeviceManage (020 SingleDeviceManage underneath: TCP
+    // Terminal firmware upgrade through 023 DeviceManage (020 SingleDeviceManage underneath: TCP
     // 2347 commands, 2348 data, progress polling, upgrade). The file must be named as the terminal
     // model (cfg.ini [System] TerminalType, X3N by default) expects and end with its check string.
     //   mono Examples.exe Upgrade check <file>

@@ -7,7 +7,7 @@ using UserManageModule;
 
 namespace Examples
 {
-    // J10: 013 UserManage adds, removes and re-passwords local remote-desktop accounts in batches,
+    // 013 UserManage adds, removes and re-passwords local remote-desktop accounts in batches,
     // kept in step with HServer.db's UserData table (off Windows the accounts are the netapi32
     // stand-in's list, $WINSTUBS_DIR/accounts).
     //   mono Examples.exe UserManage [add|remove|password <name>:<password>...]

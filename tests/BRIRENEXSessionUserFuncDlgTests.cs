@@ -6,7 +6,7 @@ public class BRIRENEXSessionUserFuncDlgTests
 {
     static Control Find(Form form, string name) => form.Controls.Find(name, true)[0];
 
-    // J22: the strip hands its message click to the panel, and its change-size button collapses
+    // The strip hands its message click to the panel, and its change-size button collapses
     // and restores the strip and the panel together.
     [Fact]
     public void StripMessageClickShowsPanelMessageView_ChangeSizeCollapsesAndRestoresBoth()

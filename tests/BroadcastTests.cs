@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J2 (PririVio) and J3 (GroupService), run in-process. DesktopLive is the stand-in
+    // PririVio and GroupService, run in-process. DesktopLive is the stand-in
     // stubs/DesktopLive (built beside the tests), TASKKILL the stand-in stubs/taskkill; datagrams to
     // 255.255.255.255 go to the loopback broadcast 127.255.255.255 (ASSISTANT_BROADCAST_ADDRESS).
     [Collection("FixedPorts")]
@@ -88,12 +88,12 @@ namespace Tests
             }
         }
 
-        // J2: a console request over 009's BroadcastClient starts a broadcast, a user agent's second
+        // A console request over 009's BroadcastClient starts a broadcast, a user agent's second
         // request is refused with the service's text, and the console's stop ends it.
         [Fact]
         public void ConsoleRequestStartsBroadcastUntilStopped()
         {
-            Prepare("J2");
+            Prepare("PririVio");
             var manager = new PririVio.BroadcastManager();
             var client = new BroadcastClient(new string[0]);
             try
@@ -139,12 +139,12 @@ namespace Tests
             }
         }
 
-        // J3: GroupService on a parameter file sends the file's header as C*SpecificBroadcast* and
+        // GroupService on a parameter file sends the file's header as C*SpecificBroadcast* and
         // starts DesktopLive with the header's ip and port; closing sends the stop notice.
         [Fact]
         public void GroupServiceBroadcastsParameterFile()
         {
-            string dir = Prepare("J3");
+            string dir = Prepare("GroupService");
             Directory.CreateDirectory(Path.Combine(dir, "Windows"));
             File.WriteAllText(Path.Combine(dir, "Windows", "BroadcastParameter.txt"), "G1|grp|127.0.0.1|5000|AA-BB-CC-DD-EE-FF/1280|720|20|32752");
             Environment.SetEnvironmentVariable("systemdrive", dir);

@@ -10,7 +10,7 @@ namespace Tests
 {
     public class CommunicationTests
     {
-        // J16: bytes sent to a CommunicationManager's port reach, whole, the handler registered
+        // Bytes sent to a CommunicationManager's port reach, whole, the handler registered
         // with Delegates (the handler list is global, so it keeps to this test's port).
         [Fact]
         public void BytesSentReachTheRegisteredHandler()

@@ -39,7 +39,7 @@ namespace Tests
             return ((CustomTag)adapter.Controls.Find(name, true)[0]).SubText;
         }
 
-        // J13: a tile given an online terminal with a logged-on session shows its name and the
+        // A tile given an online terminal with a logged-on session shows its name and the
         // online and logged-on images; a click raises MonitorClicked with its key and selects it.
         [Fact]
         public void MonitorTileShowsTerminalAndSelectsOnClick()
@@ -78,7 +78,7 @@ namespace Tests
             }
         }
 
-        // J12: a ManagerPanel bound to this host's HostInfoManager shows one panel per Ethernet
+        // A ManagerPanel bound to this host's HostInfoManager shows one panel per Ethernet
         // adapter once the manager's first pass arrives (without WMI, Mono's NetworkInterface).
         [Fact]
         public void ManagerPanelShowsThisHostsAdapters()

@@ -31,30 +31,30 @@ namespace Tests
             Assert.Empty(find("UserData", Fields, null));
         }
 
-        // J15: 019 adds, finds, updates, removes and clears rows in a copy of the built HServer.db.
+        // 019 adds, finds, updates, removes and clears rows in a copy of the built HServer.db.
         [Fact]
         public void DataBaseInterfaceWorksOnHServerDb()
         {
-            var db = TestDb.CopyOfHServerDb("J15Plain");
+            var db = TestDb.CopyOfHServerDb("DataBasePlain");
             AddUpdateFindRemoveClear(db.AddData, db.UpdateData, db.FindData, db.RemoveData, db.Clear);
             db.DataBaseInterfaceClose();
         }
 
-        // J15: 015 does the same on a password-encrypted file, which does not read without it.
+        // 015 does the same on a password-encrypted file, which does not read without it.
         [Fact]
         public void DatabaseInterfaceWorksOnEncryptedFile()
         {
-            File.Delete(Path.Combine(Dir, "J15Cipher.db"));
-            using (var connection = new SQLiteConnection("Data Source =" + Path.Combine(Dir, "J15Cipher.db") + ";password=pw"))
+            File.Delete(Path.Combine(Dir, "DatabaseCipher.db"));
+            using (var connection = new SQLiteConnection("Data Source =" + Path.Combine(Dir, "DatabaseCipher.db") + ";password=pw"))
             {
                 connection.Open();
                 new SQLiteCommand("CREATE TABLE UserData (UserName TEXT, Password TEXT)", connection).ExecuteNonQuery();
             }
-            var db = new DatabaseModule.DatabaseInterface("J15Cipher", "pw");
+            var db = new DatabaseModule.DatabaseInterface("DatabaseCipher", "pw");
             AddUpdateFindRemoveClear(db.AddData, db.UpdateData, db.FindData, db.RemoveData, db.Clear);
             db.DataBaseInterfaceClose();
 
-            var withoutPassword = new DatabaseModule.DatabaseInterface("J15Cipher", null);
+            var withoutPassword = new DatabaseModule.DatabaseInterface("DatabaseCipher", null);
             Assert.Null(withoutPassword.FindData("UserData", Fields, null));
             withoutPassword.DataBaseInterfaceClose();
         }

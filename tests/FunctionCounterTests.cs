@@ -8,14 +8,14 @@ namespace Tests
 {
     public class FunctionCounterTests
     {
-        // J20: counts increased and saved merge into Feedback.xml with the counts the file held,
+        // Counts increased and saved merge into Feedback.xml with the counts the file held,
         // and read back as the sums. The file lives under ApplicationData, pointed (XDG_CONFIG_HOME)
         // at a folder of the test's own.
         [Fact]
         public void SavedCountsMergeWithWhatTheFileHeld()
         {
             string old = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            string config = Path.Combine(Path.GetTempPath(), "J20_" + Guid.NewGuid().ToString("N"));
+            string config = Path.Combine(Path.GetTempPath(), "FunctionCounter_" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             try
             {

@@ -6,7 +6,7 @@ namespace Tests
 {
     public class GroupCommunicationTests
     {
-        // J17: a frame built from fields parses back into the same fields.
+        // A frame built from fields parses back into the same fields.
         [Fact]
         public void FrameBuiltFromFieldsParsesBack()
         {

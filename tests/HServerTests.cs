@@ -21,10 +21,10 @@ namespace Tests
         }
 
         [Fact]
-        public void J1_RemotingClientGetsHostInfoAndRestoresBackedUpPersonalFolder()
+        public void RemotingClientGetsHostInfoAndRestoresBackedUpPersonalFolders()
         {
-            string user = "j1" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            string drive = Path.Combine(Path.GetTempPath(), "J1_" + user);
+            string user = "stu" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string drive = Path.Combine(Path.GetTempPath(), "HServer_" + user);
             string zip = drive + ".zip";
             // A domain user's session, from the wtsapi32 stand-in's sessions list.
             string stubs = drive + "_stubs", oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
@@ -77,9 +77,9 @@ namespace Tests
     public class SoftDataBaseTests
     {
         [Fact]
-        public void J23_PasswordAndMaintenanceModeReadBack()
+        public void PasswordAndMaintenanceModeReadBack()
         {
-            var db = TestDb.CopyOfHServerDb("J23Soft");
+            var db = TestDb.CopyOfHServerDb("SoftData");
             var soft = new SoftDataBase(db);
             try
             {

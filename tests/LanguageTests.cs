@@ -9,11 +9,11 @@ namespace Tests
     [Collection("Language")]
     public class LanguageTests
     {
-        // J14: Language loads the Chinese or the English text as cfg.ini's [System] Language says.
+        // Language loads the Chinese or the English text as cfg.ini's [System] Language says.
         [Fact]
         public void LanguageLoadsTextOfConfiguredLanguage()
         {
-            var db = TestDb.CopyOfHServerDb("J14");
+            var db = TestDb.CopyOfHServerDb("LanguageData");
             try
             {
                 Assert.True(Configuration.SetLanguage("Chinese"));

@@ -10,7 +10,7 @@ namespace Tests
 {
     public class LogHelperTests
     {
-        // J21: an error logged through Logger reaches the log4net appender its caller configured,
+        // An error logged through Logger reaches the log4net appender its caller configured,
         // at level Error and filed under the calling class.
         [Fact]
         public void ErrorLoggedReachesTheConfiguredAppender()
@@ -18,9 +18,9 @@ namespace Tests
             var appender = new MemoryAppender();
             BasicConfigurator.Configure(LogManager.GetRepository(typeof(LogHelperTests).Assembly), appender);
 
-            Logger.WriteErrorLog("J21 disk full");
+            Logger.WriteErrorLog("disk full");
 
-            LoggingEvent logged = Assert.Single(appender.GetEvents(), e => e.RenderedMessage == "J21 disk full");
+            LoggingEvent logged = Assert.Single(appender.GetEvents(), e => e.RenderedMessage == "disk full");
             Assert.Equal(Level.Error, logged.Level);
             Assert.Equal(typeof(LogHelperTests).FullName, logged.LoggerName);
         }

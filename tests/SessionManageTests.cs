@@ -54,12 +54,12 @@ namespace Tests
             }
         }
 
-        // J11: the custom user-name rule previews the first and last names (zero-padded to the
+        // The custom user-name rule previews the first and last names (zero-padded to the
         // width), and a prefix outside [a-z0-9] is reported with the language table's text.
         [Fact]
         public void UserNameRulePreviewsNamesAndReportsInvalidPrefix()
         {
-            var db = TestDb.CopyOfHServerDb("J11Language");
+            var db = TestDb.CopyOfHServerDb("SessionManageLanguage");
             new Language(db);
 
             var rule = new CreateDesktops_UserNameRule(10, "pc", "", "3", "7");

@@ -9,12 +9,12 @@ namespace Tests
     public class SystemConfigurationTests
     {
         [Fact]
-        public void J19_AutoRunItemInstallsAndUninstalls_FileItemChecksMd5()
+        public void AutoRunItemInstallsAndUninstalls_FileItemChecksMd5()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "J19_" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "SystemConfiguration_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             // A Windows-style path (MONO_IOMAP=all): the Run value is named after its last part.
-            string exe = dir + @"\j19tool.exe";
+            string exe = dir + @"\classtool.exe";
             File.WriteAllText(exe, "abc");
             var item = new AutoRunItem(exe, false, "-silent");
             try
@@ -22,14 +22,14 @@ namespace Tests
                 Assert.True(item.Install().Success);
                 using (var run = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run"))
                 {
-                    Assert.Equal("\"" + exe + "\" -silent", run.GetValue("j19tool.exe"));
+                    Assert.Equal("\"" + exe + "\" -silent", run.GetValue("classtool.exe"));
                 }
                 // AutoRunItem has no diagnosis of its own: the base reports failure.
                 Assert.False(item.Diagnose().Success);
                 Assert.True(item.Uninstall().Success);
                 using (var run = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run"))
                 {
-                    Assert.Null(run.GetValue("j19tool.exe"));
+                    Assert.Null(run.GetValue("classtool.exe"));
                 }
 
                 // MD5 of "abc".

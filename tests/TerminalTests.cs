@@ -15,7 +15,8 @@ using Xunit;
 
 namespace Tests
 {
-    // J7-J9 against the terminal stand-in (stubs/Terminal) on this machine's 127.x addresses.
+    // DeviceManage, the firmware upgrade and the boot logo against the terminal stand-in
+    // (stubs/Terminal) on this machine's 127.x addresses.
     [Collection("FixedPorts")]
     public class TerminalTests
     {
@@ -36,19 +37,19 @@ namespace Tests
             return condition();
         }
 
-        // J7: a terminal logs in, DeviceManage raises AddDeviceEvent with its name and MAC and keeps
+        // A terminal logs in, DeviceManage raises AddDeviceEvent with its name and MAC and keeps
         // it in the DeviceData table; a restart batch reaches it.
         [Fact]
         public void TerminalLogsInIsKeptAndRestarts()
         {
-            var db = OpenDb("J7Device");
+            var db = OpenDb("DeviceManageDevice");
             var dm = new DeviceManage(db);
             dm.SetGolbalLogs(new GlobalLogs());
             var added = new List<DeviceData>();
             dm.AddDeviceEvent += list => { lock (added) added.AddRange(list); };
             Assert.True(dm.DeviceManageInit());
             dm.MainWndInitFinish();
-            var terminal = new TerminalDevice("T7", "00:1A:2B:3C:4D:07", "X3N", "127.0.0.7", "1.0", Path.Combine(Dir, "J7Terminal"));
+            var terminal = new TerminalDevice("T7", "00:1A:2B:3C:4D:07", "X3N", "127.0.0.7", "1.0", Path.Combine(Dir, "Terminal7"));
             terminal.Start();
             try
             {
@@ -68,19 +69,19 @@ namespace Tests
             }
         }
 
-        // J8: an upgrade file of the model's format passes CheckUpgredeFile and goes across; the
+        // An upgrade file of the model's format passes CheckUpgredeFile and goes across; the
         // terminal reports it complete. One whose trailer does not match is refused.
         [Fact]
         public void UpgradeFileGoesAcrossAndBadTrailerIsRefused()
         {
-            var db = OpenDb("J8Device");
+            var db = OpenDb("UpgradeDevice");
             var dm = new DeviceManage(db);
             dm.SetGolbalLogs(new GlobalLogs());
             var batchEnd = new ManualResetEvent(false);
             dm.BatchEndEvent += () => batchEnd.Set();
             Assert.True(dm.DeviceManageInit());
             dm.MainWndInitFinish();
-            var terminal = new TerminalDevice("T8", "00:1A:2B:3C:4D:08", "X3N", "127.0.0.8", "1.0", Path.Combine(Dir, "J8Terminal"));
+            var terminal = new TerminalDevice("T8", "00:1A:2B:3C:4D:08", "X3N", "127.0.0.8", "1.0", Path.Combine(Dir, "Terminal8"));
             terminal.Start();
             try
             {
@@ -106,11 +107,11 @@ namespace Tests
             }
         }
 
-        // J9: a PNG logo goes across and is set; CheckLogoFiles names the files missing from a set.
+        // A PNG logo goes across and is set; CheckLogoFiles names the files missing from a set.
         [Fact]
         public void LogoGoesAcrossAndMissingLogoFilesAreNamed()
         {
-            var terminal = new TerminalDevice("T9", "00:1A:2B:3C:4D:09", "X3N", "127.0.0.9", "1.0", Path.Combine(Dir, "J9Terminal"));
+            var terminal = new TerminalDevice("T9", "00:1A:2B:3C:4D:09", "X3N", "127.0.0.9", "1.0", Path.Combine(Dir, "Terminal9"));
             terminal.Start();
             try
             {

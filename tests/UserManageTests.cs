@@ -10,16 +10,16 @@ namespace Tests
     [Collection("WinStubs")]
     public class UserManageTests
     {
-        // J10: UserManage adds an account, changes its password and removes it; the account list of
+        // UserManage adds an account, changes its password and removes it; the account list of
         // the netapi32 stand-in (in WINSTUBS_DIR, which tests setting it share a collection for) and
         // the UserData table follow each step.
         [Fact]
         public void UserManageAddsChangesAndRemovesAnAccount()
         {
-            var stubs = Path.Combine(Path.GetTempPath(), "J10Stubs" + Guid.NewGuid().ToString("N"));
+            var stubs = Path.Combine(Path.GetTempPath(), "UserManageStubs" + Guid.NewGuid().ToString("N"));
             var oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
             Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
-            var db = TestDb.CopyOfHServerDb("J10Users");
+            var db = TestDb.CopyOfHServerDb("UserManageUsers");
             var manage = new UserManage(db);
             var batchEnd = new AutoResetEvent(false);
             manage.BatchEndEvent += () => batchEnd.Set();
@@ -30,17 +30,17 @@ namespace Tests
                 .ConvertAll(r => r["UserName"] + "=" + r["Password"]));
             Action<BatchOperationEnum, string> run = (op, password) =>
             {
-                manage.RemoteUserFunc(op, new List<UserData> { new UserData("j10user", password) });
+                manage.RemoteUserFunc(op, new List<UserData> { new UserData("stu10", password) });
                 Assert.True(batchEnd.WaitOne(10000));
             };
 
             run(BatchOperationEnum.AddRemoteUser, "pw1");
-            Assert.Equal("j10user=pw1", table());
-            Assert.StartsWith("j10user:pw1:Users,Remote Desktop Users", File.ReadAllText(Path.Combine(stubs, "accounts")));
+            Assert.Equal("stu10=pw1", table());
+            Assert.StartsWith("stu10:pw1:Users,Remote Desktop Users", File.ReadAllText(Path.Combine(stubs, "accounts")));
 
             run(BatchOperationEnum.ChangeRemoteUserPassword, "pw2");
-            Assert.Equal("j10user=pw2", table());
-            Assert.StartsWith("j10user:pw2:", File.ReadAllText(Path.Combine(stubs, "accounts")));
+            Assert.Equal("stu10=pw2", table());
+            Assert.StartsWith("stu10:pw2:", File.ReadAllText(Path.Combine(stubs, "accounts")));
 
             run(BatchOperationEnum.RemoveRemoteUser, "pw2");
             Assert.Equal("", table());

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J4: ValraNia's FileMappingClient against PririVio's BroadcastManager, run in-process as the
+    // ValraNia's FileMappingClient against PririVio's BroadcastManager, run in-process as the
     // service's OnStart runs it. DesktopLive and TASKKILL are the stand-ins of stubs/.
     [Collection("FixedPorts")]
     public class ValraNiaTests
