@@ -31,12 +31,13 @@ namespace TSTwinDaemon
             {
                 // At most one server instance of this name may exist; if creation fails the
                 // exception is swallowed, _pipeServer stays null and WorkerThread leaves through
-                // its general catch.
+                // its general catch. Mono refuses message mode (PlatformNotSupportedException), so
+                // off Windows the pipe is in byte mode; the reader takes one line in either mode.
                 _pipeServer = new NamedPipeServerStream(
                         _PipeName, 
                         PipeDirection.InOut,
                         1,
-                        PipeTransmissionMode.Message,
+                        Environment.OSVersion.Platform == PlatformID.Win32NT ? PipeTransmissionMode.Message : PipeTransmissionMode.Byte,
                         PipeOptions.Asynchronous);
             }
             catch (Exception)
