@@ -17,7 +17,9 @@ namespace GetHostInfo
                     foreach (var obj in objs)
                     {
                         cpuUsage = uint.Parse(obj["PercentProcessorTime"].ToString());
+                        obj.Dispose();
                     }
+                    objs.Dispose();
                 }
             }
             catch (Exception ex)

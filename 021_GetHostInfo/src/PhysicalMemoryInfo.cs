@@ -25,7 +25,9 @@ namespace GetHostInfo
                             // bytes.
                             mem = 1024 * ulong.Parse(manage["FreePhysicalMemory"].ToString());
                         }
+                        manage.Dispose();
                     }
+                    queryCollection.Dispose();
                 }
             }
             catch (Exception)
@@ -52,7 +54,9 @@ namespace GetHostInfo
                             var temp = ulong.Parse(manage["Capacity"].ToString());
                             mem = mem+temp;
                         }
+                        manage.Dispose();
                     }
+                    queryCollection.Dispose();
                 }
             }
             catch (Exception)

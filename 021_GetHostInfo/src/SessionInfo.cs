@@ -25,7 +25,9 @@ namespace GetHostInfo
                             // session reports 0.
                             sessions = int.Parse(manage["TotalSessions"].ToString()) - 1;
                         }
+                        manage.Dispose();
                     }
+                    queryCollection.Dispose();
                 }
             }
             catch (Exception)

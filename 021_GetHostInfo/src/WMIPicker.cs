@@ -31,7 +31,10 @@ namespace GetHostInfo
 
                 // Get can succeed here even when the error only appears later, during enumeration,
                 // so callers still need their own catch.
-                queryCollection = moSearcher.Get();
+                using (moSearcher)
+                {
+                    queryCollection = moSearcher.Get();
+                }
             }
             catch (Exception)
             {
