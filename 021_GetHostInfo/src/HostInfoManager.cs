@@ -251,6 +251,10 @@ namespace GetHostInfo
                         _scope = new ManagementScope(_scope.Path, _scope.Options);
                         _scope.Connect();
                     }
+                    else
+                    {
+                        objs.Dispose();
+                    }
                 }
             }
             catch (Exception ex)
