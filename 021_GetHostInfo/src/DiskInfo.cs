@@ -59,7 +59,7 @@ namespace GetHostInfo
                         DiskInfo diskInfo = new DiskInfo();
                         diskInfo.Name = (string)obj["Caption"];
                         diskInfo.PNPDeviceID = (string)obj["PNPDeviceID"];
-                        diskInfo.Size = (UInt64)obj["Size"];
+                        diskInfo.Size = (UInt64)(obj["Size"] ?? 0UL);
                         diskInfo.Type = Convert((string)obj["MediaType"]);
                         string id = (string)obj["DeviceID"];
                         //获取磁盘
@@ -117,6 +117,7 @@ namespace GetHostInfo
             }
             catch (Exception ex)
             {
+                return null;
             }
             return (DiskInfo[])diskInfos.ToArray(typeof(DiskInfo));
         }

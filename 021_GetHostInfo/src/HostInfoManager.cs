@@ -172,7 +172,7 @@ namespace GetHostInfo
             {
                 NetworkInfos = NetworkInfo.GetAllIEthernetNetworkInfo();
             }
-            DiskInfos = DiskInfo.GetAllDiskInfos(_scope);
+            DiskInfos = DiskInfo.GetAllDiskInfos(_scope) ?? new DiskInfo[0];
 
             OnAddingRealtimeInfo(_realtimeInfo);
             OnAddingSystemInfo(_systemInfo);
@@ -352,6 +352,10 @@ namespace GetHostInfo
             try
             {
                 DiskInfo[] newDiskInfos = DiskInfo.GetAllDiskInfos(_scope);
+                if (newDiskInfos == null)
+                {
+                    return;
+                }
                 DiskInfo[] addingDiskInfos = DiskInfo.CompareAdding(DiskInfos, newDiskInfos);
                 DiskInfo[] removeDiskInfos = DiskInfo.CompareRemove(DiskInfos, newDiskInfos);
                 PartitionInfo[] addingPartitionInfos = DiskInfo.CompareAddingPartitionInfos(DiskInfos, newDiskInfos);
