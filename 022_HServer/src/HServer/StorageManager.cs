@@ -652,8 +652,8 @@ namespace HServer
                     personalDrivers.AddRange(personalDriver.GetValueNames());
                     personalDrivers.Remove("");
                     personalDriver.Close();
-                    localMachine.Close();
                 }
+                localMachine.Close();
             }
             catch
             {
@@ -712,6 +712,7 @@ namespace HServer
             }
             catch
             {
+                return false;
             }
 
 
@@ -740,6 +741,7 @@ namespace HServer
             }
             catch
             {
+                return false;
             }
 
 
