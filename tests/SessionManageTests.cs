@@ -55,7 +55,8 @@ namespace Tests
         }
 
         // The custom user-name rule previews the first and last names (zero-padded to the
-        // width), and a prefix outside [a-z0-9] is reported with the language table's text.
+        // width); a prefix outside [a-z0-9] or a negative width is reported with the language
+        // table's text.
         [Fact]
         public void UserNameRulePreviewsNamesAndReportsInvalidPrefix()
         {
@@ -69,6 +70,10 @@ namespace Tests
             var invalid = new CreateDesktops_UserNameRule(10, "PC", "", "3", "7");
             Assert.Equal("Username should consist of following characters : Letter,Number\r\n", invalid.InvalidTip);
             Assert.Equal("", invalid.Preview);
+
+            var negativeWidth = new CreateDesktops_UserNameRule(10, "pc", "", "-3", "7");
+            Assert.Equal("The various part format should be positive integer\r\n", negativeWidth.InvalidTip);
+            Assert.Equal("", negativeWidth.Preview);
             db.DataBaseInterfaceClose();
         }
     }

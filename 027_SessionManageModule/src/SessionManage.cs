@@ -109,9 +109,9 @@ namespace SessionManageModule
             {
                 preAndPostfixLength += Posfix.Length;
             }
-            // Any integer parses here, including 0 and negative values. A failed parse leaves
-            // avariableLen at 0.
-            if (!int.TryParse(AvariableLenth, out avariableLen))
+            // A negative width is refused; 0 pads nothing. A failed parse leaves avariableLen
+            // at 0.
+            if (!int.TryParse(AvariableLenth, out avariableLen) || avariableLen < 0)
             {
                
                 this._tip = Language.MapLanguages["The various part format should be positive integer"] + "\r\n";
