@@ -17,6 +17,8 @@ namespace SessionManageModule
         {
             _strUserName = strName;
             _strServerMac = strMac;
+            _strScreenWidth = w;
+            _strScreenHeight = h;
             _bAllowSendPic = bAllow;
             _bHasGetPic = false;
         }
