@@ -37,6 +37,15 @@ namespace Tests
                 Assert.False(new FileItem(exe, "900150983cd24fb0d6963f7d28e17f73").Diagnose().Success);
                 // A file that can't be read fails like a wrong MD5.
                 Assert.False(new FileItem(dir + @"\missing.exe", "900150983cd24fb0d6963f7d28e17f72").Diagnose().Success);
+
+                // The program file deleted before its uninstall: the Run value still goes.
+                Assert.True(item.Install().Success);
+                File.Delete(exe);
+                Assert.True(item.Uninstall().Success);
+                using (var run = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run"))
+                {
+                    Assert.Null(run.GetValue("classtool.exe"));
+                }
             }
             finally
             {

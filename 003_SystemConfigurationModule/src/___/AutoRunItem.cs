@@ -97,9 +97,8 @@ namespace SystemConfigurationModule.配置项
             RegistryKey rgKey = null;
             try
             {
-                // The file must exist even for removal, so Uninstall fails and leaves the Run
-                // entry in place once the program file is already gone.
-                if (!File.Exists(FilePath))
+                // The file must exist to be installed; removal works once it is already gone.
+                if (isAutoRun && !File.Exists(FilePath))
                 {
                     throw new Exception("该文件不存在!");
                 }
