@@ -218,9 +218,9 @@ namespace DeviceManageModule
             Char[] chs = new char[] { '|' };
             string[] items = strValue.Split(chs);
 
-            DeviceData deviceData = new DeviceData(items[0], items[1], items[2], items[3], items[4]);
             if (items.Length == 7)
             {
+                DeviceData deviceData = new DeviceData(items[0], items[1], items[2], items[3], items[4]);
                 deviceData.LoginUserName = items[5];
                 if (items[6].Equals("Connect"))
                 {
