@@ -168,8 +168,12 @@ namespace DeviceManageModule
             }
             var orderDataPacket = new byte[fileStream.Length];
             // The whole file goes into one buffer; the (int) cast limits the stream to
-            // int.MaxValue bytes, and a single Read is assumed to fill it.
-            fileStream.Read(orderDataPacket, 0, (int)(fileStream.Length));
+            // int.MaxValue bytes, and Read is repeated until the buffer is full or the stream ends.
+            int readSizeN = 0, nRead;
+            while (readSizeN < orderDataPacket.Length && (nRead = fileStream.Read(orderDataPacket, readSizeN, orderDataPacket.Length - readSizeN)) > 0)
+            {
+                readSizeN += nRead;
+            }
             // The buffer is never null here; this catches a zero-length stream.
             if (orderDataPacket == null || orderDataPacket.Length == 0)
             {
