@@ -462,6 +462,8 @@ namespace DeviceManageModule
                 RDPVersion = Parameter.RDPVersion;
                 MAC = Parameter.MAC;
                 Language = Parameter.Language;
+                ExePath = Parameter.ExePath;
+                IsOk = Parameter.IsOk;
             }
         }
 
