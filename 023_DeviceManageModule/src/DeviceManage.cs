@@ -1621,9 +1621,9 @@ namespace DeviceManageModule
             bool bResult = false;
             try
             {
-                Dictionary<string, DeviceData> mapDeviceDatas = new Dictionary<string, DeviceData>(_mapDeviceDatas);
-                lock (mapDeviceDatas)
+                lock (_mapDeviceDatas)
                 {
+                    Dictionary<string, DeviceData> mapDeviceDatas = new Dictionary<string, DeviceData>(_mapDeviceDatas);
                     if (mapDeviceDatas.ContainsKey(strMac))
                     {
                         bResult = true;
@@ -1658,16 +1658,22 @@ namespace DeviceManageModule
         // 设置Mac地址对应的设备指针
         public void SetDeviceDataWithMac(string strMac, DeviceData dd)
         {
-            _mapDeviceDatas[strMac] = dd;
+            lock (_mapDeviceDatas)
+            {
+                _mapDeviceDatas[strMac] = dd;
+            }
         }
         //根据登陆的用户和服务器IP获得DeviceData
         public DeviceData GetLoginDeviceDataWithUserAndServerIp(string strUser, string strServerIp)
         {
-            foreach (var key in _mapDeviceDatas.Keys)
+            lock (_mapDeviceDatas)
             {
-                if ((strUser.ToLower() == _mapDeviceDatas[key].LoginUserName.ToLower()) && (strServerIp == _mapDeviceDatas[key].LoginServerIp))
+                foreach (var key in _mapDeviceDatas.Keys)
                 {
-                    return _mapDeviceDatas[key];
+                    if ((strUser.ToLower() == _mapDeviceDatas[key].LoginUserName.ToLower()) && (strServerIp == _mapDeviceDatas[key].LoginServerIp))
+                    {
+                        return _mapDeviceDatas[key];
+                    }
                 }
             }
             return null;
@@ -1678,9 +1684,9 @@ namespace DeviceManageModule
             List<DeviceData> listDeviceDatas = new List<DeviceData>();
             try
             {
-                Dictionary<string, DeviceData> mapDeviceDatas = new Dictionary<string, DeviceData>(_mapDeviceDatas);
-                lock (mapDeviceDatas)
+                lock (_mapDeviceDatas)
                 {
+                    Dictionary<string, DeviceData> mapDeviceDatas = new Dictionary<string, DeviceData>(_mapDeviceDatas);
                     foreach (KeyValuePair<string, DeviceData> dd in mapDeviceDatas)
                     {
                         listDeviceDatas.Add(new DeviceData(dd.Value));
