@@ -15,7 +15,7 @@ namespace FunctionCounterModule
     {
         static Dictionary<string, ulong> FunctionTables = new Dictionary<string, ulong>();
         static string XmlFileName = "Feedback.xml";
-        static object locker = new object();              //Save与Increase函数用到
+        static object locker = new object();              //Save、Increase与Clear函数用到
         static bool Enable = false;
         const int BackSaveInterval = 60000;
         static Thread BackSaveThread = null;
@@ -125,12 +125,12 @@ namespace FunctionCounterModule
                                         node.AppendChild(new_element);
                                     }
                                 }
-                                // The in-memory counts are emptied after merging, so each save
-                                // adds only the increments made since the previous save and the
-                                // file keeps the running total. Example: file Count 5 plus 3 in
-                                // memory gives 8 in the file and an empty table.
-                                FunctionTables.Clear();
+                                // The in-memory counts are emptied once the file is saved, so
+                                // each save adds only the increments made since the previous save
+                                // and the file keeps the running total. Example: file Count 5 plus
+                                // 3 in memory gives 8 in the file and an empty table.
                                 document.Save(path);
+                                FunctionTables.Clear();
                             }
                             catch(Exception e) { }
                         }
@@ -226,32 +226,35 @@ namespace FunctionCounterModule
         /// </summary>
         public static void Clear()
         {
-            try
+            lock (locker)
             {
-                string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Vnopn" + @"\" + FunctionCounter.XmlFileName;
-                if (File.Exists(path))
+                try
                 {
-                    XmlDocument document = new XmlDocument();
-                    document.Load(path);
-                    XmlNode root = document.SelectSingleNode("root");
-                    XmlNode node = root.SelectSingleNode("FunctionTable");
-                    XmlNodeList nodeList_1 = node.ChildNodes;
-                    foreach (Object obj in nodeList_1)
+                    string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Vnopn" + @"\" + FunctionCounter.XmlFileName;
+                    if (File.Exists(path))
                     {
-                        XmlElement element = (XmlElement)obj;
-                        string functionName;
-                        functionName = element.GetAttribute("Name");
-                        if (!string.IsNullOrEmpty(functionName))
+                        XmlDocument document = new XmlDocument();
+                        document.Load(path);
+                        XmlNode root = document.SelectSingleNode("root");
+                        XmlNode node = root.SelectSingleNode("FunctionTable");
+                        XmlNodeList nodeList_1 = node.ChildNodes;
+                        foreach (Object obj in nodeList_1)
                         {
-                            // Nodes are kept and only their counts are set to zero. A later Save
-                            // adds new increments onto 0, and Read skips zero entries until then.
-                            element.SetAttribute("Count", "0");
+                            XmlElement element = (XmlElement)obj;
+                            string functionName;
+                            functionName = element.GetAttribute("Name");
+                            if (!string.IsNullOrEmpty(functionName))
+                            {
+                                // Nodes are kept and only their counts are set to zero. A later Save
+                                // adds new increments onto 0, and Read skips zero entries until then.
+                                element.SetAttribute("Count", "0");
+                            }
                         }
+                        document.Save(path);
                     }
-                    document.Save(path);
                 }
+                catch (Exception e) { }
             }
-            catch (Exception e) { }
         }
     }
 }
