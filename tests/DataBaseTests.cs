@@ -29,6 +29,10 @@ namespace Tests
             Assert.Equal("stu02", Assert.Single(find("UserData", Fields, null))["UserName"]);
             Assert.True(clear("UserData"));
             Assert.Empty(find("UserData", Fields, null));
+            // Plain text, not a quoted SQL string, is stored as it is.
+            Assert.True(add("UserData", new Dictionary<string, string> { { "UserName", "stu03" }, { "Password", "it's" } }));
+            Assert.True(update("UserData", new Dictionary<string, string> { { "Password", "it's new" } }, "UserName = 'stu03'"));
+            Assert.Equal("it's new", Assert.Single(find("UserData", Fields, null))["Password"]);
         }
 
         // 019 adds, finds, updates, removes and clears rows in a copy of the built HServer.db.

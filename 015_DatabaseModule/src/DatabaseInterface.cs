@@ -88,18 +88,18 @@ namespace DatabaseModule
                 if (i == mapData.Keys.Count - 1)
                 {
                     strFields = strFields + strKey + ")";
-                    strValues = strValues + mapData[strKey] + ")";
+                    strValues = strValues + "@p" + i + ")";
 
                 }
                 else
                 {
                     strFields = strFields + strKey + ",";
-                    strValues = strValues + mapData[strKey] + ",";
+                    strValues = strValues + "@p" + i + ",";
 
                 }
                 i++;
             }
-            return (Execute("INSERT INTO " + strTableName + strFields + strValues));
+            return (Execute("INSERT INTO " + strTableName + strFields + strValues, mapData.Values));
         }
         
 
@@ -146,15 +146,15 @@ namespace DatabaseModule
             {
                 if (i == mapData.Keys.Count - 1)
                 {
-                    strParameters = strParameters + strKey + " = " + mapData[strKey] + " ";
+                    strParameters = strParameters + strKey + " = @p" + i + " ";
                 }
                 else
                 {
-                    strParameters = strParameters + strKey + " = " + mapData[strKey] + ",";
+                    strParameters = strParameters + strKey + " = @p" + i + ",";
                 }
                 i++;
             }
-            return (Execute("UPDATE " + strTableName + " SET " +strParameters +" WHERE " + strCondition));
+            return (Execute("UPDATE " + strTableName + " SET " +strParameters +" WHERE " + strCondition, mapData.Values));
         }
 
         /// <summary>
@@ -188,23 +188,23 @@ namespace DatabaseModule
                 }
                 i++;
             }
-            if (strCondition == null)
-            {
-                if(!Execute("SELECT " + strParameters  +"FROM "+ strTableName))
-                {
-                    return null;
-                }
-            }
-            else
-            {
-                if (!Execute("SELECT " + strParameters  + "FROM " + strTableName + " WHERE " + strCondition))
-                {
-                    return null;
-
-                }
-            }
             lock (_lock)
             {
+                if (strCondition == null)
+                {
+                    if(!Execute("SELECT " + strParameters  +"FROM "+ strTableName))
+                    {
+                        return null;
+                    }
+                }
+                else
+                {
+                    if (!Execute("SELECT " + strParameters  + "FROM " + strTableName + " WHERE " + strCondition))
+                    {
+                        return null;
+
+                    }
+                }
                 var sqLiteDataReader = _sqLiteCommand.ExecuteReader();
 
                 while (sqLiteDataReader.Read())
@@ -227,13 +227,24 @@ namespace DatabaseModule
             return listData;
         }
 
-        private bool Execute(string strCmd)
+        /// <summary>
+        /// Runs the command with the values bound as parameters @p0, @p1, ...; a value given as a
+        /// quoted SQL string ('a''b') is bound as its text (a'b).
+        /// </summary>
+        private bool Execute(string strCmd, IEnumerable<string> values = null)
         {
             try
             {
                 lock (_lock)
                 {
                     _sqLiteCommand.CommandText = strCmd;
+                    _sqLiteCommand.Parameters.Clear();
+                    int i = 0;
+                    foreach (string value in values ?? new string[0])
+                    {
+                        _sqLiteCommand.Parameters.AddWithValue("@p" + i++, value != null && value.Length > 1 && value[0] == '\'' && value[value.Length - 1] == '\''
+                            ? value.Substring(1, value.Length - 2).Replace("''", "'") : value);
+                    }
                     _sqLiteCommand.ExecuteNonQuery();
                 }
                

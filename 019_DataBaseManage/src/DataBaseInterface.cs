@@ -47,18 +47,18 @@ namespace DataBaseManage
                 if (nCount == mapData.Keys.Count - 1)
                 {
                     strSelFields += str + ")";
-                    values += mapData[str] + ")";
+                    values += "@p" + nCount + ")";
                 }
                 else
                 {
                     strSelFields += str + ",";
-                    values += mapData[str] + ",";
+                    values += "@p" + nCount + ",";
                 }
 
                 nCount++;
             }
 
-            return Execute("INSERT INTO " + strTableName + strSelFields + values);
+            return Execute("INSERT INTO " + strTableName + strSelFields + values, mapData.Values);
         }
 
 
@@ -83,13 +83,13 @@ namespace DataBaseManage
             foreach (var str2 in mapData.Keys)
             {
                 if (nCount == mapData.Keys.Count - 1)
-                    str1 = str1 + str2 + " = " + mapData[str2] + " ";
+                    str1 = str1 + str2 + " = @p" + nCount + " ";
                 else
-                    str1 = str1 + str2 + " = " + mapData[str2] + ",";
+                    str1 = str1 + str2 + " = @p" + nCount + ",";
                 nCount++;
             }
 
-            return Execute("UPDATE " + strTableName + " SET " + str1 + " WHERE " + strCondition);
+            return Execute("UPDATE " + strTableName + " SET " + str1 + " WHERE " + strCondition, mapData.Values);
         }
 
 
@@ -136,13 +136,19 @@ namespace DataBaseManage
         }
 
 
-        private bool Execute(string strCmd)
+        // Values are bound as parameters; a value given as a quoted SQL string ('a''b') is bound as its text (a'b).
+        private bool Execute(string strCmd, IEnumerable<string> values = null)
         {
             try
             {
                 lock (_lock)
                 {
                     _sqLiteCommand.CommandText = strCmd;
+                    _sqLiteCommand.Parameters.Clear();
+                    var nIndex = 0;
+                    foreach (var value in values ?? new string[0])
+                        _sqLiteCommand.Parameters.AddWithValue("@p" + nIndex++, value != null && value.Length > 1 && value[0] == '\'' && value[value.Length - 1] == '\''
+                            ? value.Substring(1, value.Length - 2).Replace("''", "'") : value);
                     _sqLiteCommand.ExecuteNonQuery();
                 }
             }
