@@ -179,7 +179,7 @@ namespace ClusterManageModule
         {
             _mac = strMac;
             _iep = new IPEndPoint(IPAddress.Parse(strIep.Split(':')[0]), int.Parse(strIep.Split(':')[1]));
-            // Only "eHead" and "eNode" are recognised. Any other text leaves _cm at the default of
+            // Each role is recognised by its enum name. Any other text leaves _cm at the default of
             // 0, which is eHead.
             if (strCm == ClusterMode.eHead.ToString())
             {
@@ -188,6 +188,10 @@ namespace ClusterManageModule
             else if (strCm == ClusterMode.eNode.ToString())
             {
                 _cm = ClusterMode.eNode;
+            }
+            else if (strCm != null && Enum.IsDefined(typeof(ClusterMode), strCm))
+            {
+                _cm = (ClusterMode)Enum.Parse(typeof(ClusterMode), strCm);
             }
             // A newly built server counts as online, not logged on, with a working environment.
             _online = true;
