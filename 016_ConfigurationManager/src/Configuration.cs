@@ -16,7 +16,7 @@ namespace ConfigurationManager
         /// 写INI文件函数
         /// </summary> section:段落, key:键, val:需要写入的内容, filepath:INI文件的完整路径
         [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string section, string key, string val, string filepath);
+        private static extern int WritePrivateProfileString(string section, string key, string val, string filepath);
 
         /// <summary>
         /// 读INI文件函数
@@ -328,11 +328,11 @@ namespace ConfigurationManager
             // The value is read from section "DeviceManage", where SetNetWorkState writes it.
             GetPrivateProfileString(section, key, def, sbRetVal, 256, _strFilePath);
 
-            if (sbRetVal.Length != 0)
+            // Text that is not an Int32, for example "true", gives the default like the other getters.
+            int nValue;
+            if (sbRetVal.Length != 0 && Int32.TryParse(sbRetVal.ToString(), out nValue))
             {
-                // Int32.Parse throws FormatException or OverflowException when the stored text is
-                // not an Int32, for example "true". Callers must expect that.
-                return Int32.Parse(sbRetVal.ToString());
+                return nValue;
             }
             else
             {
