@@ -15,5 +15,13 @@ namespace Tests
             Assert.True(Configuration.SetNetWorkState("0"));
             Assert.Equal(0, Configuration.GetNetWorkState());
         }
+
+        // 016: ReadIniDataString gives a value of more than 15 characters whole.
+        [Fact]
+        public void IniStringReadsBackWhole()
+        {
+            Assert.True(Configuration.SetADUserName(@"SCHOOL\administrator"));
+            Assert.Equal(@"SCHOOL\administrator", Configuration.ReadIniDataString("ADInformation", "UserName", ""));
+        }
     }
 }

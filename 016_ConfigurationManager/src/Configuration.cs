@@ -669,10 +669,8 @@ namespace ConfigurationManager
         {
             if (File.Exists(_strFilePath))
             {
-                // The 16-char buffer limits results to 15 chars. A longer value, or a longer
-                // NoText, comes back cut to its first 15 chars.
-                StringBuilder Temp = new StringBuilder(16);
-                GetPrivateProfileString(Section, Key, NoText, Temp, 16, _strFilePath);
+                StringBuilder Temp = new StringBuilder(256);
+                GetPrivateProfileString(Section, Key, NoText, Temp, 256, _strFilePath);
                 return Temp.ToString();
             }
             else
