@@ -51,5 +51,28 @@ namespace Tests
             Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
             Directory.Delete(stubs, true);
         }
+
+        // A stored row with an empty password and no such account is purged at startup and makes
+        // no passwordless account.
+        [Fact]
+        public void UserManageInitPurgesARowWithoutPassword()
+        {
+            var stubs = Path.Combine(Path.GetTempPath(), "UserManageStubs" + Guid.NewGuid().ToString("N"));
+            var oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            var db = TestDb.CopyOfHServerDb("UserManageEmpty");
+            db.AddData("UserData", new Dictionary<string, string> { { "UserName", "'stu11'" }, { "Password", "''" } });
+            var manage = new UserManage(db);
+            manage.SetGolbalLogs(new Logs.GlobalLogs());
+            Assert.True(manage.UserManageInit());
+
+            Assert.Empty(db.FindData("UserData", new List<string> { "UserName" }, null));
+            Assert.False(File.Exists(Path.Combine(stubs, "accounts")) && File.ReadAllText(Path.Combine(stubs, "accounts")).Contains("stu11"));
+            Assert.Empty(manage.GetAllUserData());
+            manage.UserManageClose();
+            db.DataBaseInterfaceClose();
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
+            if (Directory.Exists(stubs)) Directory.Delete(stubs, true);
+        }
     }
 }

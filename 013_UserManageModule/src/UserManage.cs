@@ -65,7 +65,7 @@ namespace UserManageModule
             foreach (var userData in localUserDataList)
             {
                 // The list being enumerated is not changed here; only the stored copy loses the
-                // entry, so the loop below still sees it.
+                // entry, so the loop below still sees it and must skip it.
                 if (userData.UserName == string.Empty || userData.Password==string.Empty)
                 {
                     _userDataBsae.RemoveUserData(userData.UserName);
@@ -83,7 +83,7 @@ namespace UserManageModule
                         break;
                     }
                 }
-                if (match == false)
+                if (match == false && localUserData.UserName != string.Empty && localUserData.Password != string.Empty)
                 {
                     // Added to the working list only when creation succeeds and the name was not
                     // already present.
