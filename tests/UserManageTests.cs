@@ -74,5 +74,32 @@ namespace Tests
             Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
             if (Directory.Exists(stubs)) Directory.Delete(stubs, true);
         }
+
+        // Names are looked up while a batch adds accounts; every lookup answers and every account
+        // is added.
+        [Fact]
+        public void UserManageLooksUpNamesWhileABatchAdds()
+        {
+            var stubs = Path.Combine(Path.GetTempPath(), "UserManageStubs" + Guid.NewGuid().ToString("N"));
+            var oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            var db = TestDb.CopyOfHServerDb("UserManageBatch");
+            var manage = new UserManage(db);
+            var done = 0;
+            manage.BatchEndEvent += () => Interlocked.Increment(ref done);
+            manage.SetGolbalLogs(new Logs.GlobalLogs());
+            Assert.True(manage.UserManageInit());
+
+            var users = new List<UserData>();
+            for (var i = 0; i < 20; i++) users.Add(new UserData("stu" + (20 + i), "pw" + i));
+            manage.RemoteUserFunc(BatchOperationEnum.AddRemoteUser, users);
+            var until = DateTime.Now.AddSeconds(20);
+            while (Volatile.Read(ref done) < 20 && DateTime.Now < until) Assert.Null(manage.GetUserDataWithName("stu99"));
+            Assert.Equal(20, manage.GetAllUserData().Count);
+            manage.UserManageClose();
+            db.DataBaseInterfaceClose();
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
+            Directory.Delete(stubs, true);
+        }
     }
 }

@@ -44,9 +44,9 @@ namespace UserManageModule
             _userDataBsae=new UserDataBsae(dataBaseInterface);
             _userControl=new UserControl();
             _userDatas=new List<UserData>();
-            _addRemoteUserQueue=new Queue();
-            _delRemoteUserQueue=new Queue();
-            _editRemoteUserQueue=new Queue();
+            _addRemoteUserQueue=Queue.Synchronized(new Queue());
+            _delRemoteUserQueue=Queue.Synchronized(new Queue());
+            _editRemoteUserQueue=Queue.Synchronized(new Queue());
             _runThread = true;
             _batchThread =new Thread(BatchThreadFunction);
         }
@@ -180,8 +180,8 @@ namespace UserManageModule
             while (_runThread)
             {
                 _mreWaitTask.WaitOne();
-                // The event is reset only after the queues are found empty, so a Set arriving
-                // before that check is not lost.
+                // The event is reset only after the queues are found empty; WaitTask looks again
+                // after the reset, so a Set arriving between the check and the reset is not lost.
                 if (_addRemoteUserQueue.Count == 0 && _delRemoteUserQueue.Count == 0 &&
                     _editRemoteUserQueue.Count == 0) WaitTask();
                 else
@@ -276,6 +276,8 @@ namespace UserManageModule
         private void WaitTask()
         {
             _mreWaitTask.Reset();
+            if (_addRemoteUserQueue.Count > 0 || _delRemoteUserQueue.Count > 0 ||
+                _editRemoteUserQueue.Count > 0) _mreWaitTask.Set();
         }
 
         /// <summary>
@@ -316,7 +318,7 @@ namespace UserManageModule
                 if (_userControl.AddRemoteUser(userData.UserName, userData.Password))
                 {
                     _userDataBsae.AddUserData(userData);
-                    _userDatas.Add(userData);
+                    lock (_userDatas) _userDatas.Add(userData);
                 }
             }
             else
