@@ -525,10 +525,8 @@ namespace UserManageModule
                 {
                     profileDir = new System.Text.StringBuilder(profileDirLen);
 
-                    if (GetUserProfileDirectory(tokenHandle, profileDir, ref profileDirLen))
-                    {
-                        CloseHandle(tokenHandle);
-                    }
+                    GetUserProfileDirectory(tokenHandle, profileDir, ref profileDirLen);
+                    CloseHandle(tokenHandle);
                 }
                 if (profileDir != null)
                 {
