@@ -39,9 +39,9 @@ namespace CommunicationModule
             TcpListener listener = (TcpListener)ar.AsyncState;
             try
             {
-                TcpClient client = listener.EndAcceptTcpClient(ar);
                 try
                 {
+                    TcpClient client = listener.EndAcceptTcpClient(ar);
                     NetworkStream networkStream = client.GetStream();
                     if (networkStream.CanRead)
                     {
@@ -64,9 +64,9 @@ namespace CommunicationModule
 
         private void OnReadData(IAsyncResult ar)
         {
+            StateObject stateObject = ar.AsyncState as StateObject;
             try
             {
-                StateObject stateObject = ar.AsyncState as StateObject;
                 NetworkStream networkStream = stateObject.client.GetStream();
                 int readBytes = networkStream.EndRead(ar);
                 if (readBytes == stateObject.buffer.Length)
@@ -92,6 +92,7 @@ namespace CommunicationModule
             catch (System.Exception e)
             {
                 Logger.WriteErrorLog(e);
+                stateObject.client.Close();
             }
         }
     }
