@@ -107,6 +107,39 @@ namespace Tests
             }
         }
 
+        // The upgrade's command connection: a terminal that closes it raises no empty replies, and
+        // one whose connection drops is connected to again.
+        [Fact]
+        public void UpgradeConnectionEndsOnCloseAndReconnectsAfterDrop()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            try
+            {
+                int replies = 0;
+                var closed = new UpgradeManage.TcpClientModule();
+                closed.UploadDataReceiveEvent += (bytes, size) => Interlocked.Increment(ref replies);
+                Assert.True(closed.TcpClientModuleInit("127.0.0.1", port, true));
+                listener.AcceptTcpClient().Close();
+                Thread.Sleep(300);
+                Assert.Equal(0, replies);
+                closed.TcpClientModuleClose();
+
+                var dropped = new UpgradeManage.TcpClientModule();
+                Assert.True(dropped.TcpClientModuleInit("127.0.0.1", port, true));
+                var first = listener.AcceptTcpClient();
+                first.Client.LingerState = new System.Net.Sockets.LingerOption(true, 0);
+                first.Client.Close();
+                Assert.True(listener.AcceptTcpClientAsync().Wait(3000));
+                dropped.TcpClientModuleClose();
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
         // A PNG logo goes across and is set; CheckLogoFiles names the files missing from a set.
         [Fact]
         public void LogoGoesAcrossAndMissingLogoFilesAreNamed()

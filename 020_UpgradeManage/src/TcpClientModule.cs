@@ -52,8 +52,8 @@ namespace UpgradeManage
                     _readDataThread.Start();
                 }
 
-                // The remote endpoint text is kept for log lines and for reconnect attempts.
-                ip = _tcpClient.Client.RemoteEndPoint.ToString();               
+                // The remote address is kept for log lines and for reconnect attempts.
+                ip = ((System.Net.IPEndPoint)_tcpClient.Client.RemoteEndPoint).Address.ToString();               
                 port = nProt;
 
                 return true;
@@ -101,6 +101,8 @@ namespace UpgradeManage
                     // Each read of up to 1024 bytes is passed on as one message; replies split or
                     // merged by TCP are not reassembled.
                     int nReceiveLen = _tcpClient.GetStream().Read(_bReceiveDataPack, 0, 1024);
+                    if (nReceiveLen == 0)
+                        break;
                     OnUploadDataReceiveEvent(_bReceiveDataPack, nReceiveLen);
                   
 
@@ -122,6 +124,8 @@ namespace UpgradeManage
                             {
                                 WriteLog(ip + string.Format(",第 {0} 次重新连接", connTimes));
 
+                                _tcpClient.Close();
+                                _tcpClient = new TcpClient();
                                 _tcpClient.Connect(ip, port);
                                 connTimes = 0;
 
