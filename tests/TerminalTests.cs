@@ -98,6 +98,10 @@ namespace Tests
                     new List<DeviceData> { new DeviceData("T8", "X3N", "1.0", "127.0.0.8", "00:1A:2B:3C:4D:08") });
                 Assert.True(batchEnd.WaitOne(40000));
                 Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(terminal.UpgradedFile));
+                // A package that cannot be read is not announced and sent as one byte.
+                var single = new UpgradeManage.SingleDeviceManage();
+                single.SetGolbalLogs(new GlobalLogs());
+                Assert.False(single.ClientUpgrade("127.0.0.8", Path.Combine(Dir, "missing-" + Path.GetFileName(file))));
             }
             finally
             {

@@ -52,9 +52,8 @@ namespace UpgradeManage
                     var msg = strFilePath;
                     if (string.IsNullOrEmpty(msg))
                         msg = "升级包路径为空！";
-                    // A read error is only logged; the buffer is still returned, possibly partly
-                    // unfilled.
                     WriteLog(msg + e.ToString());
+                    buf = new byte[0];
 
                 }
                 fileStream.Close();
@@ -67,9 +66,8 @@ namespace UpgradeManage
                     msg = "升级包路径为空！";
                 WriteLog(msg + e.ToString());
                 WriteLog(e.ToString());
-                // On any open or read failure this returns a one-byte array rather than null, so
-                // callers checking for empty data will not catch it.
-                return new byte[1];
+                // On any open or read failure this returns an empty array, which callers check for.
+                return new byte[0];
             }
         }
 
@@ -79,7 +77,7 @@ namespace UpgradeManage
             // the path uses.
             var fileNames = strFilePath.Split(new[] { '\\', '/' });
             // The announced size is the length of the data returned by GetFileData, so an
-            // unreadable file is announced as one byte.
+            // unreadable file is announced as zero bytes.
             return new FileInfo(fileNames[fileNames.Count() - 1], (uint)GetFileData(strFilePath).Length,
                 File.GetLastWriteTime(strFilePath));
         }
