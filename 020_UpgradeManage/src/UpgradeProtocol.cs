@@ -123,7 +123,7 @@ namespace UpgradeManage
                 return null;
             try
             {
-                return new FileInfo(strSplit[0], uint.Parse(strSplit[1]), DateTime.Parse(strSplit[2]));
+                return new FileInfo(strSplit[0], uint.Parse(strSplit[1]), DateTime.ParseExact(strSplit[2], "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
             }
             catch (Exception)
             {
