@@ -19,10 +19,11 @@ namespace Assistant.Security
         public static string GetWellKnownName(WellKnownSidType type)
         {
             string name = "";
+            IntPtr bufferPtr = IntPtr.Zero;
             try
             {
                 int bufferLength = 1024;
-                IntPtr bufferPtr = Marshal.AllocHGlobal(bufferLength);
+                bufferPtr = Marshal.AllocHGlobal(bufferLength);
                 // The buffer is zeroed so that PtrToStringAuto always finds a terminator, even if
                 // the native side writes nothing.
                 for (int i = 0; i < bufferLength; i++)
@@ -33,10 +34,13 @@ namespace Assistant.Security
                 {
                     name = Marshal.PtrToStringAuto(bufferPtr);
                 }
-                Marshal.FreeHGlobal(bufferPtr);
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(bufferPtr);
             }
 
             return name;
@@ -60,6 +64,8 @@ namespace Assistant.Security
             DirectoryEntry first = machine.Children.Cast<DirectoryEntry>().First();
 
             object objectSid = first.InvokeGet("objectSID");
+            first.Dispose();
+            machine.Dispose();
 
             return new SecurityIdentifier((byte[])objectSid, 0).AccountDomainSid;
         }
