@@ -98,12 +98,49 @@ namespace Tests
                     new List<DeviceData> { new DeviceData("T8", "X3N", "1.0", "127.0.0.8", "00:1A:2B:3C:4D:08") });
                 Assert.True(batchEnd.WaitOne(40000));
                 Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(terminal.UpgradedFile));
+                // A package that cannot be read is not announced and sent as one byte.
+                var single = new UpgradeManage.SingleDeviceManage();
+                single.SetGolbalLogs(new GlobalLogs());
+                Assert.False(single.ClientUpgrade("127.0.0.8", Path.Combine(Dir, "missing-" + Path.GetFileName(file))));
             }
             finally
             {
                 terminal.Stop();
                 dm.DeviceManageClose();
                 db.DataBaseInterfaceClose();
+            }
+        }
+
+        // The upgrade's command connection: a terminal that closes it raises no empty replies, and
+        // one whose connection drops is connected to again.
+        [Fact]
+        public void UpgradeConnectionEndsOnCloseAndReconnectsAfterDrop()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            try
+            {
+                int replies = 0;
+                var closed = new UpgradeManage.TcpClientModule();
+                closed.UploadDataReceiveEvent += (bytes, size) => Interlocked.Increment(ref replies);
+                Assert.True(closed.TcpClientModuleInit("127.0.0.1", port, true));
+                listener.AcceptTcpClient().Close();
+                Thread.Sleep(300);
+                Assert.Equal(0, replies);
+                closed.TcpClientModuleClose();
+
+                var dropped = new UpgradeManage.TcpClientModule();
+                Assert.True(dropped.TcpClientModuleInit("127.0.0.1", port, true));
+                var first = listener.AcceptTcpClient();
+                first.Client.LingerState = new System.Net.Sockets.LingerOption(true, 0);
+                first.Client.Close();
+                Assert.True(listener.AcceptTcpClientAsync().Wait(3000));
+                dropped.TcpClientModuleClose();
+            }
+            finally
+            {
+                listener.Stop();
             }
         }
 
