@@ -31,6 +31,8 @@ namespace CustomControl
                 if (value < 0)
                     throw new ArgumentException("指定的值小于 0");
                 _minValue = value;
+                if (_value < _minValue)
+                    _value = _minValue;
             }
         }
 
@@ -51,11 +53,13 @@ namespace CustomControl
                 if (value < _minValue)
                     throw new ArgumentException("指定的值小于 Minimum");
                 _maxValue = value;
+                if (_value > _maxValue)
+                    _value = _maxValue;
             }
         }
 
         double _alarmValue = 0.8;
-        [DefaultValue(80)]
+        [DefaultValue(0.8)]
         [Category("CircleProgressBar")]
         [Description("此 CircleProgressBar 正使用的范围的警戒值。")]
         public double AlarmValue
@@ -166,9 +170,10 @@ namespace CustomControl
             // GDI+ measures angles clockwise from the positive x-axis, so 270 starts the arc at
             // twelve o'clock.
             int startAngle = 270;
-            // Whole degrees, clockwise from the top. Value 20 of Maximum 100 gives 20*360/100 =
-            // 72. Fractions are dropped, so 1 of 1000 gives 0.
-            int sweepAngle = (int)(_value * 360 / _maxValue);
+            // Whole degrees, clockwise from the top, for Value's share of Minimum to Maximum. Value
+            // 20 of 0 to 100 gives 20*360/100 = 72. Fractions are dropped, so 1 of 1000 gives 0,
+            // and an empty range gives 0.
+            int sweepAngle = _maxValue > _minValue ? (int)((_value - _minValue) * 360 / (_maxValue - _minValue)) : 0;
             Rectangle outer = new Rectangle(0, 0, 2 * _outerR, 2 * _outerR);
             Rectangle inner = new Rectangle(_thickness, _thickness, 2 * innerR, 2 * innerR);
             e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
