@@ -32,6 +32,10 @@ namespace CustomControl
                 if (value < 0)
                     throw new ArgumentException("指定的值小于 0");
                 _minValue = value;
+                if (_value < _minValue)
+                    _value = _minValue;
+
+                ChangeBrush();
             }
         }
 
@@ -52,13 +56,15 @@ namespace CustomControl
                 if (value < _minValue)
                     throw new ArgumentException("指定的值小于 Minimum");
                 _maxValue = value;
+                if (_value > _maxValue)
+                    _value = _maxValue;
 
                 ChangeBrush();
             }
         }
 
         double _alarmValue = 0.8;
-        [DefaultValue(80)]
+        [DefaultValue(0.8)]
         [Category("LinearProgressBar")]
         [Description("此 LinearProgressBar 正使用的范围的警戒值。")]
         public double AlarmValue
@@ -151,10 +157,10 @@ namespace CustomControl
             _textBrush = new SolidBrush(Color.Black);
             _textFont = new Font("Arial", 14);
             _borderPen = new Pen(_borderColor, _borderWidth);
-            // This builds the brush against the size before InitializeComponent runs. Setting Size
-            // there raises Resize, which rebuilds it for the final client size.
-            ChangeBrush();
+            // InitializeComponent sets Size before it attaches the Resize handler, so the brush is
+            // built afterwards, against the final client size.
             InitializeComponent();
+            ChangeBrush();
         }
 
         private void LinearProgressBar_Paint(object sender, PaintEventArgs e)
@@ -172,9 +178,9 @@ namespace CustomControl
 
         private void ChangeBrush()
         {
-            // The bar takes Value's share of the width inside the border. With a 140-wide client
-            // and a 2-pixel border, Value 10 of 100 gives 10*136/100 = 13.6.
-            _rect = new RectangleF(this.ClientRectangle.X + _borderWidth, this.ClientRectangle.Y + _borderWidth, (float)_value * (this.ClientRectangle.Width - 2 * _borderWidth) / _maxValue, this.ClientRectangle.Height - 2 * _borderWidth);
+            // The bar takes Value's share of Minimum to Maximum of the width inside the border. With
+            // a 140-wide client and a 2-pixel border, Value 10 of 0 to 100 gives 10*136/100 = 13.6.
+            _rect = new RectangleF(this.ClientRectangle.X + _borderWidth, this.ClientRectangle.Y + _borderWidth, (float)(_value - _minValue) * (this.ClientRectangle.Width - 2 * _borderWidth) / (_maxValue - _minValue), this.ClientRectangle.Height - 2 * _borderWidth);
             // The old brush is released before it is replaced. It stays null when the bar has no
             // width, and Paint then draws only the border and background.
             if (_brush != null)
@@ -187,9 +193,9 @@ namespace CustomControl
                 // The gradient runs from x 0 to the bar's right edge, so the whole colour ramp
                 // always spans the filled part. A 13.6-wide bar ends at 15.6.
                 if (_value < _alarmValue * _maxValue)
-                    _brush = new LinearGradientBrush(new PointF(0, 0), new PointF((float)_value * (this.ClientRectangle.Width - 2 * _borderWidth) / _maxValue + _borderWidth, 0), _nomalColor1, _nomalColor2);
+                    _brush = new LinearGradientBrush(new PointF(0, 0), new PointF(_rect.Width + _borderWidth, 0), _nomalColor1, _nomalColor2);
                 else
-                    _brush = new LinearGradientBrush(new PointF(0, 0), new PointF((float)_value * (this.ClientRectangle.Width - 2 * _borderWidth) / _maxValue + _borderWidth, 0), _alarmColor1, _alarmColor2);
+                    _brush = new LinearGradientBrush(new PointF(0, 0), new PointF(_rect.Width + _borderWidth, 0), _alarmColor1, _alarmColor2);
             }
 
             this.Invalidate();
