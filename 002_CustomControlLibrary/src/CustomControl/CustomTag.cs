@@ -154,7 +154,7 @@ namespace CustomControl
             label_SubText.Location = new Point(_subTextPosition, (this.ClientRectangle.Bottom - label_SubText.Height) / 2);
             _point1 = new Point(label_Text.Right, label_Text.Bottom);
             _point2 = new Point(this.ClientRectangle.Right, _point1.Y);
-            this.Update();
+            this.Refresh();
         }
 
         private void label_Text_Move(object sender, EventArgs e)

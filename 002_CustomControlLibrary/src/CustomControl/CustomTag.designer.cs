@@ -17,6 +17,10 @@ namespace CustomControl
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                _pen.Dispose();
+            }
             base.Dispose(disposing);
         }
 
