@@ -18,10 +18,17 @@ namespace CustomControlLibrary.Combinatio
 
         public void AddGraphicsCard(Control value)
         {
+            // A card goes below the lowest row so far: the tag or the card added before it.
+            Control above = tag_GraphicsCard;
+            foreach (Control one in Controls)
+            {
+                if (one.Bottom > above.Bottom)
+                    above = one;
+            }
             Controls.Add(value);
-            // The gap below the tag is its bottom margin plus the card's top margin. At designer
-            // sizes a card with top margin 4 lands at y = 164 + 0 + 4 = 168.
-            int y = tag_GraphicsCard.Bottom + tag_GraphicsCard.Margin.Bottom + value.Margin.Top;
+            // The gap below that row is its bottom margin plus the card's top margin. At designer
+            // sizes a first card with top margin 4 lands at y = 164 + 0 + 4 = 168.
+            int y = above.Bottom + above.Margin.Bottom + value.Margin.Top;
             int x = tag_GraphicsCard.Left;
             value.Location = new Point(x, y);
             value.Width = tag_GraphicsCard.Width;
