@@ -89,6 +89,7 @@ namespace CustomControlLibrary.Combinatio
         public void Remove(Control value)
         {
             flowLayoutPanel_Panels.Controls.Remove(value);
+            value.Dispose();
         }
 
         /// <summary>

@@ -72,6 +72,7 @@ namespace CustomControlLibrary.Combinatio
                         {
                             managerPanel.StopUpdate();
                             this.tabControl_ManagerPanel.TabPages.Remove(tabPage);
+                            tabPage.Dispose();
                             result = true;
                             // Jumps back to the first tab. If the index changes,
                             // SelectedIndexChanged reruns ResetUpdate.
@@ -146,12 +147,14 @@ namespace CustomControlLibrary.Combinatio
                         brush = new SolidBrush(Color.FromArgb(240, 240, 240));
                     }
                     e.Graphics.FillRectangle(brush, e.Bounds);
+                    brush.Dispose();
                     TabPage _TabPage = this.tabControl_ManagerPanel.TabPages[i];
                     StringFormat stringFormat = new StringFormat();
                     stringFormat.LineAlignment = StringAlignment.Center;
                     stringFormat.Alignment = StringAlignment.Center;
                     stringFormat.FormatFlags = StringFormatFlags.NoWrap;
-                    e.Graphics.DrawString(_TabPage.Text, _TabPage.Font, new SolidBrush(Color.Black), this.tabControl_ManagerPanel.GetTabRect(i), stringFormat);
+                    e.Graphics.DrawString(_TabPage.Text, _TabPage.Font, Brushes.Black, this.tabControl_ManagerPanel.GetTabRect(i), stringFormat);
+                    stringFormat.Dispose();
                 }
             }
         }
