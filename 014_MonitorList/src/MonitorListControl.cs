@@ -495,10 +495,8 @@ namespace MonitorList
             if (_bIsErewhileClicked)
             {
                 TimeSpan ts = DateTime.Now - _clickTime;
-                // Seconds is the whole-second part of the gap, so the first click is replaced only
-                // from a 2 s gap on. A gap of 800 ms or a click at another point changes nothing,
-                // and the first click stays pending.
-                if (ts.Seconds > 1)
+                // A click too late or at another point takes the pending click's place.
+                if (ts.TotalMilliseconds >= SystemInformation.DoubleClickTime || pt != _clickPoint)
                 {
                     _clickTime = DateTime.Now;
                     _clickPoint = new Point(pt.X, pt.Y);
