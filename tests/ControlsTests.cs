@@ -68,14 +68,73 @@ namespace Tests
                 Assert.NotNull(logon.Image);
 
                 var clicks = new List<string>();
+                var doubles = new List<string>();
                 tile.MonitorClicked += (key, id) => clicks.Add(key + "/" + id);
+                tile.MonitorDoubleClicked += (key, id) => doubles.Add(key + "/" + id);
                 var name = tile.Controls.Find("buttonName", true)[0];
-                typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(name, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                Action<int> click = x => typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(name, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0) });
+                click(5);
                 Assert.Equal(new[] { "7/3" }, clicks);
                 bool selected;
                 Assert.True(tile.GetSelectState(7, out selected) && selected);
+
+                // A click elsewhere replaces the pending one, so a double click there follows.
+                click(9);
+                click(9);
+                Assert.Equal(new[] { "7/3" }, doubles);
             }
+        }
+
+        // A circle bar with an empty range paints; a linear bar fills its share of Minimum to
+        // Maximum and stays inside its border when Maximum drops below Value.
+        [Fact]
+        public void ProgressBarsPaintWithinTheirRange()
+        {
+            var circle = new CircleProgressBar { Maximum = 0 };
+            circle.DrawToBitmap(new System.Drawing.Bitmap(100, 100), new System.Drawing.Rectangle(0, 0, 100, 100));
+
+            var linear = new LinearProgressBar { Size = new System.Drawing.Size(140, 25), Minimum = 50, Value = 50 };
+            var bitmap = new System.Drawing.Bitmap(140, 25);
+            linear.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, 140, 25));
+            Assert.Equal(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel(4, 12).ToArgb());
+            linear.Value = 100;
+            linear.Maximum = 60;
+            linear.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, 140, 25));
+            Assert.Equal(System.Drawing.Color.FromArgb(204, 204, 204).ToArgb(), bitmap.GetPixel(139, 12).ToArgb());
+        }
+
+        // When a tag's height changes, its underline is painted again across the tag at its new place.
+        [Fact]
+        public void TagRedrawsItsLineWhenResized()
+        {
+            using (var form = new Form())
+            {
+                var tag = new CustomTag { DrawLine = true, Text = "abc", Size = new System.Drawing.Size(719, 60) };
+                form.Controls.Add(tag);
+                var clips = new List<System.Drawing.Rectangle>();
+                tag.Paint += (s, e) => clips.Add(e.ClipRectangle);
+                form.Show();
+                WaitFor(() => clips.Count > 0);
+                clips.Clear();
+                tag.Height = 30;
+                Application.DoEvents();
+                var text = tag.Controls.Find("label_Text", true)[0];
+                Assert.Contains(clips, c => c.Contains(tag.Width - 2, text.Bottom - 1));
+            }
+        }
+
+        // Each further graphics card gets its own row below the one before.
+        [Fact]
+        public void HardInfoPanelListsGraphicsCardsOneBelowAnother()
+        {
+            var panel = new HardInfoPanel();
+            var second = new CustomTag();
+            var third = new CustomTag();
+            panel.AddGraphicsCard(second);
+            panel.AddGraphicsCard(third);
+            Assert.True(second.Top >= panel.tag_GraphicsCard.Bottom);
+            Assert.True(third.Top >= second.Bottom);
         }
 
         // A ManagerPanel bound to this host's HostInfoManager shows one panel per Ethernet
