@@ -171,5 +171,34 @@ namespace Tests
                 }
             }
         }
+
+        // Two tasks dispatched before the worker takes one (here before Init starts it): the first
+        // is accepted and runs, the second is refused.
+        [Fact]
+        public void SecondDispatchBeforeFirstRunsIsRefusedAndFirstRuns()
+        {
+            Prepare("Dispatch");
+            var manager = new PririVio.BroadcastManager();
+            var client = new BroadcastClient(new string[0]);
+            try
+            {
+                Assert.True(manager.Init());
+                var results = new BlockingCollection<string>();
+                client.BroadcastControlResult += r => results.Add(r.Type + " " + r.Success);
+                string result;
+
+                Assert.True(client.DispatchBroadcastControlTask(new ControlBroadcastSoundControlData { SourceSessionID = 7, EnableSound = true }));
+                Assert.False(client.DispatchBroadcastControlTask(new StopBroadcastControlData { SourceSessionID = 7 }));
+                client.Init();
+                Assert.True(results.TryTake(out result, 10000));
+                Assert.Equal("ControlBroadcastSound False", result);
+                Assert.False(results.TryTake(out result, 500));
+            }
+            finally
+            {
+                client.Close();
+                manager.Close();
+            }
+        }
     }
 }

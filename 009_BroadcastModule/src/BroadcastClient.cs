@@ -49,16 +49,15 @@ namespace BroadcastModule
 
         string _CurrentUserName="";
         /// <summary>
-        /// Set to 1 while the worker handles a task and back to 0 after.
-        /// DispatchBroadcastControlTask refuses new work while it is 1.
+        /// Set to 1 by DispatchBroadcastControlTask when it queues a task and back to 0 after the
+        /// worker handled it. DispatchBroadcastControlTask refuses new work while it is 1.
         /// </summary>
         Int64 _ProcessingBroadcastControlTask = 0;
 
         public BroadcastClient(string[] AllowReadUserGroupName)
         {
             this._AllowReadUserGroupName = AllowReadUserGroupName;
-            // Maximum count 1, so a second Release before the worker wakes throws.
-            // DispatchBroadcastControlTask catches that and returns false.
+            // Maximum count 1: one queued task, or Close's wake-up.
             _BroadcastControlSemaphore = new Semaphore(0, 1);
             // Maximum count 2: one release from each of the two worker threads. InitThread waits
             // for both.
@@ -658,16 +657,14 @@ namespace BroadcastModule
         }
 
         /// <summary>
-        /// Returns false without queuing if a task is running. Only one pending task fits. A second
-        /// dispatch before the worker wakes overwrites the data, and the extra Release then throws,
-        /// so the call returns false.
+        /// Returns false without queuing if a task is queued or running. Only one pending task fits.
         /// </summary>
         public bool DispatchBroadcastControlTask(BroadcastControlDataBase Data)
         {
             bool Result = false;
             try
             {
-                if (Interlocked.Read(ref _ProcessingBroadcastControlTask) == 0)
+                if (Interlocked.CompareExchange(ref _ProcessingBroadcastControlTask, 1, 0) == 0)
                 {
                     lock (_BroadcastControlDataLock)
                     {
