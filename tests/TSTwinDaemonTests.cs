@@ -9,9 +9,9 @@ using Xunit;
 
 namespace Tests
 {
-    // TSTwinDaemon's form runs as the program runs it (its Load serves the pipe); TSDaemon.exe is
-    // the stand-in stubs/TSDaemon, built beside the tests, which is the test host's current folder,
-    // where Mono looks for the bare name.
+    // TSTwinDaemon's form runs as the program runs it (its Load starts the pipe's thread);
+    // TSDaemon.exe is the stand-in stubs/TSDaemon, built beside the tests, which is the test host's
+    // current folder, where Mono looks for the bare name.
     public class TSTwinDaemonTests
     {
         static void Send(string line)
@@ -33,7 +33,8 @@ namespace Tests
         {
             string log = Path.Combine(Path.GetTempPath(), "TSDaemon_" + Guid.NewGuid().ToString("N") + ".log");
             Environment.SetEnvironmentVariable("TSDAEMON_LOG", log);
-            var daemon = new Thread(() => Application.Run(new TwinDaemon())) { IsBackground = true };
+            TwinDaemon form = null;
+            var daemon = new Thread(() => Application.Run(form = new TwinDaemon())) { IsBackground = true };
             daemon.SetApartmentState(ApartmentState.STA);
             daemon.Start();
             try
@@ -48,6 +49,10 @@ namespace Tests
                 Assert.True(SpinWait.SpinUntil(() => Started(log) == 2, 10000));
                 Thread.Sleep(1000);
                 Assert.Equal(2, Started(log));
+
+                // The form answers its messages while the pipe is served: closing it ends its loop.
+                form.BeginInvoke(new Action(form.Close));
+                Assert.True(daemon.Join(5000));
             }
             finally
             {

@@ -115,7 +115,7 @@ namespace TSTwinDaemon
 
         private void TwinDaemon_Load(object sender, EventArgs e)
         {
-            WorkerThread();
+            new Thread(WorkerThread) { IsBackground = true }.Start();
         }
 
         protected override void Dispose(bool disposing)
