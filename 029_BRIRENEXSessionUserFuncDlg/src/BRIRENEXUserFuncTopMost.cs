@@ -286,7 +286,10 @@ public BRIRENEXUserFuncTopMost(string[] args)
             if (_bIsFlicking)
                 _flickerTimer.Start();
             else
+            {
                 _flickerTimer.Stop();
+                button_Msg.ImageIndex = 0;
+            }
             // Starting from 0 means the first tick blanks the icon.
             _currentFlickerState = 0; // Reset state
         }
