@@ -155,6 +155,7 @@ namespace GroupService
                     log_1.WriteLine(System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") + "read file" + ee.ToString());
                 }
                 file.Close();
+                _udpServerNetwork.UdpServeNetworkColse();
 
                 return ret;
             }
