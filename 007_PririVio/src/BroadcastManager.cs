@@ -864,9 +864,11 @@ namespace PririVio
 					if (bytes != null)
 					{
 						DeviceProtocolData deviceProtocolData = Protocol.DataAnalysis(strIp, bytes);
+						InstructionSet instructionSet = InstructionSet.Unknown;
 						if (deviceProtocolData != null)
 						{
-							if (deviceProtocolData.IsReceiveOk)
+							// This port hears only the receipts of users' agents and terminals; every other instruction comes on the pipes.
+							if (deviceProtocolData.IsReceiveOk && Enum.TryParse<InstructionSet>(deviceProtocolData.Key, out instructionSet) && (instructionSet == InstructionSet.UserReceiveBroadcast || instructionSet == InstructionSet.TerminalReceiveBroadcast))
 							{
 								this.ReceivedDataProcessing(deviceProtocolData, ref Result);
 							}
@@ -888,7 +890,9 @@ namespace PririVio
 				if (data != null)
 				{
 					DeviceProtocolData deviceProtocolData = Protocol.DataAnalysis(data);
-					if (deviceProtocolData != null && deviceProtocolData.IsReceiveOk)
+					InstructionSet instructionSet = InstructionSet.Unknown;
+					// The broadcast policy is set by the console on its own pipe, not by users' agents.
+					if (deviceProtocolData != null && deviceProtocolData.IsReceiveOk && !(Enum.TryParse<InstructionSet>(deviceProtocolData.Key, out instructionSet) && instructionSet == InstructionSet.ConfigurateBroadcast))
 					{
 						this.ReceivedDataProcessing(deviceProtocolData, ref Result);
 					}
@@ -1097,8 +1101,7 @@ namespace PririVio
 									BroadcastConfiguration Configuration = Protocol.StringToBroadcastConfiguration(deviceProtocolData.Value);
 									if (Configuration != null)
 									{
-										this.ModifyBroadcastConfiguration(Configuration);
-										Result.Success = true;
+										this.ModifyBroadcastConfiguration(Configuration, ref Result);
 									}
 									else
 									{
@@ -1582,7 +1585,7 @@ namespace PririVio
 			return result;
 		}
 
-		private void ModifyBroadcastConfiguration(BroadcastConfiguration Configuration)
+		private void ModifyBroadcastConfiguration(BroadcastConfiguration Configuration, ref ProcessResult Result)
 		{
 			if (Configuration != null)
 			{
@@ -1596,10 +1599,13 @@ namespace PririVio
 						registryKey.SetValue("AllowUserRefuse", Configuration.AllowUserRefuse ? 1 : 0);
 						registryKey.SetValue("AllowUserBroadcast", Configuration.AllowUserBroadcast ? 1 : 0);
 						this.CurrentBroadcastConfiguration = Configuration;
+						Result.Success = true;
 					}
 				}
-				catch (System.Exception)
+				catch (System.Exception e)
 				{
+					Result.Error = ErrorCode.CatchException;
+					Result.ExternFailureInfo = e.Message;
 				}
 			}
 		}
