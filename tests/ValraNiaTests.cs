@@ -2,8 +2,12 @@
 extern alias ValraNiaExe;
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using ValraNiaExe::ValraNia;
 using Xunit;
@@ -59,9 +63,11 @@ namespace Tests
                 // Another user broadcasts to this user and one more: the service asks each chosen
                 // user with one message, back to back, every second; both must reach the agent
                 // (it starts reading once both are chosen, so this user's is never the last one).
+                // A user's receipt on UDP 2350 puts that user in the datagrams to the terminals.
                 Configure("1|0|1");
                 var offered = new ManualResetEvent(false);
-                agent.WhetherAcceptBroadcast += text => offered.Set();
+                string offer = null;
+                agent.WhetherAcceptBroadcast += text => { offer = text; offered.Set(); };
                 using (var other = new NamedPipeClientStream("PririVioPipe"))
                 {
                     other.Connect(2000);
@@ -69,11 +75,22 @@ namespace Tests
                     var reader = new StreamReader(other);
                     foreach (string target in new[] { Environment.UserName, "nobody" })
                     {
-                        writer.WriteLine(Protocol.CreateControl_RequestUserSpecifyUserBroadcast_DataPackString("someone", (uint)System.Diagnostics.Process.GetCurrentProcess().SessionId, target));
+                        writer.WriteLine(Protocol.CreateControl_RequestUserSpecifyUserBroadcast_DataPackString("张三", (uint)System.Diagnostics.Process.GetCurrentProcess().SessionId, target));
                         Assert.Equal("R*OK*", reader.ReadLine());
                     }
                     agent.Init();
                     Assert.True(offered.WaitOne(5000));
+                    Assert.Contains("张三", offer);
+                    using (var terminals = new UdpClient())
+                    {
+                        terminals.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                        terminals.Client.Bind(new IPEndPoint(IPAddress.Any, 2349));
+                        terminals.Client.ReceiveTimeout = 5000;
+                        byte[] receipt = Protocol.CreateControl_UserReceiveBroadcast_DataPack(1, "李四");
+                        terminals.Send(receipt, receipt.Length, new IPEndPoint(IPAddress.Loopback, 2350));
+                        IPEndPoint from = null;
+                        Assert.Equal("C*UserSpecifyUserBroadcast*1|李四", Encoding.UTF8.GetString(terminals.Receive(ref from)));
+                    }
                 }
                 Assert.True(stopped.WaitOne(5000));
                 stopped.Reset();
@@ -93,6 +110,29 @@ namespace Tests
             finally
             {
                 manager.Close();
+            }
+        }
+
+        // SessionControl.SendMessage shows message[1] as the box's caption and message[0] as its
+        // text (the wtsapi32 stand-in logs "session, title, text").
+        [Fact]
+        public void SessionMessageHasTitleAsCaption()
+        {
+            string stubs = Path.Combine(Path.GetTempPath(), "ValraNiaStubs_" + Guid.NewGuid().ToString("N"));
+            string oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
+            Directory.CreateDirectory(stubs);
+            File.WriteAllText(Path.Combine(stubs, "sessions"), "1:stu01:HOST:Active:RDP-Tcp#0:127.0.0.2:1700000000\n");
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            try
+            {
+                object control = Activator.CreateInstance(typeof(FileMappingClient).Assembly.GetType("SessionManageModule.SessionControl"), true);
+                Assert.True((bool)control.GetType().GetMethod("SendMessage").Invoke(control, new object[] { 1, new List<string> { "Class ends at 10:00", "Notice" } }));
+                Assert.Equal("1\tNotice\tClass ends at 10:00\n", File.ReadAllText(Path.Combine(stubs, "messages.log")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
+                Directory.Delete(stubs, true);
             }
         }
     }

@@ -22,61 +22,61 @@ namespace PririVio
         // 创建响应包 Ok
         public static byte[] CreateResponse_Ok_DataPack()
         {
-            return Encoding.ASCII.GetBytes(CreateResponse_Ok_DataPackString());
+            return Encoding.UTF8.GetBytes(CreateResponse_Ok_DataPackString());
         }
 
         // 创建响应包 Error
         public static byte[] CreateResponse_Error_DataPack(string strError = "")
         {
-            return Encoding.ASCII.GetBytes(CreateResponse_Error_DataPackString(strError));
+            return Encoding.UTF8.GetBytes(CreateResponse_Error_DataPackString(strError));
         }
 
         // 创建控制包 广播
         public static byte[] CreateControl_Broadcast_DataPack(long BroadcastID, string UserName)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.Broadcast.ToString() + "*" + BroadcastID + '|' + UserName);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.Broadcast.ToString() + "*" + BroadcastID + '|' + UserName);
         }
 
         // 创建控制包 广播 工作终端
         public static byte[] CreateControl_BroadcastLoginTerminal_DataPack(long BroadcastID, string UserName)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.BroadcastLoginTerminal.ToString() + "*" + BroadcastID + '|' + UserName);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.BroadcastLoginTerminal.ToString() + "*" + BroadcastID + '|' + UserName);
         }
 
         // 创建控制包 广播 非工作终端
         public static byte[] CreateControl_BroadcastNotLoginTerminal_DataPack(long BroadcastID, string UserName)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.BroadcastNotLoginTerminal.ToString() + "*" + BroadcastID + '|' + UserName);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.BroadcastNotLoginTerminal.ToString() + "*" + BroadcastID + '|' + UserName);
         }
 
         // 创建控制包 单个终端广播
         public static byte[] CreateControl_SpecifyTerminalBroadcast_DataPack(long BroadcastID, string UserName, string TerminalMAC)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.SpecifyTerminalBroadcast.ToString() + "*" + BroadcastID + '|' + UserName + '|' + TerminalMAC);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.SpecifyTerminalBroadcast.ToString() + "*" + BroadcastID + '|' + UserName + '|' + TerminalMAC);
         }
 
         // 创建控制包 用户指定用户广播
         public static byte[] CreateControl_UserSpecifyUserBroadcast_DataPack(long BroadcastID, string TargetUserName)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.UserSpecifyUserBroadcast.ToString() + "*" + BroadcastID + '|' + TargetUserName);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.UserSpecifyUserBroadcast.ToString() + "*" + BroadcastID + '|' + TargetUserName);
         }
 
         // 创建控制包 用户广播 同时让终端退出
         public static byte[] CreateControl_UserBroadcastAllowTerminalRefuse_DataPack(long BroadcastID, string UserName)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.UserBroadcastAllowTerminalRefuse.ToString() + "*" + BroadcastID + '|' + UserName);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.UserBroadcastAllowTerminalRefuse.ToString() + "*" + BroadcastID + '|' + UserName);
         }
 
         // 创建控制包 用户指定终端广播 同时让终端退出
         public static byte[] CreateControl_UserSpecifyTerminalBroadcastAllowTerminalRefuse_DataPack(long BroadcastID, string UserName, string TerminalMAC)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.UserSpecifyTerminalBroadcastAllowTerminalRefuse.ToString() + '*' + BroadcastID + '|' + UserName + '|' + TerminalMAC);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.UserSpecifyTerminalBroadcastAllowTerminalRefuse.ToString() + '*' + BroadcastID + '|' + UserName + '|' + TerminalMAC);
         }
 
         // 创建控制包 停止广播
         public static byte[] CreateControl_StopBroadcast_DataPack(long BroadcastID)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.StopBroadcast.ToString() + "*" + BroadcastID);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.StopBroadcast.ToString() + "*" + BroadcastID);
         }
 
         // 创建响应包 Ok
@@ -94,13 +94,13 @@ namespace PririVio
         // 创建控制包 用户广播 同时让用户退出
         public static byte[] CreateControl_UserBroadcastAllowUserRefuse_DataPack(long BroadcastID, string UserName)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.UserBroadcastAllowUserRefuse.ToString() + "*" + BroadcastID + '|' + UserName);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.UserBroadcastAllowUserRefuse.ToString() + "*" + BroadcastID + '|' + UserName);
         }
 
         // 创建控制包 用户指定用户广播 同时让用户退出
         public static byte[] CreateControl_UserSpecifyUserBroadcastAllowUserRefuse_DataPack(long BroadcastID, string UserName, string TargetUserName)
         {
-            return Encoding.ASCII.GetBytes("C*" + InstructionSet.UserSpecifyUserBroadcastAllowUserRefuse.ToString() + "*" + BroadcastID + '|' + UserName + '|' + TargetUserName);
+            return Encoding.UTF8.GetBytes("C*" + InstructionSet.UserSpecifyUserBroadcastAllowUserRefuse.ToString() + "*" + BroadcastID + '|' + UserName + '|' + TargetUserName);
         }
 
         // 包分析
@@ -109,9 +109,8 @@ namespace PririVio
             DeviceProtocolData result = new DeviceProtocolData();
             result.Ip = strIp;
 
-            // Decoding is ASCII, so non-ASCII bytes turn into '?'. A value containing '*' adds a
-            // field, and the packet is then rejected.
-            string receivedData = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+            // A value containing '*' adds a field, and the packet is then rejected.
+            string receivedData = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
 
             string[] receivedArray = receivedData.Split(_ch);
 

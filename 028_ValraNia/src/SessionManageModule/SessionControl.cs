@@ -298,7 +298,7 @@ namespace SessionManageModule
 
                 // Sizes are in bytes, two per UTF-16 character, so a 5-character text gives 10.
                 // Timeout 0 with bWait false returns at once, and nResp is not used.
-                blRet = WTSSendMessageW(0, nSessionId, strMessage, strMessage.Length * 2, strTitle, strTitle.Length * 2, nStyle, 0, ref nResp, false);
+                blRet = WTSSendMessageW(0, nSessionId, strTitle, strTitle.Length * 2, strMessage, strMessage.Length * 2, nStyle, 0, ref nResp, false);
             }
             catch
             {

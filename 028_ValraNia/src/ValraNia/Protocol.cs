@@ -127,8 +127,7 @@ namespace ValraNia
         /// <returns></returns>
         public static byte[] CreateControl_UserReceiveBroadcast_DataPack(long BroadcastID, string UserName)
         {
-            // ASCII encoding turns non-ASCII user names into '?'.
-            return System.Text.Encoding.ASCII.GetBytes("C*" + InstructionSet.UserReceiveBroadcast + "*" + BroadcastID + '|' + UserName);
+            return System.Text.Encoding.UTF8.GetBytes("C*" + InstructionSet.UserReceiveBroadcast + "*" + BroadcastID + '|' + UserName);
         }
 
         /// <summary>
