@@ -52,7 +52,7 @@ namespace ValraNia
                 if (data.PSiD != IntPtr.Zero)
                 {
                     SecurityIdentifier sid = new SecurityIdentifier(data.PSiD);
-                    string name = Marshal.PtrToStringUni(data.Username.buffer).Trim();
+                    string name = (data.Username.buffer == IntPtr.Zero) ? "" : Marshal.PtrToStringUni(data.Username.buffer, data.Username.Length / 2).Trim();
                     // The match is on the bare user name only, so the first session of a
                     // same-named account in another domain can be picked.
                     if (name == strUserName)

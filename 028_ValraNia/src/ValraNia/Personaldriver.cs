@@ -318,11 +318,11 @@ namespace ValraNia
         {
             try
             {
-                // SHCNF_PATHA requires an ANSI path. The allocated HGLOBAL is never freed, so each
-                // call leaves it allocated.
+                // SHCNF_PATHA requires an ANSI path.
                 var hglobal = Marshal.StringToHGlobalAnsi(path);
                 DesktopRefurbish.SHChangeNotify(HChangeNotifyEventID.SHCNE_UPDATEDIR,
                     HChangeNotifyFlags.SHCNF_PATHA | HChangeNotifyFlags.SHCNF_FLUSHNOWAIT, hglobal, IntPtr.Zero);
+                Marshal.FreeHGlobal(hglobal);
             }
             catch
             {

@@ -342,6 +342,7 @@ namespace ValraNia
                         MessageBox.Show("派遣广播任务失败");
                     }
                 }
+                dlg.Dispose();
 
                 // The start items are restored whatever the outcome. On success, the later
                 // BroadcastControlResult switches the menu to the broadcasting state.
