@@ -69,7 +69,7 @@ namespace Tests
                         IPEndPoint from = null;
                         while (true)
                         {
-                            string text = Encoding.ASCII.GetString(_udp.Receive(ref from));
+                            string text = Encoding.UTF8.GetString(_udp.Receive(ref from));
                             lock (_seen) _seen.Add(text);
                         }
                     }
@@ -146,7 +146,7 @@ namespace Tests
         {
             string dir = Prepare("GroupService");
             Directory.CreateDirectory(Path.Combine(dir, "Windows"));
-            File.WriteAllText(Path.Combine(dir, "Windows", "BroadcastParameter.txt"), "G1|grp|127.0.0.1|5000|AA-BB-CC-DD-EE-FF/1280|720|20|32752");
+            File.WriteAllText(Path.Combine(dir, "Windows", "BroadcastParameter.txt"), "G1|组一|127.0.0.1|5000|AA-BB-CC-DD-EE-FF/1280|720|20|32752");
             Environment.SetEnvironmentVariable("systemdrive", dir);
             var control = new GroupService.BroadcastControl();
             bool closed = false;
@@ -155,7 +155,7 @@ namespace Tests
                 using (var datagrams = new Datagrams(2349))
                 {
                     Assert.True(control.Init());
-                    Assert.True(datagrams.Saw("C*SpecificBroadcast*G1|grp|127.0.0.1|5000|AA-BB-CC-DD-EE-FF"));
+                    Assert.True(datagrams.Saw("C*SpecificBroadcast*G1|组一|127.0.0.1|5000|AA-BB-CC-DD-EE-FF"));
                     Assert.True(WaitFor(() => DesktopLiveLog().Contains("started ip=127.0.0.1 port=5000")));
                     Assert.True(WaitFor(() => DesktopLiveLog().Contains("parameters width=1280 height=720 fps=20 package=32752")));
                     closed = control.Close();

@@ -469,7 +469,7 @@ namespace GroupService
                 _TimerThreadEvent.Reset();
 
                 Thread.Sleep(100);
-                byte[] datastop = Encoding.ASCII.GetBytes("C*SpecificBroadcast*" + _stringstop);
+                byte[] datastop = Encoding.UTF8.GetBytes("C*SpecificBroadcast*" + _stringstop);
                 for (int j = 0;j < 10; j++)
                 {
                     _udpServerNetwork.SendDataPack(_BroadcastInstructionSentIP, datastop, datastop.Length);
@@ -577,7 +577,7 @@ namespace GroupService
                 }
                 foreach (string strsend in _strsendlist)
                 {
-                    byte[] data = Encoding.ASCII.GetBytes("C*SpecificBroadcast*" + strsend);
+                    byte[] data = Encoding.UTF8.GetBytes("C*SpecificBroadcast*" + strsend);
                     _udpServerNetwork.SendDataPack(_BroadcastInstructionSentIP, data, data.Length);
                 }
                 _TimerThreadSleepEvent.WaitOne(_timeInterval);
