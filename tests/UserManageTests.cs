@@ -10,15 +10,27 @@ namespace Tests
     [Collection("WinStubs")]
     public class UserManageTests
     {
+        // Points the stand-ins at a new WINSTUBS_DIR (tests setting it share a collection).
+        static string UseNewStubs(out string oldStubs)
+        {
+            var stubs = Path.Combine(Path.GetTempPath(), "UserManageStubs" + Guid.NewGuid().ToString("N"));
+            oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            return stubs;
+        }
+
+        static void RestoreStubs(string stubs, string oldStubs)
+        {
+            Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
+            if (Directory.Exists(stubs)) Directory.Delete(stubs, true);
+        }
+
         // UserManage adds an account, changes its password and removes it; the account list of
-        // the netapi32 stand-in (in WINSTUBS_DIR, which tests setting it share a collection for) and
-        // the UserData table follow each step.
+        // the netapi32 stand-in and the UserData table follow each step.
         [Fact]
         public void UserManageAddsChangesAndRemovesAnAccount()
         {
-            var stubs = Path.Combine(Path.GetTempPath(), "UserManageStubs" + Guid.NewGuid().ToString("N"));
-            var oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
-            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            var stubs = UseNewStubs(out var oldStubs);
             var db = TestDb.CopyOfHServerDb("UserManageUsers");
             var manage = new UserManage(db);
             var batchEnd = new AutoResetEvent(false);
@@ -48,8 +60,7 @@ namespace Tests
             Assert.Empty(manage.GetAllUserData());
             manage.UserManageClose();
             db.DataBaseInterfaceClose();
-            Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
-            Directory.Delete(stubs, true);
+            RestoreStubs(stubs, oldStubs);
         }
 
         // A stored row with an empty password and no such account is purged at startup and makes
@@ -57,9 +68,7 @@ namespace Tests
         [Fact]
         public void UserManageInitPurgesARowWithoutPassword()
         {
-            var stubs = Path.Combine(Path.GetTempPath(), "UserManageStubs" + Guid.NewGuid().ToString("N"));
-            var oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
-            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            var stubs = UseNewStubs(out var oldStubs);
             var db = TestDb.CopyOfHServerDb("UserManageEmpty");
             db.AddData("UserData", new Dictionary<string, string> { { "UserName", "'stu11'" }, { "Password", "''" } });
             var manage = new UserManage(db);
@@ -71,8 +80,7 @@ namespace Tests
             Assert.Empty(manage.GetAllUserData());
             manage.UserManageClose();
             db.DataBaseInterfaceClose();
-            Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
-            if (Directory.Exists(stubs)) Directory.Delete(stubs, true);
+            RestoreStubs(stubs, oldStubs);
         }
 
         // Names are looked up while a batch adds accounts; every lookup answers and every account
@@ -80,9 +88,7 @@ namespace Tests
         [Fact]
         public void UserManageLooksUpNamesWhileABatchAdds()
         {
-            var stubs = Path.Combine(Path.GetTempPath(), "UserManageStubs" + Guid.NewGuid().ToString("N"));
-            var oldStubs = Environment.GetEnvironmentVariable("WINSTUBS_DIR");
-            Environment.SetEnvironmentVariable("WINSTUBS_DIR", stubs);
+            var stubs = UseNewStubs(out var oldStubs);
             var db = TestDb.CopyOfHServerDb("UserManageBatch");
             var manage = new UserManage(db);
             var done = 0;
@@ -98,8 +104,7 @@ namespace Tests
             Assert.Equal(20, manage.GetAllUserData().Count);
             manage.UserManageClose();
             db.DataBaseInterfaceClose();
-            Environment.SetEnvironmentVariable("WINSTUBS_DIR", oldStubs);
-            Directory.Delete(stubs, true);
+            RestoreStubs(stubs, oldStubs);
         }
     }
 }
