@@ -53,7 +53,7 @@ namespace Tests
         }
 
         // Collects the datagrams broadcast to the port (on the wildcard address, as a terminal listens).
-        class Datagrams : IDisposable
+        internal class Datagrams : IDisposable
         {
             readonly UdpClient _udp = new UdpClient();
             readonly List<string> _seen = new List<string>();

@@ -7,7 +7,6 @@ using System.IO;
 using System.IO.Pipes;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using ValraNiaExe::ValraNia;
 using Xunit;
@@ -81,15 +80,12 @@ namespace Tests
                     agent.Init();
                     Assert.True(offered.WaitOne(5000));
                     Assert.Contains("张三", offer);
-                    using (var terminals = new UdpClient())
+                    using (var terminals = new BroadcastTests.Datagrams(2349))
+                    using (var sender = new UdpClient())
                     {
-                        terminals.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                        terminals.Client.Bind(new IPEndPoint(IPAddress.Any, 2349));
-                        terminals.Client.ReceiveTimeout = 5000;
                         byte[] receipt = Protocol.CreateControl_UserReceiveBroadcast_DataPack(1, "李四");
-                        terminals.Send(receipt, receipt.Length, new IPEndPoint(IPAddress.Loopback, 2350));
-                        IPEndPoint from = null;
-                        Assert.Equal("C*UserSpecifyUserBroadcast*1|李四", Encoding.UTF8.GetString(terminals.Receive(ref from)));
+                        sender.Send(receipt, receipt.Length, new IPEndPoint(IPAddress.Loopback, 2350));
+                        Assert.True(terminals.Saw("C*UserSpecifyUserBroadcast*1|李四"));
                     }
                 }
                 Assert.True(stopped.WaitOne(5000));
