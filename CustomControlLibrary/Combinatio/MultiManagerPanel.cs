@@ -124,7 +124,6 @@ namespace CustomControlLibrary.Combinatio
         private void tabControl_ManagerPanel_SelectedIndexChanged(object sender, EventArgs e)
         {
             ResetUpdate();
-            int selectIndex = tabControl_ManagerPanel.SelectedIndex;
         }
 
         /// <summary>
@@ -148,12 +147,12 @@ namespace CustomControlLibrary.Combinatio
                     }
                     e.Graphics.FillRectangle(brush, e.Bounds);
                     brush.Dispose();
-                    TabPage _TabPage = this.tabControl_ManagerPanel.TabPages[i];
+                    TabPage tabPage = this.tabControl_ManagerPanel.TabPages[i];
                     StringFormat stringFormat = new StringFormat();
                     stringFormat.LineAlignment = StringAlignment.Center;
                     stringFormat.Alignment = StringAlignment.Center;
                     stringFormat.FormatFlags = StringFormatFlags.NoWrap;
-                    e.Graphics.DrawString(_TabPage.Text, _TabPage.Font, Brushes.Black, this.tabControl_ManagerPanel.GetTabRect(i), stringFormat);
+                    e.Graphics.DrawString(tabPage.Text, tabPage.Font, Brushes.Black, this.tabControl_ManagerPanel.GetTabRect(i), stringFormat);
                     stringFormat.Dispose();
                 }
             }
