@@ -1,4 +1,3 @@
-using System.Net;
 using System;
 using System.Net;
 using HTSVIPConfigMoudle;
@@ -158,7 +157,7 @@ namespace ClusterManageModule
         /// activation and VIP data use their defaults.
         /// </summary>
         public ClusterData()
-            : this("", "", (IPEndPoint)null, ClusterMode.eNone, "", "")
+            : this("", "", null, ClusterMode.eNone, "", "")
         {
         }
 

@@ -142,7 +142,7 @@ namespace ClusterManageModule
             tmpList.Add("AccountUserName");
             tmpList.Add("AccountUserPassword");
 
-            List<Dictionary<string, string>> tmpResultList = _dataBaseInterface.FindData("ClusterData", tmpList, (string)null);
+            List<Dictionary<string, string>> tmpResultList = _dataBaseInterface.FindData("ClusterData", tmpList, null);
             if (null == tmpResultList) return null;
             foreach (var tmpDic in tmpResultList)
             {
@@ -169,7 +169,7 @@ namespace ClusterManageModule
             tmpList.Add("AccountUserName");
             tmpList.Add("AccountUserPassword");
 
-            List<Dictionary<string, string>> tmpResultList = _dataBaseInterface.FindData("ClusterData", tmpList, (string)null);
+            List<Dictionary<string, string>> tmpResultList = _dataBaseInterface.FindData("ClusterData", tmpList, null);
             if (null == tmpResultList) return null;
             foreach (var tmpDic in tmpResultList)
             {
