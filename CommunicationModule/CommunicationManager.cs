@@ -22,9 +22,9 @@ namespace CommunicationModule
             bool bRet = false;
             try
             {
-                TcpListener server2 = new TcpListener(IPAddress.Any, _port);
-                server2.Start(_MaxBackLog);
-                server2.BeginAcceptTcpClient(OnConnect, server2);
+                TcpListener listener = new TcpListener(IPAddress.Any, _port);
+                listener.Start(_MaxBackLog);
+                listener.BeginAcceptTcpClient(OnConnect, listener);
                 bRet = true;
             }
             catch (System.Exception e)
