@@ -53,7 +53,6 @@ namespace GroupCommunication
         {
             if (list != null && list.Count > 0)
             {
-                _list = new List<MsgField>();
                 _list = list;
                 InitBufferWithList(list);
             }

@@ -4,7 +4,7 @@ using System.Net;
 namespace GroupCommunication.EventArgsLib
 {
     /// <summary>
-    /// Data for a file received by the server; Check is a flag the shown code never sets or reads.
+    /// Data for a file received by the server; Check is a flag that nothing in the suite sets or reads.
     /// </summary>
     public class ServerReceiveFileEventArgs : EventArgs
     {
