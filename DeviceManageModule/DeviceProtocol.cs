@@ -255,27 +255,27 @@ namespace DeviceManageModule
             {   // 长度不匹配
                 return null;
             }
-            int num = 0;
+            int index = 0;
             if (items.Length >= 9)
             {
-                deviceParameter.MAC = items[num++];
+                deviceParameter.MAC = items[index++];
             }
-            deviceParameter.ResolutionRatioStr = items[num++];
+            deviceParameter.ResolutionRatioStr = items[index++];
             if (items.Length == 10)
             {
                 // If the language text does not parse, Language is left at its default value.
-                Enum.TryParse<LanguageEnum>(items[num++], out deviceParameter.Language);
+                Enum.TryParse<LanguageEnum>(items[index++], out deviceParameter.Language);
             }
             // Int32.Parse throws on empty or non-numeric fields, so a malformed numeric field
             // raises an exception instead of returning null.
-            deviceParameter.RefreshHzN = Int32.Parse(items[num++]);
-            deviceParameter.ColourDepthN = Int32.Parse(items[num++]);
-            deviceParameter.VolumeN = Int32.Parse(items[num++]);
+            deviceParameter.RefreshHzN = Int32.Parse(items[index++]);
+            deviceParameter.ColourDepthN = Int32.Parse(items[index++]);
+            deviceParameter.VolumeN = Int32.Parse(items[index++]);
             // Any nonzero value means true, so "0" gives false and "2" gives true.
-            deviceParameter.BackgroundB = Int32.Parse(items[num++]) == 0 ? false : true;
-            deviceParameter.SetUsbState(Int32.Parse(items[num++]));
-            deviceParameter.RDPVersion = items[num++];
-            deviceParameter.ExePath = items[num++];
+            deviceParameter.BackgroundB = Int32.Parse(items[index++]) == 0 ? false : true;
+            deviceParameter.SetUsbState(Int32.Parse(items[index++]));
+            deviceParameter.RDPVersion = items[index++];
+            deviceParameter.ExePath = items[index++];
             return deviceParameter;
         }
 
