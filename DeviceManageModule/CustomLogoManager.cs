@@ -167,7 +167,7 @@ namespace DeviceManageModule
                 return false;
             }
             var orderDataPacket = new byte[fileStream.Length];
-            // The whole file goes into one buffer; the (int) cast limits the stream to
+            // The whole file goes into one buffer, an array, which limits the stream to
             // int.MaxValue bytes, and Read is repeated until the buffer is full or the stream ends.
             int readSizeN = 0, nRead;
             while (readSizeN < orderDataPacket.Length && (nRead = fileStream.Read(orderDataPacket, readSizeN, orderDataPacket.Length - readSizeN)) > 0)
