@@ -135,11 +135,11 @@ namespace UpgradeManage
 				return false;
 			}
 
-            var tcpClientModule2 = new TcpClientModule();
+            var dataTcpClientModule = new TcpClientModule();
            
             
             // Port 2348 carries only the raw package bytes; no replies are read from it.
-            if (!tcpClientModule2.TcpClientModuleInit(strIp, 2348, false))
+            if (!dataTcpClientModule.TcpClientModuleInit(strIp, 2348, false))
             {
                 log = new LogMsg(LogMsgType.Error);
                 log.AppendContentString("ip:" + strIp + ", " + Language.MapLanguages["TCP receiver initialization failed"]);
@@ -161,7 +161,7 @@ namespace UpgradeManage
                 log.AppendContentString(System.Environment.UserName);
                 globalLogs.FileWrite("Management_logs", "DeviceManage", log);
                 tcpClientModule.TcpClientModuleClose();
-                tcpClientModule2.TcpClientModuleClose();
+                dataTcpClientModule.TcpClientModuleClose();
                 return false;
             }
 
@@ -174,7 +174,7 @@ namespace UpgradeManage
             // Progress is compared against the byte count actually sent, not against the announced
             // size.
             int nFileSize = bOrder.Length;
-            if (!tcpClientModule2.SendDataPack(bOrder, bOrder.Length))
+            if (!dataTcpClientModule.SendDataPack(bOrder, bOrder.Length))
             {
                 log = new LogMsg(LogMsgType.Error);
                 log.AppendContentString("ip:" + strIp + ",4");
@@ -183,7 +183,7 @@ namespace UpgradeManage
                 globalLogs.FileWrite("Management_logs", "DeviceManage", log);
 
                 tcpClientModule.TcpClientModuleClose();
-                tcpClientModule2.TcpClientModuleClose();
+                dataTcpClientModule.TcpClientModuleClose();
                 return false;
             }
             // The progress request packet never changes, so it is built once and resent every
@@ -206,7 +206,7 @@ namespace UpgradeManage
                     globalLogs.FileWrite("Management_logs", "DeviceManage", log);
 
                     tcpClientModule.TcpClientModuleClose();
-                    tcpClientModule2.TcpClientModuleClose();
+                    dataTcpClientModule.TcpClientModuleClose();
                     return false;
                 }
                 _responseReceiveEvent.WaitOne(nTimeOut);
@@ -221,7 +221,7 @@ namespace UpgradeManage
 
 
                     tcpClientModule.TcpClientModuleClose();
-                    tcpClientModule2.TcpClientModuleClose();
+                    dataTcpClientModule.TcpClientModuleClose();
                     return false;
                 }
                 #region 检测终端是否长时间无数据
@@ -234,7 +234,7 @@ namespace UpgradeManage
                     log.AppendContentString(System.Environment.UserName);
                     globalLogs.FileWrite("Management_logs", "DeviceManage", log);
                     tcpClientModule.TcpClientModuleClose();
-                    tcpClientModule2.TcpClientModuleClose();
+                    dataTcpClientModule.TcpClientModuleClose();
                     return false;
                 }
                 var now = System.DateTime.Now;
@@ -261,7 +261,7 @@ namespace UpgradeManage
                     globalLogs.FileWrite("Management_logs", "DeviceManage", log);
 
                     tcpClientModule.TcpClientModuleClose();
-                    tcpClientModule2.TcpClientModuleClose();
+                    dataTcpClientModule.TcpClientModuleClose();
                     return false;
                 }
                 #endregion
@@ -277,7 +277,7 @@ namespace UpgradeManage
             }
             // The data connection is closed once the terminal reports the full size, before the
             // end-of-download command is sent.
-            tcpClientModule2.TcpClientModuleClose();
+            dataTcpClientModule.TcpClientModuleClose();
 
             bOrder = _upgradeProtocol.CreateOrder_FileDownloadEnd_DataPack();
             _receiveData = null;
