@@ -67,7 +67,7 @@ namespace UpgradeManage
             return Encoding.ASCII.GetBytes(strDataPacket);
         }
         /// <summary>
-        /// 获取设备已下载the数据大小
+        /// 获取设备已下载的数据大小
         /// </summary>
         public byte[] CreateOrder_GetDownloadSize_DataPack()
         {
