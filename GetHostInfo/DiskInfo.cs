@@ -63,35 +63,35 @@ namespace GetHostInfo
                         diskInfo.Type = Convert((string)obj["MediaType"]);
                         string id = (string)obj["DeviceID"];
                         //获取磁盘
-                        var objs1 = WMIPicker.GetQueryCollection("ASSOCIATORS OF {Win32_DiskDrive.DeviceID='" + id + "'} WHERE AssocClass =  Win32_DiskDriveToDiskPartition", scope);
-                        foreach (ManagementObject obj1 in objs1)
+                        var diskPartitions = WMIPicker.GetQueryCollection("ASSOCIATORS OF {Win32_DiskDrive.DeviceID='" + id + "'} WHERE AssocClass =  Win32_DiskDriveToDiskPartition", scope);
+                        foreach (ManagementObject diskPartition in diskPartitions)
                         {
                             //获取该磁盘下的所有分区
-                            var objs2 = WMIPicker.GetQueryCollection("ASSOCIATORS OF {Win32_DiskPartition.DeviceID='" + obj1["DeviceID"] + "'} WHERE AssocClass =  Win32_LogicalDiskToPartition", scope);
-                            foreach (ManagementObject obj2 in objs2)
+                            var logicalDisks = WMIPicker.GetQueryCollection("ASSOCIATORS OF {Win32_DiskPartition.DeviceID='" + diskPartition["DeviceID"] + "'} WHERE AssocClass =  Win32_LogicalDiskToPartition", scope);
+                            foreach (ManagementObject logicalDisk in logicalDisks)
                             {
                                 try
                                 {
                                     PartitionInfo partitionInfo = new PartitionInfo();
                                     object val = null;
 
-                                    val = obj2["DeviceID"];
+                                    val = logicalDisk["DeviceID"];
                                     if (val == null) continue;
                                     partitionInfo.Name = val as string;
 
-                                    val = obj2["VolumeName"];
+                                    val = logicalDisk["VolumeName"];
                                     if (val == null) continue;
                                     partitionInfo.VolumeLabel = val as string;
 
-                                    val = obj2["FreeSpace"];
+                                    val = logicalDisk["FreeSpace"];
                                     if (val == null) continue;
                                     partitionInfo.TotalFreeSpace = (UInt64)val;
 
-                                    val = obj2["Size"];
+                                    val = logicalDisk["Size"];
                                     if (val == null) continue;
                                     partitionInfo.TotalSize = (UInt64)val;
 
-                                    val = obj2["FileSystem"];
+                                    val = logicalDisk["FileSystem"];
                                     if (val == null) continue;
                                     partitionInfo.DriveFormat = val as string;
 
@@ -240,16 +240,16 @@ namespace GetHostInfo
             return (DiskInfo[])diffDiskInfos.ToArray(typeof(DiskInfo));
         }
 
-        public static DiskInfo[] CompareEqual(DiskInfo[] oldPartitionInfos, DiskInfo[] newPartitonInfos)
+        public static DiskInfo[] CompareEqual(DiskInfo[] oldDiskInfos, DiskInfo[] newDiskInfos)
         {
             ArrayList equalInfos = new ArrayList();
-            foreach (var newPartitonInfo in newPartitonInfos)
+            foreach (var newDiskInfo in newDiskInfos)
             {
-                foreach (var oldPartitionInfo in oldPartitionInfos)
+                foreach (var oldDiskInfo in oldDiskInfos)
                 {
-                    if (oldPartitionInfo.IsSameDisk(newPartitonInfo))
+                    if (oldDiskInfo.IsSameDisk(newDiskInfo))
                     {
-                        equalInfos.Add(newPartitonInfo);
+                        equalInfos.Add(newDiskInfo);
                         break;
                     }
                 }
@@ -263,26 +263,26 @@ namespace GetHostInfo
             ArrayList arrayList = new ArrayList();
             foreach (var diskInfo in CompareEqual(oldDiskInfos, newDisknfos))
             {
-                ArrayList partitionInfos1 = null;
+                ArrayList oldPartitionInfos = null;
                 foreach (var oldDiskInfo in oldDiskInfos)
                 {
                     if (oldDiskInfo.IsSameDisk(diskInfo))
                     {
-                        partitionInfos1 = oldDiskInfo.PartitionInfos;
+                        oldPartitionInfos = oldDiskInfo.PartitionInfos;
                     }
                 }
 
-                ArrayList partitionInfos2 = null;
+                ArrayList newPartitionInfos = null;
                 foreach (var newDiskInfo in newDisknfos)
                 {
                     if (diskInfo.IsSameDisk(newDiskInfo))
                     {
-                        partitionInfos2 = newDiskInfo.PartitionInfos;
+                        newPartitionInfos = newDiskInfo.PartitionInfos;
                     }
                 }
 
-                var partitionInfos = CompareAdding((PartitionInfo[])partitionInfos1.ToArray(typeof(PartitionInfo)),
-                    (PartitionInfo[])partitionInfos2.ToArray(typeof(PartitionInfo)));
+                var partitionInfos = CompareAdding((PartitionInfo[])oldPartitionInfos.ToArray(typeof(PartitionInfo)),
+                    (PartitionInfo[])newPartitionInfos.ToArray(typeof(PartitionInfo)));
                 foreach (var partitionInfo in partitionInfos)
                 {
                     arrayList.Add(partitionInfo);
@@ -297,26 +297,26 @@ namespace GetHostInfo
             ArrayList arrayList = new ArrayList();
             foreach (var diskInfo in CompareEqual(oldDiskInfos, newDisknfos))
             {
-                ArrayList partitionInfos1 = null;
+                ArrayList oldPartitionInfos = null;
                 foreach (var oldDiskInfo in oldDiskInfos)
                 {
                     if (diskInfo.IsSameDisk(oldDiskInfo))
                     {
-                        partitionInfos1 = oldDiskInfo.PartitionInfos;
+                        oldPartitionInfos = oldDiskInfo.PartitionInfos;
                     }
                 }
 
-                ArrayList partitionInfos2 = null;
+                ArrayList newPartitionInfos = null;
                 foreach (var newDiskInfo in newDisknfos)
                 {
                     if (diskInfo.IsSameDisk(newDiskInfo))
                     {
-                        partitionInfos2 = newDiskInfo.PartitionInfos;
+                        newPartitionInfos = newDiskInfo.PartitionInfos;
                     }
                 }
 
-                var partitionInfos = CompareRemove((PartitionInfo[])partitionInfos1.ToArray(typeof(PartitionInfo)),
-                    (PartitionInfo[])partitionInfos2.ToArray(typeof(PartitionInfo)));
+                var partitionInfos = CompareRemove((PartitionInfo[])oldPartitionInfos.ToArray(typeof(PartitionInfo)),
+                    (PartitionInfo[])newPartitionInfos.ToArray(typeof(PartitionInfo)));
                 foreach (var partitionInfo in partitionInfos)
                 {
                     arrayList.Add(partitionInfo);
