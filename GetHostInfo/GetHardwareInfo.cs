@@ -1,5 +1,0 @@
-using System.Management;
-
-namespace GetHostInfo
-{
-}
