@@ -83,9 +83,9 @@ namespace GetHostInfo
 
         public int CompareTo(object obj)
         {
-            var partitionInfo2 = obj as PartitionInfo;
+            var otherPartitionInfo = obj as PartitionInfo;
             // Throws when obj is null or not a PartitionInfo, because the cast yields null.
-            return Name.CompareTo(partitionInfo2.Name);
+            return Name.CompareTo(otherPartitionInfo.Name);
         }
     }
 }
