@@ -51,8 +51,7 @@ namespace GetHostInfo
                     {
                         if (manage["Capacity"] != null)
                         {
-                            var temp = ulong.Parse(manage["Capacity"].ToString());
-                            mem = mem+temp;
+                            mem = mem + ulong.Parse(manage["Capacity"].ToString());
                         }
                         manage.Dispose();
                     }
