@@ -32,8 +32,7 @@ namespace HServer
             {
                 return "";
             }
-            var password = rs[0]["Value"];
-            return password;
+            return rs[0]["Value"];
         }
 
         public bool SetPassword(string strPassword)
@@ -55,8 +54,7 @@ namespace HServer
             {
                 return "";
             }
-            var password = rs[0]["Value"];
-            return password;
+            return rs[0]["Value"];
         }
 
         public bool SetTPassword(string strPassword)
@@ -77,10 +75,10 @@ namespace HServer
                 return false;
             }
 
-            var grpc = rs[0]["Value"];
+            var status = rs[0]["Value"];
             // Only the exact text "0" means off; any other stored value, including an empty one,
             // reads as on.
-            if (grpc == "0")
+            if (status == "0")
             {
                 return false;
             }
