@@ -377,12 +377,12 @@ namespace HServer
         {
             var sourceDirs = GetLocalAndDomainUserPersonalFolderPath(srdDrive);
 
-            foreach (var dic in sourceDirs)
+            foreach (var pair in sourceDirs)
             {
-                var dst = dstDrive + @"\HClient personal\" + dic.Key;
+                var dst = dstDrive + @"\HClient personal\" + pair.Key;
                 // A key like "bob" maps to local user bob, while "bob.CORP" maps to CORP\bob; a
                 // name with more dots is skipped.
-                var spilt = dic.Key.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+                var spilt = pair.Key.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
                 var user = string.Empty;
                 //如果是本地用户
                 if (spilt.Length == 1)
@@ -395,7 +395,7 @@ namespace HServer
                 }
                 if (!string.IsNullOrEmpty(user))
                 {
-                    Migration(dic.Value, dst, true, user);
+                    Migration(pair.Value, dst, true, user);
                 }
             }
             
