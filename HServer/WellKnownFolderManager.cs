@@ -284,19 +284,19 @@ namespace HServer
                 RegistryKey hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 // Uses the 64-bit registry view, so a 32-bit process reads and writes the same key
                 // as a 64-bit one.
-                RegistryKey hkcu = hklm.CreateSubKey(@"SOFTWARE\Lansavel\CustomWellKnownFolderPath");
-                if (null != hkcu)
+                RegistryKey folderPathKey = hklm.CreateSubKey(@"SOFTWARE\Lansavel\CustomWellKnownFolderPath");
+                if (null != folderPathKey)
                 {                   
                     // Path
                     if (bDelete)
                     {
-                        hkcu.DeleteValue(_DesktopFolderName, false);
+                        folderPathKey.DeleteValue(_DesktopFolderName, false);
                     }
                     else
                     {
-                        hkcu.SetValue(_DesktopFolderName, dstDrive);
+                        folderPathKey.SetValue(_DesktopFolderName, dstDrive);
                     }
-                    hkcu.Close();
+                    folderPathKey.Close();
                 }
                 hklm.Close();
             }
@@ -311,11 +311,11 @@ namespace HServer
             try
             {
                 RegistryKey hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                RegistryKey hkcu = hklm.OpenSubKey(@"SOFTWARE\Lansavel\CustomWellKnownFolderPath", false);
-                if (null != hkcu)
+                RegistryKey folderPathKey = hklm.OpenSubKey(@"SOFTWARE\Lansavel\CustomWellKnownFolderPath", false);
+                if (null != folderPathKey)
                 {
-                    ret = hkcu.GetValue(_DesktopFolderName, string.Empty).ToString();
-                    hkcu.Close();
+                    ret = folderPathKey.GetValue(_DesktopFolderName, string.Empty).ToString();
+                    folderPathKey.Close();
                 }
                 hklm.Close();
             }
