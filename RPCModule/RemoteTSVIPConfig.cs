@@ -36,13 +36,11 @@ namespace RPCModule
 
         public TSVIPConfig GetCurrentVIPConfig()
         {
-            TSVIPConfig tempVIPConfig = OnGetVIPConfig();
-            return tempVIPConfig;
+            return OnGetVIPConfig();
         }
         public bool SetTSVIPConfig(TSVIPConfig config)
         {
-            bool isSucc = OnSetVIPConfig(config);
-            return isSucc;
+            return OnSetVIPConfig(config);
         }
     }
 }
