@@ -1,7 +1,3 @@
-using System.Linq.Expressions;
-using System.Net.Sockets;
-
-
 namespace PririVio {
     /// <summary>
     /// Idle is 0, so a new or default status field reads as Idle.

@@ -1,6 +1,3 @@
-using System.Linq.Expressions;
-using System.Net.Sockets;
-
 namespace PririVio {
     /// <summary>
     /// Every member has an explicit number, so codes stay fixed when members are reordered or

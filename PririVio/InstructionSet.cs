@@ -1,6 +1,3 @@
-using System.Linq.Expressions;
-using System.Net.Sockets;
-
 namespace PririVio {
     /// <summary>
     /// Values after Unknown are implicit and follow declaration order: RequestBroadcast is 1 and

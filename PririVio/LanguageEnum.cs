@@ -1,6 +1,3 @@
-using System.Linq.Expressions;
-using System.Net.Sockets;
-
 namespace PririVio {
     /// <summary>
     /// English is 0, so a default or unset language reads as English.
