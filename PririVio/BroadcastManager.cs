@@ -557,7 +557,7 @@ namespace PririVio
 		{
 			ProcessResult Result = new ProcessResult();
 			this.StopBroadcast(ref Result);
-			System.Threading.Interlocked.Exchange(ref this._isExit, 1L);
+			System.Threading.Interlocked.Exchange(ref this._isExit, BroadcastManager.ExitFlag);
 			bool result = this._servicePipe.Close();
 			result = this._currentCommunicateWithLansavelPipe.Close();
 			this._udpServerNetwork.UdpServeNetworkColse();
@@ -663,10 +663,10 @@ namespace PririVio
 
 		private void TimerThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._TimerThreadEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
@@ -679,10 +679,10 @@ namespace PririVio
 
 		private void BroadcastLoginTerminalThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._BroadcastLoginTerminalThreadEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
@@ -695,10 +695,10 @@ namespace PririVio
 
 		private void BroadcastNotLoginTerminalThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._BroadcastNotLoginTerminalThreadEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
@@ -711,12 +711,12 @@ namespace PririVio
 
 		private void SpecifyTerminalThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				try
 				{
 					this._SpecifyTerminalEvent.WaitOne();
-					if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+					if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 					{
 						break;
 					}
@@ -752,12 +752,12 @@ namespace PririVio
 
 		private void SpecifyUserThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				try
 				{
 					this._SpecifyUserEvent.WaitOne();
-					if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+					if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 					{
 						break;
 					}
@@ -793,10 +793,10 @@ namespace PririVio
 
 		private void UserBroadcastAllowTerminalRefuseThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._UserBroadcastAllowTerminalRefuseEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
@@ -809,10 +809,10 @@ namespace PririVio
 
 		private void UserBroadcastAllowUserRefuseThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._UserBroadcastAllowUserRefuseEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
@@ -825,10 +825,10 @@ namespace PririVio
 
 		private void UserSpecifyUserBroadcastAllowUserRefuseThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._UserSpecifyUserBroadcastAllowUserRefuseEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
