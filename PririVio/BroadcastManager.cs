@@ -1066,11 +1066,11 @@ namespace PririVio
 								}
 							case InstructionSet.UserReceiveBroadcast:
 								{
-									uint SessionID = 0u;
+									uint BroadcastID = 0u;
 									string UserName = "";
-									if (Protocol.UserReceiveBroadcastStringTo(deviceProtocolData.Value, out SessionID, out UserName))
+									if (Protocol.UserReceiveBroadcastStringTo(deviceProtocolData.Value, out BroadcastID, out UserName))
 									{
-										if (System.Threading.Interlocked.Read(ref this._currentBroadcastID) == (long)((ulong)SessionID))
+										if (System.Threading.Interlocked.Read(ref this._currentBroadcastID) == BroadcastID)
 										{
 											if (this.CurrentBroadcastStatus == BroadcastStatus.Active)
 											{
@@ -1082,11 +1082,11 @@ namespace PririVio
 								}
 							case InstructionSet.TerminalReceiveBroadcast:
 								{
-									uint SessionID = 0u;
+									uint BroadcastID = 0u;
 									string TerminalMAC = "";
-									if (Protocol.TerminalReceiveBroadcastStringTo(deviceProtocolData.Value, out SessionID, out TerminalMAC))
+									if (Protocol.TerminalReceiveBroadcastStringTo(deviceProtocolData.Value, out BroadcastID, out TerminalMAC))
 									{
-										if (System.Threading.Interlocked.Read(ref this._currentBroadcastID) == (long)((ulong)SessionID))
+										if (System.Threading.Interlocked.Read(ref this._currentBroadcastID) == BroadcastID)
 										{
 											if (this.CurrentBroadcastStatus == BroadcastStatus.Active)
 											{
@@ -1845,7 +1845,7 @@ namespace PririVio
 		{
 			if (changeDescription.Reason == System.ServiceProcess.SessionChangeReason.RemoteDisconnect || changeDescription.Reason == System.ServiceProcess.SessionChangeReason.ConsoleDisconnect)
 			{
-				if (changeDescription.SessionId == (long)((ulong)this.CurrentBroadcastSessionID))
+				if (changeDescription.SessionId == this.CurrentBroadcastSessionID)
 				{
 					ProcessResult Result = new ProcessResult();
 					this.PrepareStopBroadcast((uint)changeDescription.SessionId, ref Result);
