@@ -670,8 +670,8 @@ namespace PririVio
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_Broadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+				byte[] dataPack = Protocol.CreateControl_Broadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				this._TimerThreadSleepEvent.WaitOne(this._timeInterval);
 				this._TimerThreadSleepEvent.Reset();
 			}
@@ -686,8 +686,8 @@ namespace PririVio
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_BroadcastLoginTerminal_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+				byte[] dataPack = Protocol.CreateControl_BroadcastLoginTerminal_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				this._BroadcastLoginTerminalThreadSleepEvent.WaitOne(this._timeInterval);
 				this._BroadcastLoginTerminalThreadSleepEvent.Reset();
 			}
@@ -702,8 +702,8 @@ namespace PririVio
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_BroadcastNotLoginTerminal_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+				byte[] dataPack = Protocol.CreateControl_BroadcastNotLoginTerminal_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				this._BroadcastNotLoginTerminalThreadSleepEvent.WaitOne(this._timeInterval);
 				this._BroadcastNotLoginTerminalThreadSleepEvent.Reset();
 			}
@@ -724,14 +724,14 @@ namespace PririVio
 					try
 					{
 						System.Threading.Monitor.Enter(this._SpecifyTerminalMACsLock, ref lockTaken);
-						foreach (string current in this._SpecifyTerminalMACs)
+						foreach (string terminalMAC in this._SpecifyTerminalMACs)
 						{
 							if (this.CurrentBroadcastStatus != BroadcastStatus.Active)
 							{
 								break;
 							}
-							byte[] array = Protocol.CreateControl_SpecifyTerminalBroadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName, current);
-							this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+							byte[] dataPack = Protocol.CreateControl_SpecifyTerminalBroadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName, terminalMAC);
+							this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 						}
 					}
 					finally
@@ -765,14 +765,14 @@ namespace PririVio
 					try
 					{
 						System.Threading.Monitor.Enter(this._SpecifyUserNamesLock, ref lockTaken);
-						foreach (string current in this._SpecifyUserNames)
+						foreach (string userName in this._SpecifyUserNames)
 						{
 							if (this.CurrentBroadcastStatus != BroadcastStatus.Active)
 							{
 								break;
 							}
-							byte[] array = Protocol.CreateControl_UserSpecifyUserBroadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), current);
-							this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+							byte[] dataPack = Protocol.CreateControl_UserSpecifyUserBroadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), userName);
+							this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 						}
 					}
 					finally
@@ -800,8 +800,8 @@ namespace PririVio
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_UserBroadcastAllowTerminalRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+				byte[] dataPack = Protocol.CreateControl_UserBroadcastAllowTerminalRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				this._UserBroadcastAllowTerminalRefuseSleepEvent.WaitOne(this._UserBroadcastAllowTerminalRefuseInterval);
 				this._UserBroadcastAllowTerminalRefuseSleepEvent.Reset();
 			}
@@ -816,8 +816,8 @@ namespace PririVio
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_UserBroadcastAllowUserRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.UserBroadcastAllowUserRefuse, array);
+				byte[] dataPack = Protocol.CreateControl_UserBroadcastAllowUserRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.UserBroadcastAllowUserRefuse, dataPack);
 				this._UserBroadcastAllowUserRefuseSleepEvent.WaitOne(this._UserBroadcastAllowUserRefuseInterval);
 				this._UserBroadcastAllowUserRefuseSleepEvent.Reset();
 			}
@@ -836,9 +836,9 @@ namespace PririVio
 				try
 				{
 					System.Threading.Monitor.Enter(this._UserSpecifyBroadcastSelectedUserNamesLock, ref lockTaken);
-					foreach (string current in this._UserSpecifyBroadcastSelectedUserNames)
+					foreach (string selectedUserName in this._UserSpecifyBroadcastSelectedUserNames)
 					{
-						byte[] aMessage = Protocol.CreateControl_UserSpecifyUserBroadcastAllowUserRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName, current);
+						byte[] aMessage = Protocol.CreateControl_UserSpecifyUserBroadcastAllowUserRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName, selectedUserName);
 						this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.UserSpecifyUserBroadcastAllowUserRefuse, aMessage);
 					}
 				}
@@ -1566,12 +1566,12 @@ namespace PririVio
 				this.RemoveAllTerminal();
 				this.RemoveAllUser();
 				this.RemoveAllSelectedUser();
-				byte[] array = Protocol.CreateControl_StopBroadcast_DataPack(this._currentBroadcastID);
+				byte[] dataPack = Protocol.CreateControl_StopBroadcast_DataPack(this._currentBroadcastID);
 				for (int i = 0; i < 3; i++)
 				{
-					this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+					this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				}
-				this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.StopBroadcast, array);
+				this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.StopBroadcast, dataPack);
 				System.Threading.Thread.Sleep(100);
 				Assistant.Diagnostics.Process.RunCmd("TASKKILL /F /IM " + BroadcastManager._BroadcastProcessName + ".exe /T", 500);
 				result = true;
