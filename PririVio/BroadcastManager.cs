@@ -1617,15 +1617,15 @@ namespace PririVio
 			{
 				RegistryKey key = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
 				RegistryKey registryKey = key.OpenSubKey("SOFTWARE\\Lansavel\\Broadcast Configuration");
-				int num = 0;
+				int registryValue = 0;
 				if (registryKey != null)
 				{
-					num = (int)registryKey.GetValue("AllowTerminalRefuse", 0);
-					result.AllowTerminalRefuse = (num != 0);
-					num = (int)registryKey.GetValue("AllowUserRefuse", 0);
-					result.AllowUserRefuse = (num != 0);
-					num = (int)registryKey.GetValue("AllowUserBroadcast", 0);
-					result.AllowUserBroadcast = (num != 0);
+					registryValue = (int)registryKey.GetValue("AllowTerminalRefuse", 0);
+					result.AllowTerminalRefuse = (registryValue != 0);
+					registryValue = (int)registryKey.GetValue("AllowUserRefuse", 0);
+					result.AllowUserRefuse = (registryValue != 0);
+					registryValue = (int)registryKey.GetValue("AllowUserBroadcast", 0);
+					result.AllowUserBroadcast = (registryValue != 0);
 				}
 			}
 			catch (System.Exception)
