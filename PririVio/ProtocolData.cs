@@ -112,7 +112,7 @@ namespace PririVio
             // A value containing '*' adds a field, and the packet is then rejected.
             string receivedData = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
 
-            string[] receivedArray = receivedData.Split(_ch);
+            string[] receivedArray = receivedData.Split(_chFieldSeparator);
 
             if (receivedArray.Length == 3)
             {
@@ -132,7 +132,7 @@ namespace PririVio
         {
             DeviceProtocolData result = new DeviceProtocolData();
             result.Ip = "";
-            string[] receivedArray = data.Split(_ch);
+            string[] receivedArray = data.Split(_chFieldSeparator);
 
             if (receivedArray.Length == 3)
             {
@@ -425,7 +425,7 @@ namespace PririVio
         /// '*' separates order, key and value. '|' separates the items inside the value, so neither
         /// may appear inside a user name or a MAC.
         /// </summary>
-        private static char[] _ch = { '*' };
+        private static char[] _chFieldSeparator = { '*' };
         private static char[] _chValueSeparator = { '|' };
     }
 }
