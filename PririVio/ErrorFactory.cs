@@ -11,10 +11,10 @@ namespace PririVio
         /// </summary>
         public static LanguageEnum GetCurrentLanguage()
         {            
-            string sz = ConfigurationManager.Configuration.GetLanguage();
+            string languageName = ConfigurationManager.Configuration.GetLanguage();
 
             LanguageEnum LanguageResult = LanguageEnum.English;
-            Enum.TryParse(sz, out LanguageResult);
+            Enum.TryParse(languageName, out LanguageResult);
 
             return LanguageResult;
         }
