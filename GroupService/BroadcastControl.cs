@@ -170,10 +170,10 @@ namespace GroupService
             splitstr = splitstr[1].Split('|');
 
             _Parameter = new BroadcastParameter(
-                (uint)UInt32.Parse(splitstr[0]),
-                (uint)UInt32.Parse(splitstr[1]),
-                (uint)UInt32.Parse(splitstr[2]),
-                (uint)UInt32.Parse(splitstr[3])
+                UInt32.Parse(splitstr[0]),
+                UInt32.Parse(splitstr[1]),
+                UInt32.Parse(splitstr[2]),
+                UInt32.Parse(splitstr[3])
                 );
 
             _stringstop = strtmp;
