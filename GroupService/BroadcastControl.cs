@@ -195,10 +195,10 @@ namespace GroupService
             // leading fields and carry part of field [4].
             if (len > udpsize)
             {
-                string stu = splitstr[4];
-                int underlen = stu.Length;
+                string entryField = splitstr[4];
+                int underlen = entryField.Length;
                 int starlen = len - underlen;
-                string ups = strtmp.Substring(0, starlen);
+                string leadingFields = strtmp.Substring(0, starlen);
                 
                 // Field [4] is taken as entries of 18 characters counting the separator; for
                 // example a 53 character field gives (53 + 1) / 18 = 3 entries.
@@ -208,27 +208,27 @@ namespace GroupService
                 int divideindex = (udpsize - len + underlen + 1) / 18 ;
                 // A ceiling division: 100 entries at 70 per message give 1 plus 1 for the
                 // remainder, so 2 messages.
-                long temp = outindex / divideindex;
+                long messageCount = outindex / divideindex;
                 if (outindex % divideindex != 0)
                 {
-                    temp++;
+                    messageCount++;
                 }
 
-                for (int i = 0; i < temp; i++)
+                for (int i = 0; i < messageCount; i++)
                 {
-                    string b_1 = ups;
-                    if (i < temp - 1)
+                    string message = leadingFields;
+                    if (i < messageCount - 1)
                     {
                         // The chunk drops the trailing separator of its last entry, while the
                         // Remove below also removes that separator.
-                        b_1 += stu.Substring(0, divideindex * 18 - 1);
-                        stu = stu.Remove(0, divideindex * 18 );
+                        message += entryField.Substring(0, divideindex * 18 - 1);
+                        entryField = entryField.Remove(0, divideindex * 18 );
                     }
                     else
                     {
-                        b_1 += stu;
+                        message += entryField;
                     }
-                    _strsendlist.Add(b_1);
+                    _strsendlist.Add(message);
                 }
             }
             else
