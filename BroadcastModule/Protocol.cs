@@ -4,7 +4,7 @@ namespace BroadcastModule
 {
     class Protocol
     {
-        static char[] _ch = new char[] { '*' };
+        static char[] _chFieldSeparator = new char[] { '*' };
         static char[] _chValueSeparator = new char[] { '|' };
         /// <summary>
         /// The packet format is Order*Key*Value. Any other field count returns null. Throws if data
@@ -13,12 +13,12 @@ namespace BroadcastModule
         public static ProtocolData DataAnalysis(string data)
         {
             ProtocolData _ProtocolData = new ProtocolData();
-            string[] S = data.Split(_ch);
-            if (S.Length == 3)
+            string[] fields = data.Split(_chFieldSeparator);
+            if (fields.Length == 3)
             {
-                _ProtocolData.Order = S[0];
-                _ProtocolData.Key = S[1];
-                _ProtocolData.Value = S[2];
+                _ProtocolData.Order = fields[0];
+                _ProtocolData.Key = fields[1];
+                _ProtocolData.Value = fields[2];
                 return _ProtocolData;
             }
             return null;
@@ -31,14 +31,14 @@ namespace BroadcastModule
             BroadcastData Result = null;
             try
             {
-                string[] S = value.Split(_chValueSeparator);
-                if (S.Length == 2)
+                string[] values = value.Split(_chValueSeparator);
+                if (values.Length == 2)
                 {
                     Result = new BroadcastData();
                     // Values are parsed as UInt32, so negative or larger IDs fail and the method
                     // returns null, even though the field is Int64.
-                    Result.BroadcastID = UInt32.Parse(S[0]);
-                    Result.UserName = S[1];
+                    Result.BroadcastID = UInt32.Parse(values[0]);
+                    Result.UserName = values[1];
                 }
             }
             catch (Exception e)
@@ -52,13 +52,13 @@ namespace BroadcastModule
             BroadcastData Result = null;
             try
             {
-                string[] S = value.Split(_chValueSeparator);
-                if (S.Length == 3)
+                string[] values = value.Split(_chValueSeparator);
+                if (values.Length == 3)
                 {
                     Result = new BroadcastData();
-                    Result.BroadcastID = UInt32.Parse(S[0]);
-                    Result.UserName = S[1];
-                    Result.TargetUserName = S[2];
+                    Result.BroadcastID = UInt32.Parse(values[0]);
+                    Result.UserName = values[1];
+                    Result.TargetUserName = values[2];
                 }
             }
             catch (Exception e)
@@ -73,11 +73,11 @@ namespace BroadcastModule
             BroadcastData Result = null;
             try
             {
-                string[] S = value.Split(_chValueSeparator);
-                if (S.Length == 1)
+                string[] values = value.Split(_chValueSeparator);
+                if (values.Length == 1)
                 {
                     Result = new BroadcastData();
-                    Result.BroadcastID = UInt32.Parse(S[0]);
+                    Result.BroadcastID = UInt32.Parse(values[0]);
                 }
             }
             catch (Exception e)
