@@ -557,7 +557,7 @@ namespace PririVio
 		{
 			ProcessResult Result = new ProcessResult();
 			this.StopBroadcast(ref Result);
-			System.Threading.Interlocked.Exchange(ref this._isExit, 1L);
+			System.Threading.Interlocked.Exchange(ref this._isExit, BroadcastManager.ExitFlag);
 			bool result = this._servicePipe.Close();
 			result = this._currentCommunicateWithLansavelPipe.Close();
 			this._udpServerNetwork.UdpServeNetworkColse();
@@ -663,15 +663,15 @@ namespace PririVio
 
 		private void TimerThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._TimerThreadEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_Broadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+				byte[] dataPack = Protocol.CreateControl_Broadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				this._TimerThreadSleepEvent.WaitOne(this._timeInterval);
 				this._TimerThreadSleepEvent.Reset();
 			}
@@ -679,15 +679,15 @@ namespace PririVio
 
 		private void BroadcastLoginTerminalThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._BroadcastLoginTerminalThreadEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_BroadcastLoginTerminal_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+				byte[] dataPack = Protocol.CreateControl_BroadcastLoginTerminal_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				this._BroadcastLoginTerminalThreadSleepEvent.WaitOne(this._timeInterval);
 				this._BroadcastLoginTerminalThreadSleepEvent.Reset();
 			}
@@ -695,15 +695,15 @@ namespace PririVio
 
 		private void BroadcastNotLoginTerminalThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._BroadcastNotLoginTerminalThreadEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_BroadcastNotLoginTerminal_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+				byte[] dataPack = Protocol.CreateControl_BroadcastNotLoginTerminal_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				this._BroadcastNotLoginTerminalThreadSleepEvent.WaitOne(this._timeInterval);
 				this._BroadcastNotLoginTerminalThreadSleepEvent.Reset();
 			}
@@ -711,12 +711,12 @@ namespace PririVio
 
 		private void SpecifyTerminalThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				try
 				{
 					this._SpecifyTerminalEvent.WaitOne();
-					if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+					if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 					{
 						break;
 					}
@@ -724,14 +724,14 @@ namespace PririVio
 					try
 					{
 						System.Threading.Monitor.Enter(this._SpecifyTerminalMACsLock, ref lockTaken);
-						foreach (string current in this._SpecifyTerminalMACs)
+						foreach (string terminalMAC in this._SpecifyTerminalMACs)
 						{
 							if (this.CurrentBroadcastStatus != BroadcastStatus.Active)
 							{
 								break;
 							}
-							byte[] array = Protocol.CreateControl_SpecifyTerminalBroadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName, current);
-							this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+							byte[] dataPack = Protocol.CreateControl_SpecifyTerminalBroadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName, terminalMAC);
+							this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 						}
 					}
 					finally
@@ -752,12 +752,12 @@ namespace PririVio
 
 		private void SpecifyUserThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				try
 				{
 					this._SpecifyUserEvent.WaitOne();
-					if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+					if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 					{
 						break;
 					}
@@ -765,14 +765,14 @@ namespace PririVio
 					try
 					{
 						System.Threading.Monitor.Enter(this._SpecifyUserNamesLock, ref lockTaken);
-						foreach (string current in this._SpecifyUserNames)
+						foreach (string userName in this._SpecifyUserNames)
 						{
 							if (this.CurrentBroadcastStatus != BroadcastStatus.Active)
 							{
 								break;
 							}
-							byte[] array = Protocol.CreateControl_UserSpecifyUserBroadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), current);
-							this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+							byte[] dataPack = Protocol.CreateControl_UserSpecifyUserBroadcast_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), userName);
+							this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 						}
 					}
 					finally
@@ -793,15 +793,15 @@ namespace PririVio
 
 		private void UserBroadcastAllowTerminalRefuseThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._UserBroadcastAllowTerminalRefuseEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_UserBroadcastAllowTerminalRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+				byte[] dataPack = Protocol.CreateControl_UserBroadcastAllowTerminalRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				this._UserBroadcastAllowTerminalRefuseSleepEvent.WaitOne(this._UserBroadcastAllowTerminalRefuseInterval);
 				this._UserBroadcastAllowTerminalRefuseSleepEvent.Reset();
 			}
@@ -809,15 +809,15 @@ namespace PririVio
 
 		private void UserBroadcastAllowUserRefuseThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._UserBroadcastAllowUserRefuseEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
-				byte[] array = Protocol.CreateControl_UserBroadcastAllowUserRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
-				this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.UserBroadcastAllowUserRefuse, array);
+				byte[] dataPack = Protocol.CreateControl_UserBroadcastAllowUserRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName);
+				this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.UserBroadcastAllowUserRefuse, dataPack);
 				this._UserBroadcastAllowUserRefuseSleepEvent.WaitOne(this._UserBroadcastAllowUserRefuseInterval);
 				this._UserBroadcastAllowUserRefuseSleepEvent.Reset();
 			}
@@ -825,10 +825,10 @@ namespace PririVio
 
 		private void UserSpecifyUserBroadcastAllowUserRefuseThreadFunction()
 		{
-			while (System.Threading.Interlocked.Read(ref this._isExit) != 1L)
+			while (System.Threading.Interlocked.Read(ref this._isExit) != BroadcastManager.ExitFlag)
 			{
 				this._UserSpecifyUserBroadcastAllowUserRefuseEvent.WaitOne();
-				if (System.Threading.Interlocked.Read(ref this._isExit) == 1L)
+				if (System.Threading.Interlocked.Read(ref this._isExit) == BroadcastManager.ExitFlag)
 				{
 					break;
 				}
@@ -836,9 +836,9 @@ namespace PririVio
 				try
 				{
 					System.Threading.Monitor.Enter(this._UserSpecifyBroadcastSelectedUserNamesLock, ref lockTaken);
-					foreach (string current in this._UserSpecifyBroadcastSelectedUserNames)
+					foreach (string selectedUserName in this._UserSpecifyBroadcastSelectedUserNames)
 					{
-						byte[] aMessage = Protocol.CreateControl_UserSpecifyUserBroadcastAllowUserRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName, current);
+						byte[] aMessage = Protocol.CreateControl_UserSpecifyUserBroadcastAllowUserRefuse_DataPack(System.Threading.Interlocked.Read(ref this._currentBroadcastID), this.CurrentBroadcastUserName, selectedUserName);
 						this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.UserSpecifyUserBroadcastAllowUserRefuse, aMessage);
 					}
 				}
@@ -1066,11 +1066,11 @@ namespace PririVio
 								}
 							case InstructionSet.UserReceiveBroadcast:
 								{
-									uint SessionID = 0u;
+									uint BroadcastID = 0u;
 									string UserName = "";
-									if (Protocol.UserReceiveBroadcastStringTo(deviceProtocolData.Value, out SessionID, out UserName))
+									if (Protocol.UserReceiveBroadcastStringTo(deviceProtocolData.Value, out BroadcastID, out UserName))
 									{
-										if (System.Threading.Interlocked.Read(ref this._currentBroadcastID) == (long)((ulong)SessionID))
+										if (System.Threading.Interlocked.Read(ref this._currentBroadcastID) == BroadcastID)
 										{
 											if (this.CurrentBroadcastStatus == BroadcastStatus.Active)
 											{
@@ -1082,11 +1082,11 @@ namespace PririVio
 								}
 							case InstructionSet.TerminalReceiveBroadcast:
 								{
-									uint SessionID = 0u;
+									uint BroadcastID = 0u;
 									string TerminalMAC = "";
-									if (Protocol.TerminalReceiveBroadcastStringTo(deviceProtocolData.Value, out SessionID, out TerminalMAC))
+									if (Protocol.TerminalReceiveBroadcastStringTo(deviceProtocolData.Value, out BroadcastID, out TerminalMAC))
 									{
-										if (System.Threading.Interlocked.Read(ref this._currentBroadcastID) == (long)((ulong)SessionID))
+										if (System.Threading.Interlocked.Read(ref this._currentBroadcastID) == BroadcastID)
 										{
 											if (this.CurrentBroadcastStatus == BroadcastStatus.Active)
 											{
@@ -1566,12 +1566,12 @@ namespace PririVio
 				this.RemoveAllTerminal();
 				this.RemoveAllUser();
 				this.RemoveAllSelectedUser();
-				byte[] array = Protocol.CreateControl_StopBroadcast_DataPack(this._currentBroadcastID);
+				byte[] dataPack = Protocol.CreateControl_StopBroadcast_DataPack(this._currentBroadcastID);
 				for (int i = 0; i < 3; i++)
 				{
-					this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, array, array.Length);
+					this._udpServerNetwork.SendDataPack(BroadcastManager._BroadcastInstructionSentIP, dataPack, dataPack.Length);
 				}
-				this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.StopBroadcast, array);
+				this._BroadcastControlSharedFileMapping.write(Assistant.IO.MsgType.StopBroadcast, dataPack);
 				System.Threading.Thread.Sleep(100);
 				Assistant.Diagnostics.Process.RunCmd("TASKKILL /F /IM " + BroadcastManager._BroadcastProcessName + ".exe /T", 500);
 				result = true;
@@ -1617,15 +1617,15 @@ namespace PririVio
 			{
 				RegistryKey key = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
 				RegistryKey registryKey = key.OpenSubKey("SOFTWARE\\Lansavel\\Broadcast Configuration");
-				int num = 0;
+				int registryValue = 0;
 				if (registryKey != null)
 				{
-					num = (int)registryKey.GetValue("AllowTerminalRefuse", 0);
-					result.AllowTerminalRefuse = (num != 0);
-					num = (int)registryKey.GetValue("AllowUserRefuse", 0);
-					result.AllowUserRefuse = (num != 0);
-					num = (int)registryKey.GetValue("AllowUserBroadcast", 0);
-					result.AllowUserBroadcast = (num != 0);
+					registryValue = (int)registryKey.GetValue("AllowTerminalRefuse", 0);
+					result.AllowTerminalRefuse = (registryValue != 0);
+					registryValue = (int)registryKey.GetValue("AllowUserRefuse", 0);
+					result.AllowUserRefuse = (registryValue != 0);
+					registryValue = (int)registryKey.GetValue("AllowUserBroadcast", 0);
+					result.AllowUserBroadcast = (registryValue != 0);
 				}
 			}
 			catch (System.Exception)
@@ -1845,7 +1845,7 @@ namespace PririVio
 		{
 			if (changeDescription.Reason == System.ServiceProcess.SessionChangeReason.RemoteDisconnect || changeDescription.Reason == System.ServiceProcess.SessionChangeReason.ConsoleDisconnect)
 			{
-				if (changeDescription.SessionId == (long)((ulong)this.CurrentBroadcastSessionID))
+				if (changeDescription.SessionId == this.CurrentBroadcastSessionID)
 				{
 					ProcessResult Result = new ProcessResult();
 					this.PrepareStopBroadcast((uint)changeDescription.SessionId, ref Result);
