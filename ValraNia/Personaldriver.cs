@@ -30,40 +30,39 @@ namespace ValraNia
             try
             {
                 var personalDriversInRegistry = GetPersonalDriversInRegistry();
-                foreach (var text in personalDriversInRegistry)
+                foreach (var driver in personalDriversInRegistry)
                 {
-                    var num = 0;
                     // Buffer capacity in characters, passed to both the StringBuilder and
                     // QueryDosDevice so the call cannot write past the builder.
-                    var num2 = 10240U;
-                    var stringBuilder = new StringBuilder((int) num2);
+                    var capacity = 10240U;
+                    var stringBuilder = new StringBuilder((int) capacity);
                     // A return of 0 means the drive has no device mapping, and the drive is left
                     // out of the map entirely.
-                    num = QueryDosDevice(text, stringBuilder, num2);
-                    if (num != 0)
+                    var length = QueryDosDevice(driver, stringBuilder, capacity);
+                    if (length != 0)
                     {
-                        var text2 = stringBuilder.ToString();
+                        var deviceName = stringBuilder.ToString();
                         // Example: device "\Device\HarddiskVolume3" and user "bob" give
                         // "\Device\HarddiskVolume3\HClient personal\bob".
-                        var text3 = text2 + '\\' + _personalDirectoryName + '\\' + _user;
+                        var symLinkTarget = deviceName + '\\' + _personalDirectoryName + '\\' + _user;
                         // A domain different from the machine name marks a domain account, so
                         // ".DOMAIN" is appended to keep folders of same-named users apart. The
                         // comparison ignores case.
                         if (Environment.UserDomainName.ToUpper() != Environment.MachineName.ToUpper())
                         {
-                            text3 = text3 + '.' + Environment.UserDomainName;
+                            symLinkTarget = symLinkTarget + '.' + Environment.UserDomainName;
                         }
                         // Target link name under the session's logon-ID device directory, e.g.
                         // "\Sessions\0\DosDevices\<LUID>\D:".
-                        var text4 = "\\Sessions\\0\\DosDevices\\" + _LUID + '\\' + text;
+                        var dosDeviceName = "\\Sessions\\0\\DosDevices\\" + _LUID + '\\' + driver;
                         var personalDriverData = new PersonalDriverData();
-                        personalDriverData.driver = text;
-                        personalDriverData.srcDeviceName = text2;
-                        personalDriverData.DosDeviceName = text4;
-                        personalDriverData.SymLinkTargetDeviceName = text3;
+                        personalDriverData.driver = driver;
+                        personalDriverData.srcDeviceName = deviceName;
+                        personalDriverData.DosDeviceName = dosDeviceName;
+                        personalDriverData.SymLinkTargetDeviceName = symLinkTarget;
                         // Add throws on a duplicate key, which the catch swallows, so Init should
                         // run only once on an empty map.
-                        _localDriverToVirtualDriver.Add(text, personalDriverData);
+                        _localDriverToVirtualDriver.Add(driver, personalDriverData);
                     }
                 }
                 CreateVirtualDrivers(_localDriverToVirtualDriver);
@@ -84,55 +83,54 @@ namespace ValraNia
             try
             {
                 var personalDriversInRegistry = GetPersonalDriversInRegistry();
-                var list = _localDriverToVirtualDriver.Keys.ToList<string>();
-                var list2 = new List<string>();
-                var list3 = new List<string>();
-                foreach (var text in personalDriversInRegistry)
+                var mappedDrivers = _localDriverToVirtualDriver.Keys.ToList<string>();
+                var addedDrivers = new List<string>();
+                var removedDrivers = new List<string>();
+                foreach (var driver in personalDriversInRegistry)
                 {
-                    if (!list.Contains(text))
+                    if (!mappedDrivers.Contains(driver))
                     {
-                        list2.Add(text);
+                        addedDrivers.Add(driver);
                     }
                 }
-                foreach (var text2 in list)
+                foreach (var driver in mappedDrivers)
                 {
-                    if (!personalDriversInRegistry.Contains(text2))
+                    if (!personalDriversInRegistry.Contains(driver))
                     {
-                        list3.Add(text2);
+                        removedDrivers.Add(driver);
                     }
                 }
                 // Removal must run before the entries are dropped, because RemoveVirtualDrivers
                 // finds the link data through the map.
-                RemoveVirtualDrivers(list3);
-                foreach (var item in list3)
+                RemoveVirtualDrivers(removedDrivers);
+                foreach (var item in removedDrivers)
                 {
                     _localDriverToVirtualDriver.Remove(item);
                 }
                 // Holds only the new entries so CreateVirtualDrivers does not resend requests for
                 // links that already exist.
                 var dictionary = new Dictionary<string, PersonalDriverData>();
-                foreach (var text3 in list2)
+                foreach (var driver in addedDrivers)
                 {
-                    var num = 0;
-                    var num2 = 10240U;
-                    var stringBuilder = new StringBuilder((int) num2);
-                    num = QueryDosDevice(text3, stringBuilder, num2);
-                    if (num != 0)
+                    var capacity = 10240U;
+                    var stringBuilder = new StringBuilder((int) capacity);
+                    var length = QueryDosDevice(driver, stringBuilder, capacity);
+                    if (length != 0)
                     {
-                        var text4 = stringBuilder.ToString();
-                        var text5 = text4 + '\\' + _personalDirectoryName + '\\' + _user;
+                        var deviceName = stringBuilder.ToString();
+                        var symLinkTarget = deviceName + '\\' + _personalDirectoryName + '\\' + _user;
                         if (Environment.UserDomainName.ToUpper() != Environment.MachineName.ToUpper())
                         {
-                            text5 = text5 + '.' + Environment.UserDomainName;
+                            symLinkTarget = symLinkTarget + '.' + Environment.UserDomainName;
                         }
-                        var text6 = "\\Sessions\\0\\DosDevices\\" + _LUID + '\\' + text3;
+                        var dosDeviceName = "\\Sessions\\0\\DosDevices\\" + _LUID + '\\' + driver;
                         var personalDriverData = new PersonalDriverData();
-                        personalDriverData.driver = text3;
-                        personalDriverData.srcDeviceName = text4;
-                        personalDriverData.DosDeviceName = text6;
-                        personalDriverData.SymLinkTargetDeviceName = text5;
-                        _localDriverToVirtualDriver.Add(text3, personalDriverData);
-                        dictionary.Add(text3, personalDriverData);
+                        personalDriverData.driver = driver;
+                        personalDriverData.srcDeviceName = deviceName;
+                        personalDriverData.DosDeviceName = dosDeviceName;
+                        personalDriverData.SymLinkTargetDeviceName = symLinkTarget;
+                        _localDriverToVirtualDriver.Add(driver, personalDriverData);
+                        dictionary.Add(driver, personalDriverData);
                     }
                 }
                 CreateVirtualDrivers(dictionary);
@@ -154,13 +152,13 @@ namespace ValraNia
             {
                 return true;
             }
-            foreach (var text in localDrivers)
+            foreach (var driver in localDrivers)
             {
                 PersonalDriverData personalDriverData;
-                if (_localDriverToVirtualDriver.TryGetValue(text, out personalDriverData))
+                if (_localDriverToVirtualDriver.TryGetValue(driver, out personalDriverData))
                 {
                     RemoveVirtualDriver(personalDriverData);
-                    RefreshDriver(text + '\\');
+                    RefreshDriver(driver + '\\');
                 }
             }
             return true;
@@ -197,8 +195,8 @@ namespace ValraNia
                 return result;
             }
             // Request format is 'A' + link name + '|' + target; the driver splits on '|'.
-            var text = 'A' + pdd.DosDeviceName + '|' + pdd.SymLinkTargetDeviceName;
-            if (CommunicatDriver(text))
+            var request = 'A' + pdd.DosDeviceName + '|' + pdd.SymLinkTargetDeviceName;
+            if (CommunicatDriver(request))
             {
                 result = true;
             }
@@ -213,8 +211,8 @@ namespace ValraNia
                 return result;
             }
             // Delete requests carry only 'D' and the link name.
-            var text = 'D' + pdd.DosDeviceName;
-            if (CommunicatDriver(text))
+            var request = 'D' + pdd.DosDeviceName;
+            if (CommunicatDriver(request))
             {
                 result = true;
             }
@@ -223,12 +221,12 @@ namespace ValraNia
 
         /// <summary>
         /// Writes the request string as UTF-16 to the driver device. Returns true only when the
-        /// write finished without throwing; a failed write also returns false, because num stays 1.
+        /// write finished without throwing; a failed write also returns false, because error stays 1.
         /// </summary>
         public static bool CommunicatDriver(string data)
         {
             Console.WriteLine(data);
-            var num = 1;
+            var error = 1;
             var safeFileHandle = CreateFile(_driverDevice, GENERIC_WRITE, FILE_SHARE_WRITE,
                 IntPtr.Zero, OPEN_EXISTING, 0U, IntPtr.Zero);
             if (!safeFileHandle.IsInvalid)
@@ -239,7 +237,7 @@ namespace ValraNia
                     var bytes = Encoding.Unicode.GetBytes(data);
                     fileStream.Write(bytes, 0, bytes.Length);
                     fileStream.Close();
-                    num = 0;
+                    error = 0;
                 }
                 catch
                 {
@@ -248,9 +246,9 @@ namespace ValraNia
             }
             else
             {
-                num = Marshal.GetLastWin32Error();
+                error = Marshal.GetLastWin32Error();
             }
-            return num == 0;
+            return error == 0;
         }
 
         /// <summary>
@@ -261,10 +259,10 @@ namespace ValraNia
             var list = new List<string>();
             try
             {
-                var driveInfo = DriveInfo.GetDrives();
-                foreach (var driveInfo2 in driveInfo)
+                var drives = DriveInfo.GetDrives();
+                foreach (var drive in drives)
                 {
-                    list.Add(driveInfo2.RootDirectory.ToString().Remove(2));
+                    list.Add(drive.RootDirectory.ToString().Remove(2));
                 }
             }
             catch
@@ -282,10 +280,10 @@ namespace ValraNia
                 // Character codes 65 to 90 are 'A' to 'Z'.
                 for (var i = 65; i <= 90; i++)
                 {
-                    var text = ChrToStr(i) + ":";
-                    if (!allDrivers.Contains(text))
+                    var driver = ChrToStr(i) + ":";
+                    if (!allDrivers.Contains(driver))
                     {
-                        list.Add(text);
+                        list.Add(driver);
                     }
                 }
             }
@@ -308,8 +306,7 @@ namespace ValraNia
                 {
                     (byte) asciiCode
                 };
-                var @string = asciiEncoding.GetString(bytes);
-                return @string;
+                return asciiEncoding.GetString(bytes);
             }
             return "";
         }
