@@ -32,12 +32,12 @@ namespace ValraNia
 
         public void Refresh()
         {
-            var m = GetMigrationDriveInReg();
+            var drive = GetMigrationDriveInReg();
             // Only acts when the registry value changed since the last call; the field starts
             // null, so the first call always applies a path, even the default.
-            if (_CurrentDesktopDrive != m)
+            if (_CurrentDesktopDrive != drive)
             {
-                _CurrentDesktopDrive = m;
+                _CurrentDesktopDrive = drive;
                 var newPath = string.Empty;
                 if (string.IsNullOrEmpty(_CurrentDesktopDrive))
                 {

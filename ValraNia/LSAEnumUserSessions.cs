@@ -32,7 +32,7 @@ namespace ValraNia
             //通过Logon会话方式取得用户的LUID
             UInt64 count;
             IntPtr luidptr = IntPtr.Zero;
-            bool bflag = false;
+            bool found = false;
             LsaEnumerateLogonSessions(out count, out luidptr);
             IntPtr iter = luidptr;
             for (UInt64 i = 0; i < count; i++)
@@ -58,14 +58,14 @@ namespace ValraNia
                     if (name == strUserName)
                     {
                         strLUID = string.Format("{0}-{1}", data.LoginID.HighPart.ToString("x8"), data.LoginID.LowPart.ToString("x8"));
-                        bflag = true;
+                        found = true;
                     }
                 }
                 iter = (IntPtr)(iter.ToInt64() + Marshal.SizeOf(typeof(LUID)));
                 LsaFreeReturnBuffer(sessionData);
                 // The loop breaks only after the buffer is freed, so the matching session's data
                 // does not leak.
-                if (bflag) break;
+                if (found) break;
             }
             LsaFreeReturnBuffer(luidptr);
 
