@@ -179,19 +179,19 @@ namespace ValraNia
             // Batching the adds avoids one repaint per row.
             this.listView1.BeginUpdate();
 
-            ListViewItem subItem;
+            ListViewItem item;
             foreach (string userName in this._allUserNames)
             {
                 // The first cell is left blank so the checkbox sits alone in the narrow column. A
                 // name listed twice gives two rows.
-                subItem = new ListViewItem(new string[] { "", userName });
+                item = new ListViewItem(new string[] { "", userName });
 
                 if (this._lastSelectUserNames.Contains(userName))
                 {
-                    subItem.Checked = true;
+                    item.Checked = true;
                 }
 
-                this.listView1.Items.Add(subItem);
+                this.listView1.Items.Add(item);
             }
 
             this.listView1.EndUpdate();
@@ -215,7 +215,7 @@ namespace ValraNia
         {
             foreach (ListViewItem item in listView1.CheckedItems)
             {
-                this._selectUserNames.Add(item.SubItems[1].Text);
+                this._selectUserNames.Add(item.SubItems[USERNAME_COLUMN].Text);
             }
 
             // An empty selection keeps the dialog open with IsOk false, so the caller never
