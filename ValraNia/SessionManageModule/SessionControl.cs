@@ -239,9 +239,8 @@ namespace SessionManageModule
                 WTSFreeMemory(buffer);
                 buffer = IntPtr.Zero;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
             }
             finally
             {
@@ -258,11 +257,9 @@ namespace SessionManageModule
         /// <returns></returns>
         public bool LogoffSession(Int32 nSessionId)
         {
-            bool blRet = false;
             // Server handle 0 is the current server, and bWait false returns without waiting for
             // the logoff to finish.
-            blRet= WTSLogoffSession(0, nSessionId, false);
-            return blRet;
+            return WTSLogoffSession(0, nSessionId, false);
         }
         /// <summary>
         /// 断开会话
@@ -271,9 +268,7 @@ namespace SessionManageModule
         /// <returns></returns>
         public bool DisconnectSession(Int32 nSessionId)
         {
-            bool blRet = false;
-            blRet = WTSDisconnectSession(0, nSessionId, false);
-            return blRet;
+            return WTSDisconnectSession(0, nSessionId, false);
 
         }
         /// <summary>
