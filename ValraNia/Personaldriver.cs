@@ -342,12 +342,12 @@ namespace ValraNia
                 var registryKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 if (registryKey != null)
                 {
-                    var registryKey2 = registryKey.OpenSubKey("SOFTWARE\\Lansavel\\Storage Configuration\\Personal");
-                    if (registryKey2 != null)
+                    var personalKey = registryKey.OpenSubKey("SOFTWARE\\Lansavel\\Storage Configuration\\Personal");
+                    if (personalKey != null)
                     {
-                        list.AddRange(registryKey2.GetValueNames());
+                        list.AddRange(personalKey.GetValueNames());
                         list.Remove("");
-                        registryKey2.Close();
+                        personalKey.Close();
                     }
                     registryKey.Close();
                 }
@@ -366,12 +366,12 @@ namespace ValraNia
                 var registryKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 if (registryKey != null)
                 {
-                    var registryKey2 = registryKey.OpenSubKey("SOFTWARE\\Lansavel\\Storage Configuration\\Shared");
-                    if (registryKey2 != null)
+                    var sharedKey = registryKey.OpenSubKey("SOFTWARE\\Lansavel\\Storage Configuration\\Shared");
+                    if (sharedKey != null)
                     {
-                        list.AddRange(registryKey2.GetValueNames());
+                        list.AddRange(sharedKey.GetValueNames());
                         list.Remove("");
-                        registryKey2.Close();
+                        sharedKey.Close();
                     }
                     registryKey.Close();
                 }
@@ -395,13 +395,13 @@ namespace ValraNia
             try
             {
                 var registryKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
-                var registryKey2 =
+                var driveIconKey =
                     registryKey.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Explorer\\DriveIcons\\" +
                                              driver);
-                var registryKey3 = registryKey2.CreateSubKey("DefaultLabel");
-                registryKey3.SetValue("", label);
-                registryKey3.Close();
-                registryKey2.Close();
+                var labelKey = driveIconKey.CreateSubKey("DefaultLabel");
+                labelKey.SetValue("", label);
+                labelKey.Close();
+                driveIconKey.Close();
                 registryKey.Close();
             }
             catch
@@ -415,11 +415,11 @@ namespace ValraNia
             try
             {
                 var registryKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
-                var registryKey2 = registryKey.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies");
-                var registryKey3 = registryKey2.CreateSubKey("DefaultLabel");
-                registryKey3.SetValue("", 1);
-                registryKey3.Close();
-                registryKey2.Close();
+                var policiesKey = registryKey.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies");
+                var labelKey = policiesKey.CreateSubKey("DefaultLabel");
+                labelKey.SetValue("", 1);
+                labelKey.Close();
+                policiesKey.Close();
                 registryKey.Close();
             }
             catch
