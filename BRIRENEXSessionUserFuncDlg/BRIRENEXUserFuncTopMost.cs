@@ -55,7 +55,7 @@ public BRIRENEXUserFuncTopMost(string[] args)
           CreateParams p = base.CreateParams;
           // Style and ExStyle replace the base values rather than adding to them, so base window
           // styles are dropped.
-          p.Style = unchecked(((int) 0x06010000)); // (int) (WS_CLIPSIBLINGS | WS_CLIPCHILDREN | WS_TABSTOP)
+          p.Style = 0x06010000; // (int) (WS_CLIPSIBLINGS | WS_CLIPCHILDREN | WS_TABSTOP)
           p.ExStyle = 0x00000108; // (int) (WS_EX_WINDOWEDGE | WS_EX_TOPMOST)
 
           // FindWindowEx returns IntPtr.Zero when no such window exists, which leaves the form
