@@ -27,11 +27,11 @@ namespace BRIRENEXSessionUserFuncDlg
             set { _bHManagerSent = value; }
         }
 
-        public ChatMsg(string strt, string strm, bool hHManagerSent)
+        public ChatMsg(string strTime, string strMsg, bool bHManagerSent)
         {
-            _strTime = strt;
-            _strMsg = strm;
-            _bHManagerSent = hHManagerSent;
+            _strTime = strTime;
+            _strMsg = strMsg;
+            _bHManagerSent = bHManagerSent;
         }
     }
 }
