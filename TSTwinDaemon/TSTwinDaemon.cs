@@ -47,7 +47,7 @@ namespace TSTwinDaemon
             InitializeComponent();
         }
 
-        private void Form1_Shown(object sender, EventArgs e)
+        private void TwinDaemon_Shown(object sender, EventArgs e)
         {
             this.Hide();
         }
@@ -136,7 +136,7 @@ namespace TSTwinDaemon
             this.Name = "TwinDaemon";
             this.Text = "Form1";
             this.Load += new EventHandler(this.TwinDaemon_Load);
-            this.Shown += new EventHandler(this.Form1_Shown);
+            this.Shown += new EventHandler(this.TwinDaemon_Shown);
             this.ResumeLayout(false);
         }
     }
