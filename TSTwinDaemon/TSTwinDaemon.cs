@@ -88,11 +88,11 @@ namespace TSTwinDaemon
             
                 StreamReader reader = new StreamReader(_pipeServer);
             
-                string st;
+                string strCommand;
                 // Only the first line of each connection counts; any other text, or null on an
                 // empty stream, just disconnects.
-                st = reader.ReadLine();
-                if (st == _strStartDaemon)
+                strCommand = reader.ReadLine();
+                if (strCommand == _strStartDaemon)
                 {
                     OpenProcess(_DaemonProcessName);
                 }
