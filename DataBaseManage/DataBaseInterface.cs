@@ -42,16 +42,16 @@ namespace DataBaseManage
             var strSelFields = "(";
             var values = "VALUES(";
             var nCount = 0;
-            foreach (var str in mapData.Keys)
+            foreach (var strField in mapData.Keys)
             {
                 if (nCount == mapData.Keys.Count - 1)
                 {
-                    strSelFields += str + ")";
+                    strSelFields += strField + ")";
                     values += "@p" + nCount + ")";
                 }
                 else
                 {
-                    strSelFields += str + ",";
+                    strSelFields += strField + ",";
                     values += "@p" + nCount + ",";
                 }
 
@@ -78,18 +78,18 @@ namespace DataBaseManage
         {
             if (mapData == null || mapData.Keys.Count == 0)
                 return false;
-            var str1 = "";
+            var strParameters = "";
             var nCount = 0;
-            foreach (var str2 in mapData.Keys)
+            foreach (var strField in mapData.Keys)
             {
                 if (nCount == mapData.Keys.Count - 1)
-                    str1 = str1 + str2 + " = @p" + nCount + " ";
+                    strParameters = strParameters + strField + " = @p" + nCount + " ";
                 else
-                    str1 = str1 + str2 + " = @p" + nCount + ",";
+                    strParameters = strParameters + strField + " = @p" + nCount + ",";
                 nCount++;
             }
 
-            return Execute("UPDATE " + strTableName + " SET " + str1 + " WHERE " + strCondition, mapData.Values);
+            return Execute("UPDATE " + strTableName + " SET " + strParameters + " WHERE " + strCondition, mapData.Values);
         }
 
 
@@ -98,12 +98,12 @@ namespace DataBaseManage
         {
             if (listFields == null || listFields.Count == 0)
                 return null;
-            var dictionarys = new List<Dictionary<string, string>>();
-            var str1 = "";
+            var listData = new List<Dictionary<string, string>>();
+            var strParameters = "";
             var nCount = 0;
-            foreach (var str2 in listFields)
+            foreach (var strField in listFields)
             {
-                str1 = nCount == listFields.Count - 1 ? str1 + str2 + " " : str1 + str2 + ",";
+                strParameters = nCount == listFields.Count - 1 ? strParameters + strField + " " : strParameters + strField + ",";
                 nCount++;
             }
 
@@ -111,10 +111,10 @@ namespace DataBaseManage
             {
                 if (strCondition == null)
                 {
-                    if (!Execute("SELECT " + str1 + "FROM " + strTableName))
+                    if (!Execute("SELECT " + strParameters + "FROM " + strTableName))
                         return null;
                 }
-                else if (!Execute("SELECT " + str1 + "FROM " + strTableName + " WHERE " + strCondition))
+                else if (!Execute("SELECT " + strParameters + "FROM " + strTableName + " WHERE " + strCondition))
                 {
                     return null;
                 }
@@ -124,15 +124,15 @@ namespace DataBaseManage
                 {
                     nCount = 0;
                     var mapData = new Dictionary<string, string>();
-                    foreach (var str2 in listFields)
-                        mapData.Add(str2, sqLiteDataReader[nCount++].ToString());
-                    dictionarys.Add(mapData);
+                    foreach (var strField in listFields)
+                        mapData.Add(strField, sqLiteDataReader[nCount++].ToString());
+                    listData.Add(mapData);
                 }
 
                 sqLiteDataReader.Close();
             }
 
-            return dictionarys;
+            return listData;
         }
 
 
