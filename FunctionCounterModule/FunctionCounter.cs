@@ -7,7 +7,7 @@ using System.Xml;
 namespace FunctionCounterModule
 {
     /// <summary>
-    /// Keeps per-name usage counts in memory and merges them into Feedback.xml under the Lansavel
+    /// Keeps per-name usage counts in memory and merges them into Feedback.xml under the Vnopn
     /// folder in the user's application data. The lock keeps Increase from changing the table while
     /// Save merges and empties it.
     /// </summary>
@@ -84,11 +84,11 @@ namespace FunctionCounterModule
                                 document.Load(path);
                                 XmlNode root = document.SelectSingleNode("root");
                                 XmlNode node = root.SelectSingleNode("FunctionTable");
-                                XmlNodeList nodeList_1 = node.ChildNodes;
+                                XmlNodeList functionNodes = node.ChildNodes;
                                 foreach (KeyValuePair<string, ulong> keyValue in FunctionTables)
                                 {
                                     bool IsNewNode = true;
-                                    foreach (Object obj in nodeList_1)
+                                    foreach (Object obj in functionNodes)
                                     {
                                         // Each child of FunctionTable is cast to XmlElement, so
                                         // the file is expected to hold only Function elements
@@ -115,14 +115,14 @@ namespace FunctionCounterModule
                                     }
                                     if (IsNewNode)  //新的函数名，添加新节点
                                     {
-                                        XmlElement new_element = document.CreateElement("Function");
-                                        XmlAttribute new_attribute = document.CreateAttribute("Name");
-                                        new_attribute.Value = keyValue.Key;
-                                        XmlAttribute new_attribute_1 = document.CreateAttribute("Count");
-                                        new_attribute_1.Value = keyValue.Value.ToString();
-                                        new_element.Attributes.Append(new_attribute);
-                                        new_element.Attributes.Append(new_attribute_1);
-                                        node.AppendChild(new_element);
+                                        XmlElement functionElement = document.CreateElement("Function");
+                                        XmlAttribute nameAttribute = document.CreateAttribute("Name");
+                                        nameAttribute.Value = keyValue.Key;
+                                        XmlAttribute countAttribute = document.CreateAttribute("Count");
+                                        countAttribute.Value = keyValue.Value.ToString();
+                                        functionElement.Attributes.Append(nameAttribute);
+                                        functionElement.Attributes.Append(countAttribute);
+                                        node.AppendChild(functionElement);
                                     }
                                 }
                                 // The in-memory counts are emptied once the file is saved, so
@@ -197,8 +197,8 @@ namespace FunctionCounterModule
                     document.Load(path);
                     XmlNode root = document.SelectSingleNode("root");
                     XmlNode node = root.SelectSingleNode("FunctionTable");
-                    XmlNodeList nodeList_1 = node.ChildNodes;
-                    foreach (Object obj in nodeList_1)
+                    XmlNodeList functionNodes = node.ChildNodes;
+                    foreach (Object obj in functionNodes)
                     {
                         XmlElement element = (XmlElement)obj;
                         string functionName, functionCount_Xml;
@@ -237,8 +237,8 @@ namespace FunctionCounterModule
                         document.Load(path);
                         XmlNode root = document.SelectSingleNode("root");
                         XmlNode node = root.SelectSingleNode("FunctionTable");
-                        XmlNodeList nodeList_1 = node.ChildNodes;
-                        foreach (Object obj in nodeList_1)
+                        XmlNodeList functionNodes = node.ChildNodes;
+                        foreach (Object obj in functionNodes)
                         {
                             XmlElement element = (XmlElement)obj;
                             string functionName;
