@@ -412,8 +412,7 @@ namespace UserManageModule
                                  Marshal.SizeOf(typeof(LOCALGROUP_USERS_INFO_0)));
                         if (localGroup[i].lgrui0_name.Equals("Remote Desktop Users"))
                         {
-                            UserData item1 = new UserData(item.usri1_name, item.usri1_password);
-                            remoteUserData.Add(item1);
+                            remoteUserData.Add(new UserData(item.usri1_name, item.usri1_password));
                         }
                     }
                     NetApiBufferFree(bufptr);

@@ -197,16 +197,16 @@ namespace UserManageModule
                     }
                     if (_delRemoteUserQueue.Count > 0)                                            //删除
                     {
-                        string defName = (string) _delRemoteUserQueue.Dequeue();
-                        if (defName == string.Empty) continue;
-                        DelRemoteUserData(defName);
+                        string delName = (string) _delRemoteUserQueue.Dequeue();
+                        if (delName == string.Empty) continue;
+                        DelRemoteUserData(delName);
                         OnBatchEndEvent();
                     }
                     if (_editRemoteUserQueue.Count > 0)                                           //修改
                     {
-                        var defUserData = (UserData) _editRemoteUserQueue.Dequeue();
-                        if (defUserData == null) continue; 
-                        EditRemoteUserData(defUserData);
+                        var editData = (UserData) _editRemoteUserQueue.Dequeue();
+                        if (editData == null) continue; 
+                        EditRemoteUserData(editData);
                         OnBatchEndEvent();
                     }
                 }
@@ -300,7 +300,7 @@ namespace UserManageModule
                     }
                 }
             }
-            if(ud==null)return false;;
+            if(ud==null)return false;
             return true;
         }
 
@@ -334,11 +334,11 @@ namespace UserManageModule
         /// </summary>
         private bool DelRemoteUserData(string strName)
         {
-            UserData defUserData = null;
-            if (GetRemoteUserDataWithName(strName, out defUserData))
+            UserData delUserData = null;
+            if (GetRemoteUserDataWithName(strName, out delUserData))
             {
                 //先删除帐户配置文件
-                DeleteUserProfile(defUserData);
+                DeleteUserProfile(delUserData);
                 //再删除帐户
                 if (_userControl.RemoveRemoteUser(strName))
                 {
@@ -369,15 +369,15 @@ namespace UserManageModule
         private bool EditRemoteUserData(UserData userData)  
         {
             if (userData == null)return false;
-            UserData na = null;
-            if (GetRemoteUserDataWithName(userData.UserName, out na))
+            UserData storedUserData = null;
+            if (GetRemoteUserDataWithName(userData.UserName, out storedUserData))
             {
                 // With a known password the change goes through the old-password check; with an
                 // empty one the account info is set directly instead.
-                if (na.Password != string.Empty)                                                 //非空密码的情况
+                if (storedUserData.Password != string.Empty)                                                 //非空密码的情况
                 {
                     //一定要密码和用户名都匹配才更改，这样可以防止别人知道用户名就乱改密码
-                     if (_userControl.ChangeRemoteUserPassword(na.UserName, na.Password, userData.Password))
+                     if (_userControl.ChangeRemoteUserPassword(storedUserData.UserName, storedUserData.Password, userData.Password))
                      {
                          // Storage and the working list change only after the system call
                          // succeeds.
@@ -386,7 +386,7 @@ namespace UserManageModule
                          {
                              foreach (UserData data in _userDatas)
                              {
-                                 if (na.UserName == data.UserName)
+                                 if (storedUserData.UserName == data.UserName)
                                  {
                                      data.Password = userData.Password;
                                      break;
@@ -398,14 +398,14 @@ namespace UserManageModule
                 else 
                 {
                     //修改空密码
-                    if(_userControl.UserSetInfo(na.UserName, na.UserName, userData.Password, ""))
+                    if(_userControl.UserSetInfo(storedUserData.UserName, storedUserData.UserName, userData.Password, ""))
                     {
                         _userDataBsae.UpdateUserData(userData);
                         lock (_userDatas)
                         {
                             foreach (UserData data in _userDatas)
                             {
-                                if (na.UserName == data.UserName)
+                                if (storedUserData.UserName == data.UserName)
                                 {
                                     data.Password = userData.Password;
                                     break;
