@@ -4,8 +4,8 @@ namespace SessionManageModule
     {
         private string _strUserName;
         private bool _bAllowSendPic;
-        private int _strScreenWidth;
-        private int _strScreenHeight;
+        private int _screenWidth;
+        private int _screenHeight;
         private string _strServerMac;
 
         private bool _bHasGetPic;
@@ -17,8 +17,8 @@ namespace SessionManageModule
         {
             _strUserName = strName;
             _strServerMac = strMac;
-            _strScreenWidth = w;
-            _strScreenHeight = h;
+            _screenWidth = w;
+            _screenHeight = h;
             _bAllowSendPic = bAllow;
             _bHasGetPic = false;
         }
@@ -48,13 +48,13 @@ namespace SessionManageModule
         }
         public int ScreenWidth
         {
-            get { return _strScreenWidth; }
-            set { _strScreenWidth = value; }
+            get { return _screenWidth; }
+            set { _screenWidth = value; }
         }
         public int ScreenHeight
         {
-            get { return _strScreenHeight; }
-            set { _strScreenHeight = value; }
+            get { return _screenHeight; }
+            set { _screenHeight = value; }
         }
         /// <summary>
         /// Setting this is left to callers; this class never changes it after construction.
