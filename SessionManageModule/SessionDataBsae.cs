@@ -105,12 +105,12 @@ namespace SessionManageModule
             strValueList.Add("FirstName");
             strValueList.Add("TerminalMac");
             strValueList.Add("IsAdmin");
-            List<Dictionary<string, string>> arry = _dataBaseInterface.FindData("SessionData", strValueList, null);
-            if (arry == null)
+            List<Dictionary<string, string>> dataList = _dataBaseInterface.FindData("SessionData", strValueList, null);
+            if (dataList == null)
             {
                 return null;
             }
-            foreach (Dictionary<string, string> DictData in arry)
+            foreach (Dictionary<string, string> DictData in dataList)
             {
                 bool isAdmin = false;
                 Boolean.TryParse(DictData["IsAdmin"],out isAdmin);
@@ -141,13 +141,13 @@ namespace SessionManageModule
 
 
             strValueList.Add("IsAdmin");
-            List<Dictionary<string, string>> arry = _dataBaseInterface.FindData("SessionData", strValueList, null);
-            if (arry == null)
+            List<Dictionary<string, string>> dataList = _dataBaseInterface.FindData("SessionData", strValueList, null);
+            if (dataList == null)
             {
                 return null;
             }
 
-            foreach (Dictionary<string, string> DictData in arry)
+            foreach (Dictionary<string, string> DictData in dataList)
             {
                 bool isAdmin = false;
                 Boolean.TryParse(DictData["IsAdmin"], out isAdmin);
