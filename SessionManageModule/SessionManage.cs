@@ -48,7 +48,7 @@ namespace SessionManageModule
         {
             this.createUserNameMode = CreateUserNameMode.Auto;
             this.TotalUserCount = totalUserCount;
-            IsInvalid();
+            IsValid();
         }
 
         /// <summary>
@@ -62,21 +62,21 @@ namespace SessionManageModule
             this.Posfix = posfix;
             this.AvariableLenth = avariableLenth;
             this.AvariableStartNumber = avariableStartNumber;
-            IsInvalid();
+            IsValid();
         }
 
         /// <summary>
-        /// This returns true when the rules pass, despite its name. Auto mode always passes. In
+        /// This returns true when the rules pass. Auto mode always passes. In
         /// custom mode it fills InvalidTip with the last failing rule and, on success, fills
         /// Preview.
         /// </summary>
-        private bool IsInvalid()
+        private bool IsValid()
         {
-            bool isInvalid = false;
+            bool isValid = false;
             if (this.createUserNameMode == CreateUserNameMode.Auto)
             {
-                isInvalid = true;
-                return isInvalid;
+                isValid = true;
+                return isValid;
             }
             bool isPrefixInvalid = false;
             bool isPosfixInvalid = false;
@@ -200,10 +200,10 @@ namespace SessionManageModule
                     }
                 }
 
-                isInvalid = !isTotalInvalid;
+                isValid = !isTotalInvalid;
             }
 
-            return isInvalid;
+            return isValid;
         }
 
         public string GetUserName(int currentNumber)
@@ -212,7 +212,7 @@ namespace SessionManageModule
             // Validation runs again on every call, so each name repeats the regex and length
             // checks. In auto mode no AvariableLenth is parsed, so the width is 0 and the name is
             // the number with no padding.
-            if (IsInvalid())
+            if (IsValid())
             {
                 int avariableLen = -1;
                 int.TryParse(AvariableLenth, out avariableLen);
@@ -257,10 +257,10 @@ namespace SessionManageModule
         public CreateDesktops_PassswordRule(bool Unified, string password)
         {
             // A unified password maps to Auto and anything else maps to Custom. Since neither is
-            // EqualUserName, the early pass in IsInvalid is never taken from this constructor.
+            // EqualUserName, the early pass in IsValid is never taken from this constructor.
             createPasswordMode = Unified==true?CreatePasswordMode.Auto:CreatePasswordMode.Custom;
             Password = password;
-            IsInvalid();
+            IsValid();
         }
 
         /// <summary>
@@ -268,13 +268,13 @@ namespace SessionManageModule
         /// long (over 20), too short (under 6), then the allowed character set, and only the first
         /// failure sets InvalidTip.
         /// </summary>
-        private bool IsInvalid()
+        private bool IsValid()
         {
-            bool isInvalid = false;
+            bool isValid = false;
             if (this.createPasswordMode == CreatePasswordMode.EqualUserName)
             {
-                isInvalid = true;
-                return isInvalid;
+                isValid = true;
+                return isValid;
             }
 
             if (String.IsNullOrEmpty(Password))
@@ -295,9 +295,9 @@ namespace SessionManageModule
             }
             else
             {
-                isInvalid = true;
+                isValid = true;
             }
-            return isInvalid;
+            return isValid;
         }
     }
 
