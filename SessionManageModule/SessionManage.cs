@@ -508,7 +508,7 @@ namespace SessionManageModule
 
             ServerHandle = OpenServer(strServerDNS);
 
-            IntPtr pUserName = IntPtr.Zero;
+            IntPtr pBuffer = IntPtr.Zero;
             try
             {
                 uint bytes;
@@ -534,46 +534,46 @@ namespace SessionManageModule
                         WTSessionInfo wtsi = new WTSessionInfo();
                         wtsi.SessionId = si.SessionId;
 
-                        // pUserName is reused as the out buffer for every query. Each successful
+                        // pBuffer is reused as the out buffer for every query. Each successful
                         // query's buffer is freed and the pointer reset before the next query
                         // overwrites it.
-                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.UserName, out pUserName, out bytes))
+                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.UserName, out pBuffer, out bytes))
                         {
                             // The import has no CharSet, so the buffer is read as ANSI to match
                             // the strings that the query returns.
-                            string userNameStr = Marshal.PtrToStringAnsi(pUserName);
-                            WTSFreeMemory(pUserName);
-                            pUserName = IntPtr.Zero;
+                            string userNameStr = Marshal.PtrToStringAnsi(pBuffer);
+                            WTSFreeMemory(pBuffer);
+                            pBuffer = IntPtr.Zero;
                             
                             wtsi.UserName = userNameStr;
                         }
 
-                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.ConnectState, out pUserName, out bytes))
+                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.ConnectState, out pBuffer, out bytes))
                         {
-                            int connectState = Marshal.ReadInt32(pUserName);
-                            WTSFreeMemory(pUserName);
-                            pUserName = IntPtr.Zero;
+                            int connectState = Marshal.ReadInt32(pBuffer);
+                            WTSFreeMemory(pBuffer);
+                            pBuffer = IntPtr.Zero;
 
                             wtsi.ConnectState = (WTS_CONNECTSTATE_CLASS)Enum.ToObject(typeof(WTS_CONNECTSTATE_CLASS),
                                 connectState);
                         }
 
-                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.DomainName, out pUserName, out bytes))
+                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.DomainName, out pBuffer, out bytes))
                         {
                             //将域部分赋给domain
-                            String domainStr = Marshal.PtrToStringAnsi(pUserName);
-                            WTSFreeMemory(pUserName);
-                            pUserName = IntPtr.Zero;
+                            String domainStr = Marshal.PtrToStringAnsi(pBuffer);
+                            WTSFreeMemory(pBuffer);
+                            pBuffer = IntPtr.Zero;
                             
                             wtsi.DomainName = domainStr;
                         }
-                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.ClientName, out pUserName, out bytes))
+                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.ClientName, out pBuffer, out bytes))
                         {
                             //客户端的名称
-                            string clientNameStr = Marshal.PtrToStringAnsi(pUserName);
+                            string clientNameStr = Marshal.PtrToStringAnsi(pBuffer);
                             wtsi.ClientName = clientNameStr;
-                            WTSFreeMemory(pUserName);
-                            pUserName = IntPtr.Zero;
+                            WTSFreeMemory(pBuffer);
+                            pBuffer = IntPtr.Zero;
                         }
 
                         // Only sessions with a user name are recorded. They are grouped by domain,
@@ -581,12 +581,12 @@ namespace SessionManageModule
                         // later ones are ignored.
                         if (wtsi.UserName != null && wtsi.UserName != string.Empty && wtsi.DomainName != string.Empty)
                         {
-                            Dictionary<string, WTSessionInfo> dicTem = new Dictionary<string,WTSessionInfo>();
-                            if (wtsiDic.TryGetValue(wtsi.DomainName, out dicTem))
+                            Dictionary<string, WTSessionInfo> domainSessions = new Dictionary<string,WTSessionInfo>();
+                            if (wtsiDic.TryGetValue(wtsi.DomainName, out domainSessions))
                             {
-                                if (!dicTem.ContainsKey(wtsi.UserName))
+                                if (!domainSessions.ContainsKey(wtsi.UserName))
                                 {
-                                    dicTem.Add(wtsi.UserName, wtsi);
+                                    domainSessions.Add(wtsi.UserName, wtsi);
                                 }
                             }
                             else
