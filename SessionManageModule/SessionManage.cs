@@ -48,7 +48,7 @@ namespace SessionManageModule
         {
             this.createUserNameMode = CreateUserNameMode.Auto;
             this.TotalUserCount = totalUserCount;
-            IsInvalid();
+            IsValid();
         }
 
         /// <summary>
@@ -62,21 +62,21 @@ namespace SessionManageModule
             this.Posfix = posfix;
             this.AvariableLenth = avariableLenth;
             this.AvariableStartNumber = avariableStartNumber;
-            IsInvalid();
+            IsValid();
         }
 
         /// <summary>
-        /// This returns true when the rules pass, despite its name. Auto mode always passes. In
+        /// This returns true when the rules pass. Auto mode always passes. In
         /// custom mode it fills InvalidTip with the last failing rule and, on success, fills
         /// Preview.
         /// </summary>
-        private bool IsInvalid()
+        private bool IsValid()
         {
-            bool isInvalid = false;
+            bool isValid = false;
             if (this.createUserNameMode == CreateUserNameMode.Auto)
             {
-                isInvalid = true;
-                return isInvalid;
+                isValid = true;
+                return isValid;
             }
             bool isPrefixInvalid = false;
             bool isPosfixInvalid = false;
@@ -200,10 +200,10 @@ namespace SessionManageModule
                     }
                 }
 
-                isInvalid = !isTotalInvalid;
+                isValid = !isTotalInvalid;
             }
 
-            return isInvalid;
+            return isValid;
         }
 
         public string GetUserName(int currentNumber)
@@ -212,7 +212,7 @@ namespace SessionManageModule
             // Validation runs again on every call, so each name repeats the regex and length
             // checks. In auto mode no AvariableLenth is parsed, so the width is 0 and the name is
             // the number with no padding.
-            if (IsInvalid())
+            if (IsValid())
             {
                 int avariableLen = -1;
                 int.TryParse(AvariableLenth, out avariableLen);
@@ -257,10 +257,10 @@ namespace SessionManageModule
         public CreateDesktops_PassswordRule(bool Unified, string password)
         {
             // A unified password maps to Auto and anything else maps to Custom. Since neither is
-            // EqualUserName, the early pass in IsInvalid is never taken from this constructor.
+            // EqualUserName, the early pass in IsValid is never taken from this constructor.
             createPasswordMode = Unified==true?CreatePasswordMode.Auto:CreatePasswordMode.Custom;
             Password = password;
-            IsInvalid();
+            IsValid();
         }
 
         /// <summary>
@@ -268,13 +268,13 @@ namespace SessionManageModule
         /// long (over 20), too short (under 6), then the allowed character set, and only the first
         /// failure sets InvalidTip.
         /// </summary>
-        private bool IsInvalid()
+        private bool IsValid()
         {
-            bool isInvalid = false;
+            bool isValid = false;
             if (this.createPasswordMode == CreatePasswordMode.EqualUserName)
             {
-                isInvalid = true;
-                return isInvalid;
+                isValid = true;
+                return isValid;
             }
 
             if (String.IsNullOrEmpty(Password))
@@ -295,9 +295,9 @@ namespace SessionManageModule
             }
             else
             {
-                isInvalid = true;
+                isValid = true;
             }
-            return isInvalid;
+            return isValid;
         }
     }
 
@@ -508,7 +508,7 @@ namespace SessionManageModule
 
             ServerHandle = OpenServer(strServerDNS);
 
-            IntPtr pUserName = IntPtr.Zero;
+            IntPtr pBuffer = IntPtr.Zero;
             try
             {
                 uint bytes;
@@ -534,46 +534,46 @@ namespace SessionManageModule
                         WTSessionInfo wtsi = new WTSessionInfo();
                         wtsi.SessionId = si.SessionId;
 
-                        // pUserName is reused as the out buffer for every query. Each successful
+                        // pBuffer is reused as the out buffer for every query. Each successful
                         // query's buffer is freed and the pointer reset before the next query
                         // overwrites it.
-                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.UserName, out pUserName, out bytes))
+                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.UserName, out pBuffer, out bytes))
                         {
                             // The import has no CharSet, so the buffer is read as ANSI to match
                             // the strings that the query returns.
-                            string userNameStr = Marshal.PtrToStringAnsi(pUserName);
-                            WTSFreeMemory(pUserName);
-                            pUserName = IntPtr.Zero;
+                            string userNameStr = Marshal.PtrToStringAnsi(pBuffer);
+                            WTSFreeMemory(pBuffer);
+                            pBuffer = IntPtr.Zero;
                             
                             wtsi.UserName = userNameStr;
                         }
 
-                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.ConnectState, out pUserName, out bytes))
+                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.ConnectState, out pBuffer, out bytes))
                         {
-                            int connectState = Marshal.ReadInt32(pUserName);
-                            WTSFreeMemory(pUserName);
-                            pUserName = IntPtr.Zero;
+                            int connectState = Marshal.ReadInt32(pBuffer);
+                            WTSFreeMemory(pBuffer);
+                            pBuffer = IntPtr.Zero;
 
                             wtsi.ConnectState = (WTS_CONNECTSTATE_CLASS)Enum.ToObject(typeof(WTS_CONNECTSTATE_CLASS),
                                 connectState);
                         }
 
-                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.DomainName, out pUserName, out bytes))
+                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.DomainName, out pBuffer, out bytes))
                         {
                             //将域部分赋给domain
-                            String domainStr = Marshal.PtrToStringAnsi(pUserName);
-                            WTSFreeMemory(pUserName);
-                            pUserName = IntPtr.Zero;
+                            String domainStr = Marshal.PtrToStringAnsi(pBuffer);
+                            WTSFreeMemory(pBuffer);
+                            pBuffer = IntPtr.Zero;
                             
                             wtsi.DomainName = domainStr;
                         }
-                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.ClientName, out pUserName, out bytes))
+                        if (WTSQuerySessionInformation(ServerHandle, si.SessionId, WTS_INFO_CLASS.ClientName, out pBuffer, out bytes))
                         {
                             //客户端的名称
-                            string clientNameStr = Marshal.PtrToStringAnsi(pUserName);
+                            string clientNameStr = Marshal.PtrToStringAnsi(pBuffer);
                             wtsi.ClientName = clientNameStr;
-                            WTSFreeMemory(pUserName);
-                            pUserName = IntPtr.Zero;
+                            WTSFreeMemory(pBuffer);
+                            pBuffer = IntPtr.Zero;
                         }
 
                         // Only sessions with a user name are recorded. They are grouped by domain,
@@ -581,12 +581,12 @@ namespace SessionManageModule
                         // later ones are ignored.
                         if (wtsi.UserName != null && wtsi.UserName != string.Empty && wtsi.DomainName != string.Empty)
                         {
-                            Dictionary<string, WTSessionInfo> dicTem = new Dictionary<string,WTSessionInfo>();
-                            if (wtsiDic.TryGetValue(wtsi.DomainName, out dicTem))
+                            Dictionary<string, WTSessionInfo> domainSessions = new Dictionary<string,WTSessionInfo>();
+                            if (wtsiDic.TryGetValue(wtsi.DomainName, out domainSessions))
                             {
-                                if (!dicTem.ContainsKey(wtsi.UserName))
+                                if (!domainSessions.ContainsKey(wtsi.UserName))
                                 {
-                                    dicTem.Add(wtsi.UserName, wtsi);
+                                    domainSessions.Add(wtsi.UserName, wtsi);
                                 }
                             }
                             else
